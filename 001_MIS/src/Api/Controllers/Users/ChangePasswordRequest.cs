@@ -1,0 +1,11 @@
+namespace MIS.Api.Controllers.Users
+{
+    /// <summary>
+    /// Both new-password fields arrive as sent; this record never compares them.
+    /// </summary>
+    public sealed record ChangePasswordRequest(
+        string CurrentPassword,
+        string NewPassword,
+        string ConfirmNewPassword
+    );
+}

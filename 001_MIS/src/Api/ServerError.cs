@@ -1,0 +1,8 @@
+namespace MIS.API
+{
+    class ServerError
+    {
+        public string Message { get; set; }
+        public string MessageDetail { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace MIS.Application.LGARegion;
+/// <summary>
+/// Supplies LGA regions along with their names.
+/// </summary>
+public interface ILgaRegionService
+{
+    Task<List<LgaRegionDto>> GetLgaRegionsWithNamesAsync();
+}

@@ -1,0 +1,14 @@
+using FluentValidation;
+
+namespace MIS.Application.UserRoles.AddUserRole;
+
+internal sealed class AddUserRoleCommandValidator: AbstractValidator<AddUserRoleCommand>
+{
+    public AddUserRoleCommandValidator()
+    {
+        // A Guid is a value type and can never be null, so these rules always pass; Guid.Empty is
+        // accepted.
+        RuleFor(command => command.UserId).NotNull().WithMessage("User Id cannot be null");
+        RuleFor(command => command.RoleId).NotNull().WithMessage("Role Id cannot be null");
+    }
+}

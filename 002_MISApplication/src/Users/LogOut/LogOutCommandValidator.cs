@@ -1,0 +1,12 @@
+using FluentValidation;
+
+namespace MIS.Application.Users.LogOut;
+internal sealed class LogOutCommandValidator : AbstractValidator<LogOutCommand>
+{
+    public LogOutCommandValidator()
+    {
+        RuleFor(c => c.Email)
+            .NotEmpty()
+            .EmailAddress();
+    }
+}

@@ -1,0 +1,6 @@
+namespace MIS.Domain.Merchant;
+
+/// <summary>
+/// Defines the <see cref="MerchantId"/> strongly-typed identifier.
+/// </summary>
+public sealed record MerchantId(int Value);

@@ -1,0 +1,12 @@
+namespace MIS.Domain.PayerRegistration.RevenueOffice.DTOs;
+
+/// <summary>
+/// Filter for Revenue office
+/// </summary>
+public class RevenueOfficeFilter
+{
+    /// <summary>
+    /// The Revenue Office Code
+    /// </summary>
+    public string[]? RevenueOfficeCodes { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace MIS.Domain.Users.UserAgencies;
+
+/// <summary>
+/// Defines the <see cref="UserAgencyId"/> strongly-typed identifier.
+/// </summary>
+public sealed record UserAgencyId(int Value);

@@ -1,0 +1,44 @@
+using MIS.Application.Abstractions.Clock;
+using MIS.Domain.Abstractions;
+using MIS.Infrastructure.Configurations;
+using Microsoft.EntityFrameworkCore;
+
+namespace MIS.Infrastructure.Contexts;
+
+/// <summary>
+/// Shares the untracked-query default and outbox behaviour of the other provider contexts.
+/// </summary>
+public sealed class TaxSmartSuiteDbContext : DbContext, IUnitOfWork
+{
+    private readonly IDateTimeProvider _dateTimeProvider;
+
+    public TaxSmartSuiteDbContext(DbContextOptions<TaxSmartSuiteDbContext> options, IDateTimeProvider dateTimeProvider)
+           : base(options)
+    {
+        _dateTimeProvider = dateTimeProvider;
+        ChangeTracker.QueryTrackingBehavior = QueryTrackingBehavior.NoTracking;
+        // 60 minutes is 3600 seconds, the limit applied to every command issued through this
+        // context.
+        Database.SetCommandTimeout((int)(TimeSpan.FromMinutes(60).TotalSeconds)); // Set DefaultCommand Timeout to 60 Minutes
+    }
+    protected override void OnModelCreating(ModelBuilder modelBuilder)
+    {
+        modelBuilder.ApplyConfigurationsFromAssembly(typeof(TaxSmartSuiteDbContext).Assembly);
+        base.OnModelCreating(modelBuilder);
+    }
+
+    public override async Task<int> SaveChangesAsync(CancellationToken cancellationToken = new CancellationToken())
+    {
+        try
+        {
+            // Outbox rows must be added before base.SaveChangesAsync runs, or they would not be
+            // persisted with the entity changes they describe.
+            DbContextUtilities.AddDomainEventsAsOutboxMessages<Guid>(this, _dateTimeProvider);
+            return await base.SaveChangesAsync(cancellationToken);
+        }
+        catch (Exception)
+        {
+            throw;
+        }
+    }
+}

@@ -1,0 +1,477 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.ChangeTracking;
+using Microsoft.Extensions.Options;
+using MIS.Application.Abstractions.Caching;
+using MIS.Domain.BillPayments.PayersManager;
+using MIS.Domain.Budgets.RevenueBudget.DTOs;
+using MIS.Domain.CacheDBStrategy.Collections;
+using MIS.Domain.CacheDBStrategy.RevenueBudget;
+using MIS.Domain.Collections.Collection;
+using MIS.Domain.Collections.Collection.DTOs;
+using MIS.Domain.CollectionTarget.CollectionTarget;
+using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive.DTOs;
+using MIS.Domain.ReferenceDbSet;
+using MIS.Domain.Shared;
+using MIS.Infrastructure.Helpers;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace MIS.Infrastructure.Repositories
+{
+    internal partial class CollectionReportRepository : Repository<Domain.Collections.CollectionsReportArchive.CollectionsReportArchive, PaymentId>, ICollectionReportRepository
+    {
+
+        /// <summary>
+        /// Throws when T exposes any public property whose name is missing from
+        /// CollectionReportDto. Only names are compared, case-sensitively. Property types are not
+        /// checked. A T with no properties always passes.
+        /// </summary>
+        private void ValidateProjection<T>()
+        {
+            var allowedProperties = typeof(CollectionReportDto)
+                .GetProperties()
+                .Select(p => p.Name)
+                .ToHashSet();
+
+            var projectedProperties = typeof(T)
+                .GetProperties()
+                .Select(p => p.Name)
+                .Where(p => !allowedProperties.Contains(p))
+                .ToList();
+
+            if (projectedProperties.Any())
+            {
+                throw new InvalidOperationException($"Invalid properties selected: {string.Join(", ", projectedProperties)}");
+            }
+
+        }
+
+        public IQueryable<T> CollectionReportsLocal<T>(CollectionFilter filter, TaxPayerArchiveFilter taxPayerArchiveFilter, Expression<Func<CollectionReportDto, T>> selector) where T : class
+        {
+           // Every condition is skipped when its filter value is null, empty or whitespace, so an
+           // empty filter returns every cached row. Date bounds are inclusive on both ends and are
+           // compared with the full DateTime. An EndDate at midnight therefore drops later
+           // payments on that same day. The year bounds compare only PaymentDate.Year.
+           var collectionsList = _collectionReportCaches.AsQueryable()
+                .Where(x =>
+                string.IsNullOrWhiteSpace(filter.RevenueCode) || x.RevenueCode == filter.RevenueCode)
+                .Where(x => string.IsNullOrWhiteSpace(filter.PayerType) || x.PayerType == filter.PayerType)
+                .Where(x => string.IsNullOrWhiteSpace(filter.PaymentRefNumber) || x.PaymentRefNumber == filter.PaymentRefNumber)
+                .Where(x => filter.NotAgencyCodes == null || filter.NotAgencyCodes.Length <= 0 || !filter.NotAgencyCodes.Contains(x.AgencyCode))
+                .Where(x => filter.AgencyCodes == null || filter.AgencyCodes.Length <= 0 || filter.AgencyCodes.Contains(x.AgencyCode))
+                .Where(x => !filter.StartDate.HasValue || x.PaymentDate >= filter.StartDate.Value)
+                .Where(x => !filter.EndDate.HasValue || x.PaymentDate <= filter.EndDate.Value)
+                .Where(x => !filter.FromYear.HasValue || x.PaymentDate.Year >= filter.FromYear.Value)
+                .Where(x => !filter.ToYear.HasValue || x.PaymentDate.Year <= filter.ToYear.Value);
+
+            //^^filters applied
+
+            if (taxPayerArchiveFilter.RevenueOfficeId.HasValue)
+            {
+                // A set RevenueOfficeId replaces any AgencyLocations the caller passed with that
+                // one office id. The replacement is written into the caller's filter object, so
+                // the caller sees the change after this returns.
+                taxPayerArchiveFilter.AgencyLocations = new string[] { taxPayerArchiveFilter.RevenueOfficeId.Value.ToString() };
+            }
+
+            if (taxPayerArchiveFilter.AgencyLocations?.Length > 0)
+            {
+                // Matching is by string, so each location must be in the same text form that
+                // RevenueOfficeId.ToString() produces. A value with extra spaces or leading zeros
+                // will never match.
+                collectionsList = collectionsList.Where(t => taxPayerArchiveFilter.AgencyLocations.Contains(t.RevenueOfficeId.ToString()));
+            }    
+
+            // The AgentUtins list and the single AgentUtin are both applied when both are set. A
+            // row must then be in the list and also equal the single value.
+            if (taxPayerArchiveFilter.AgentUtins?.Count > 0)
+            {
+                collectionsList = collectionsList.Where(t => taxPayerArchiveFilter.AgentUtins.Contains(t.PayerID));
+            }
+
+            if (!string.IsNullOrWhiteSpace(taxPayerArchiveFilter.AgentUtin))
+            {
+                collectionsList = collectionsList.Where(t => t.PayerID == taxPayerArchiveFilter.AgentUtin);
+            }
+
+          // Every row is first mapped to the full CollectionReportDto, and the caller's selector
+          // is then applied to that DTO. The selector can only read members set here. FromYear and
+          // ToYear are not copied, so they keep their default values.
+          return collectionsList.Select(e => new CollectionReportDto
+            {
+                RevenueOfficeId = e.RevenueOfficeId,
+                RevenueOfficeName = e.RevenueOfficeName,
+                LgaId = e.LgaId,
+                LgaName = e.LgaName,
+                PaymentId = e.Id.Value,
+                PaymentRefNumber = e.PaymentRefNumber,
+                PaymentDate = e.PaymentDate,
+                PaymentDateFormatted = e.PaymentDateFormatted,
+                PayerID = e.PayerID,
+                PayerName = e.PayerName,
+                TelephoneNumber = e.TelephoneNumber,
+                Amount = e.Amount,
+                AmountFormatted = e.AmountFormatted,
+                RevenueListID = e.RevenueListID,
+                RevenueCode = e.RevenueCode,
+                RevenueName = e.RevenueName,
+                AgencyCode = e.AgencyCode,
+                AgencyName = e.AgencyName,
+                PaymentMethod = e.PaymentMethod,
+                PaymentStatus = e.PaymentStatus,
+                DateChequeReturned = e.DateChequeReturned,
+                Month = e.Month,
+                MonthName = e.MonthName,
+                Year = e.Year,
+                MonthYear = e.MonthYear,
+                ReversalId = e.ReversalId,
+                ReceiptNo = e.ReceiptNo,
+                ControlNumber = e.ControlNumber,
+                Provider = e.Provider,
+                PayerAddress = e.PayerAddress,
+                AgencyShortName = e.AgencyShortName,
+                IsReversed = e.IsReversed,
+                MerchantCode = e.MerchantCode,
+                Channel = e.Channel,
+                ProviderCode = e.ProviderCode,
+                ChannelCode = e.ChannelCode,
+                PayerUtin = e.PayerUtin,
+                DratetraReceipt = e.DratetraReceipt,
+                PayerType = e.PayerType,
+            }).Select(selector);
+        }
+
+        public async Task<CollectionReport> GetByPaymentIdAsync(PaymentId paymentId, CancellationToken cancellationToken)
+        {
+            // The lookup is by primary key, so an entity already tracked by the context is
+            // returned without a query. The result is null when no row has this id.
+            return await _collectionReports.FindAsync(new object[] { paymentId }, cancellationToken);
+        }
+
+        public async Task<IQueryable<CollectionReport>> GetAllAsync(CancellationToken cancellationToken)
+        {
+            return await Task.Run(() => __collectionReports1);
+        }
+
+        public async Task AddAsync(CollectionReport collectionReport, CancellationToken cancellationToken)
+        {
+            // The entity is only tracked as added. It is inserted when the context is saved.
+            await _collectionReports.AddAsync(collectionReport, cancellationToken);
+        }
+
+        public async Task UpdateAsync(CollectionReport collectionReport, CancellationToken cancellationToken)
+        {
+            // Update only marks the entity as modified. Nothing is written until the context is
+            // saved elsewhere.
+            await Task.Run(() => _collectionReports.Update(collectionReport));
+        }
+
+        public async Task DeleteAsync(PaymentId paymentId, CancellationToken cancellationToken)
+        {
+            // An unknown paymentId makes this a no-op instead of an error.
+            var collectionReport = await GetByPaymentIdAsync(paymentId, cancellationToken);
+            if (collectionReport is not null)
+            {
+                // Remove only marks the entity for deletion. The row is deleted when the context
+                // is saved.
+                _collectionReports.Remove(collectionReport);
+            }
+        }
+
+        public async Task<IQueryable<CollectionReportDto>> GetCollectionReportsIQueriableAsync(CollectionFilter filter)
+        {
+            if (filter.IsV1)
+            {
+                return await GetCollectionReportsFilterableAsync(filter);
+            }
+
+            return await GetCollectionReportsFilterableAsync(filter);
+        }
+
+        private async Task<IQueryable<CollectionReportDto>> GetCollectionReportsFilterableAsync(CollectionFilter filter)
+        {
+            var merchantCode = _appSettings.Value.MerchantCode;
+            // Rows read here come from the "_Collections_" entry. The factory projects every
+            // cached record with no filter applied, so every call that fills this entry loads the
+            // whole set.
+            var collectionsList = await _cacheService.GetAsync(
+                key: "_Collections_",
+                factory: key => _collectionReportCaches.AsQueryable()
+                .Select(e => new CollectionReportDto
+                {
+                    RevenueOfficeId = e.RevenueOfficeId,
+                    RevenueOfficeName = e.RevenueOfficeName,
+                    LgaId = e.LgaId,
+                    LgaName = e.LgaName,
+                    PaymentId = e.Id.Value,
+                    PaymentRefNumber = e.PaymentRefNumber,
+                    PaymentDate = e.PaymentDate,
+                    PaymentDateFormatted = e.PaymentDateFormatted,
+                    PayerID = e.PayerID,
+                    PayerName = e.PayerName,
+                    TelephoneNumber = e.TelephoneNumber,
+                    Amount = e.Amount,
+                    AmountFormatted = e.AmountFormatted,
+                    RevenueListID = e.RevenueListID,
+                    RevenueCode = e.RevenueCode,
+                    RevenueName = e.RevenueName,
+                    AgencyCode = e.AgencyCode,
+                    AgencyName = e.AgencyName,
+                    PaymentMethod = e.PaymentMethod,
+                    PaymentStatus = e.PaymentStatus,
+                    DateChequeReturned = e.DateChequeReturned,
+                    Month = e.Month,
+                    MonthName = e.MonthName,
+                    Year = e.Year,
+                    MonthYear = e.MonthYear,
+                    ReversalId = e.ReversalId,
+                    ReceiptNo = e.ReceiptNo,
+                    ControlNumber = e.ControlNumber,
+                    Provider = e.Provider,
+                    PayerAddress = e.PayerAddress,
+                    AgencyShortName = e.AgencyShortName,
+                    IsReversed = e.IsReversed,
+                    MerchantCode = e.MerchantCode,
+                    Channel = e.Channel,
+                    ProviderCode = e.ProviderCode,
+                    ChannelCode = e.ChannelCode,
+                    PayerUtin = e.PayerUtin,
+                    DratetraReceipt = e.DratetraReceipt,
+                    PayerType = e.PayerType,
+                }).ToListAsync());
+
+            return await Task.Run(() => collectionsList.AsQueryable());
+
+        }
+
+        public async Task CacheCollectionReportsAsync(CancellationToken cancellationToken)
+        {
+            var duration = _appSettings.Value.CacheExpirationLongInMinute;
+            // The cache entry is filled from the database with tracking off and rows ordered
+            // newest payment first. It expires after CacheExpirationLongInMinute minutes from
+            // settings. This fills the cacheGKey key, not the "_Collections_" key that is read
+            // elsewhere.
+            await _cacheService.SetAsync(key: cacheGKey, factory: async (key) =>
+            {
+                var collectionsList = await _collectionReports.AsNoTracking()
+                .OrderByDescending(t => t.PaymentDate)
+                .Select(e => new CollectionReportDto
+                {
+                    RevenueOfficeId = e.RevenueOffice.Id.Value,
+                    RevenueOfficeName = e.RevenueOffice.Name,
+                    LgaId = e.RevenueOffice.LgaId,
+                    LgaName = e.RevenueOffice.Lga.Name,
+                    PaymentId = e.Id.Value,
+                    PaymentRefNumber = e.PaymentRefNumber,
+                    PaymentDate = e.PaymentDate,
+                    PaymentDateFormatted = e.PaymentDate.ToString("yyyy-MM-dd"),
+                    PayerID = e.PayerID,
+                    PayerName = e.PayerName,
+                    TelephoneNumber = e.TelephoneNumber,
+                    Amount = e.Amount,
+                    AmountFormatted = e.Amount.ToString(),
+                    RevenueListID = e.RevenueList.Id.Value,
+                    RevenueCode = e.RevenueList.Code,
+                    RevenueName = e.RevenueList.Name,
+                    AgencyCode = e.RevenueList.MDA.Code,
+                    AgencyName = e.RevenueList.MDA.Name,
+                    PaymentMethod = e.PaymentMethod.Value,
+                    PaymentStatus = e.PaymentStatus,
+                    DateChequeReturned = e.DateChequeReturned,
+                    Month = e.Month,
+                    MonthName = e.MonthName,
+                    Year = e.Year,
+                    MonthYear = e.MonthYear,
+                    ReversalId = null,
+                    ReceiptNo = e.ReceiptNo,
+                    ControlNumber = e.ControlNumber,
+                    Provider = e.Provider,
+                    PayerAddress = e.PayerAddress,
+                    AgencyShortName = e.RevenueList.MDA.Slug,
+                    IsReversed = !(e.Reversals == null || e.Reversals.Count == 0),
+                    MerchantCode = e.MerchantCode,
+                    Channel = e.Channel,
+                    ProviderCode = e.ProviderCode,
+                    ChannelCode = e.ChannelCode,
+                    PayerUtin = e.PayerUtin,
+                    DratetraReceipt = e.DratetraReceipt,
+                    PayerType = e.PayerType.Value,
+                    FromYear = e.FromYear,
+                    ToYear = e.ToYear,
+                }).ToListAsync();
+
+                return collectionsList;
+            }, duration: duration);
+        }
+
+        public async Task<IQueryable<PaymentTypeDistributionDto>> GetPaymentTypesDistributionAsync(
+                DateTime startDate,
+                DateTime endDate,
+                string[] agencyCodes,
+                string[] agencyLocations, CancellationToken cancellationToken)
+        {
+
+            // Two known payment method values are renamed to their report labels. Any other value,
+            // including an unexpected one, passes through unchanged.
+            var format = (string v) => v switch
+            {
+                var a when a == PaymentMethod.E_Channel.Value => "connectOnline",
+                var b when b == PaymentMethod.E_Challan.Value => "connectDirect",
+                _ => v,
+            };
+
+            var collectionsList = await GetCollectionsAsync(startDate, endDate, agencyCodes, agencyLocations);
+
+            // There is one row per distinct PaymentMethod. Every row has the same Period text,
+            // built from the requested range in the form "dd MMM yyyy - dd MMM yyyy".
+            var distribution = collectionsList.GroupBy(c => c.PaymentMethod)
+                .Select(g => new PaymentTypeDistributionDto
+                {
+                    PaymentMethod = format(g.Key),
+                    Period = $"{startDate:dd MMM yyyy} - {endDate:dd MMM yyyy}",
+                    TransactionCount = g.Count(),
+                    TotalAmount = g.Sum(c => c.Amount),
+                }).ToList();
+
+            return await Task.Run(() => distribution.AsQueryable());
+        }
+
+        public async Task<IQueryable<CollectionTrendsDto>> GetCollectionTrendsAsync(
+            DateTime startDate,
+            DateTime endDate,
+            string[] agencyCodes,
+            string[] agencyLocations,
+            CancellationToken cancellationToken)
+        {
+            var collections = await GetCollectionsAsync(startDate, endDate, agencyCodes, agencyLocations);
+
+
+            // Rows are grouped per year and month and then ordered by Year, then Month. Budget is
+            // always 0 here. Amount is summed as decimal after a round trip through the amount's
+            // string form.
+            var data = collections.GroupBy(c => new { c.Year, c.Month, c.MonthYear })
+                .Select(g => new CollectionTrendsDto
+                {
+                    Year = g.Key.Year,
+                    Month = g.Key.Month,
+                    Period = FormatPeriod(startDate, endDate, g.Key.Month, g.Key.Year),
+                    Amount = g.Sum(c => decimal.Parse(c.Amount.ToString())),
+                    Budget = 0
+                }).OrderBy(t => t.Year).ThenBy(t => t.Month).AsQueryable();
+
+
+            return await Task.Run(() => data);
+        }
+
+        public async Task<IQueryable<CollectionTrendsDto>> GetWTHCollectionTrendsAsync(
+            DateTime startDate,
+            DateTime endDate,
+            string[] agencyCodes,
+            string[] agencyLocations,
+            CancellationToken cancellationToken)
+        {
+            var collections = await GetCollectionsAsync(startDate, endDate, agencyCodes, agencyLocations);
+
+            // This is the same grouping as GetCollectionTrendsAsync but with no ordering. Groups
+            // appear in the order their first row occurs in the filtered list.
+            var data = collections.GroupBy(c => new { c.Year, c.Month, c.MonthYear })
+                .Select(g => new CollectionTrendsDto
+                {
+                    Year = g.Key.Year,
+                    Month = g.Key.Month,
+                    Period = FormatPeriod(startDate, endDate, g.Key.Month, g.Key.Year),
+                    Amount = g.Sum(c => decimal.Parse(c.Amount.ToString())),
+                    Budget = 0
+                }).AsQueryable();
+
+
+            return await Task.Run(() => data);
+        }
+
+        public async Task<IQueryable<CollectionReportDto>> GetTransactionDetailsByAgencyAsync(
+            DateTime startDate,
+            DateTime endDate,
+            string[] agencyCodes,
+            string[] agencyLocations,
+            string agencyCode,
+            CancellationToken cancellationToken)
+        {
+            // Only the single agencyCode limits the agencies here. The rows are further limited to
+            // the given agencyLocations and the inclusive date range.
+            var filter = new CollectionFilter
+            {
+                StartDate = startDate,
+                EndDate = endDate,
+                AgencyCodes = new string[] { agencyCode }
+            };
+
+            var taxPayerArchiveFilter = new TaxPayerArchiveFilter() { AgencyLocations = agencyLocations};
+
+            var collections = CollectionReportsLocal(filter, taxPayerArchiveFilter);
+
+            return  collections.AsQueryable();
+        }
+
+        public async Task<CollectionsSummaryDto> GetCollectionsSummaryAsync(
+            DateTime startDate,
+            DateTime endDate,
+            string[] agencyCodes, 
+            string[] agencyLocations,
+            CancellationToken cancellationToken)
+        {
+            var collectionsList = await GetCollectionsAsync(startDate, endDate, agencyCodes, agencyLocations);
+
+            // TotalTransactions counts distinct receipt numbers, while TotalAmount sums every row.
+            // For example, rows with receipts A, A, B and amounts 10, 20, 5 give an amount of 35
+            // and a count of 2. All rows with a null receipt number count as one.
+            var distinctReceipts = collectionsList
+                .GroupBy(p => p.ReceiptNo)
+                .Select(g => g.First())
+                .ToList();
+
+
+            // Each row would build an identical summary, and only the first is kept. When no
+            // collections match, FirstOrDefault returns null rather than a zero summary.
+            var query = collectionsList
+            .Select(g => new CollectionsSummaryDto
+            {
+                TotalAmount = collectionsList.Select(t=> t.Amount).Sum(),
+                TotalBudget = 0,
+                TotalTransactions = distinctReceipts.Count(),
+            })
+            .FirstOrDefault();
+
+            return query;
+        }
+
+        public async Task<List<CollectionReportDto>> GetCollectionsAsync(
+            DateTime? startDate,
+            DateTime? endDate,
+            string[] agencyCodes, 
+            string[] agencyLocations)
+        {
+            // A null startDate or endDate leaves that side of the range open. A null or empty
+            // agencyCodes or agencyLocations applies no agency or location limit.
+            var filter = new CollectionFilter
+            {
+                StartDate = startDate,
+                EndDate = endDate,
+                AgencyCodes = agencyCodes
+            };
+
+            var taxPayerArchiveFilter = new TaxPayerArchiveFilter() { AgencyLocations = agencyLocations };
+
+            var collections = CollectionReportsLocal(filter, taxPayerArchiveFilter);
+
+            // The results are materialized here, so every report built on this list runs in memory
+            // over the full filtered set.
+            return collections.ToList();
+        }
+
+    }
+}

@@ -1,0 +1,470 @@
+using Dapper;
+using MIS.Application.Abstractions.Caching;
+using MIS.Domain.Abstractions;
+using MIS.Domain.Accountings.Expense;
+using MIS.Domain.Administration.ArmedOrgTypes.DTOs;
+using MIS.Domain.Administration.LocationTypes;
+using MIS.Domain.Administration.SectorType;
+using MIS.Domain.BackUps.ViewModels;
+using MIS.Domain.Budgets.BudgetConstant;
+using MIS.Domain.Budgets.BudgetReport;
+using MIS.Domain.Budgets.RevenueBudget;
+using MIS.Domain.CacheAggregate.Shared;
+using MIS.Domain.CacheDBStrategy.Collections;
+using MIS.Domain.CacheStrategy.CachedLocation;
+using MIS.Domain.CacheStrategy.CachedOthers;
+using MIS.Domain.Collections.Collection;
+using MIS.Domain.Collections.Collection.DTOs;
+using MIS.Domain.Collections.CollectionsReportArchive;
+using MIS.Domain.Collections.Settlement;
+using MIS.Domain.CompromiseServices.CompromiseServiceSetup.Aggregate;
+using MIS.Domain.Configurations.AgencyConfig;
+using MIS.Domain.Configurations.ConstantsConfig;
+using MIS.Domain.Exemptions.SpecialExemptionAggregate;
+using MIS.Domain.Messaging;
+using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive;
+using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive.DTOs;
+using MIS.Domain.Shared;
+using MIS.Domain.Shared.DTOs;
+using MIS.Domain.VariableManager;
+using MIS.Infrastructure.Contexts;
+using MIS.Infrastructure.Helpers;
+using MIS.Infrastructure.Repositories;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.Logging;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Data;
+using Microsoft.Extensions.Options;
+using Newtonsoft.Json;
+using MIS.Infrastructure.Persistence.Repositories;
+using Microsoft.Extensions.Localization;
+using System.Threading;
+using MIS.Domain.AuditLogs;
+using System.Security.Claims;
+
+namespace MIS.Infrastructure.Repositories;
+internal partial class CollectionReportRepository : Repository<CollectionsReportArchive, PaymentId>, ICollectionReportRepository
+{
+    private readonly DbSet<CollectionReport> _collectionReports;
+    private readonly DbSet<PaymentMethod> _paymentMethods;
+    private readonly DbSet<CollectionReportCache> _collectionReportCaches;
+    private readonly ITaxpayerPayerRegArchiveRepository _payerService;
+    private readonly ICacheService _cacheService;
+    private readonly ILogger<CollectionReportRepository> _logger;
+    private readonly IRevenueBudgetRepository _revenueBudgetRepo;
+    private readonly DbSet<CollectionsReportArchive> _collectionsReportArchive;
+    private readonly IQueryable<CollectionReport> _activeCollectionReports;
+    private readonly IOptions<AppSettings> _appSettings;
+    private readonly IUnitOfWork _unitOfWork;
+    private int headquarterRevenuneOfficeId;
+    private string headquaterName = "";
+    private string cacheGKey = "_Collections_Cache_";
+
+    public CollectionReportRepository(IRevenueBudgetRepository revenueBudgetRepo,
+    ILogger<CollectionReportRepository> logger,
+    CollectionProviderDbContext dbContext,
+    IOptions<AppSettings> appSettings,
+    ApplicationDbContext AppDbContext,
+    ITaxpayerPayerRegArchiveRepository payerService,
+    ICacheService cacheService,
+    IUnitOfWork unitOfWork)
+    : base(AppDbContext)
+    {
+        _revenueBudgetRepo = revenueBudgetRepo;
+        _logger = logger;
+        _collectionReports = dbContext.Set<CollectionReport>();
+        _paymentMethods = dbContext.Set<PaymentMethod>();
+        _payerService = payerService;
+        _appSettings = appSettings;
+        _collectionsReportArchive = AppDbContext.Set<CollectionsReportArchive>();
+        _collectionReportCaches = AppDbContext.Set<CollectionReportCache>();
+        _unitOfWork = unitOfWork;
+        _cacheService = cacheService;
+
+        // A null IsReversed is treated the same as false, so rows with no reversal flag count as
+        // active.
+        _activeCollectionReports = _collectionReports.Where(x => x.IsReversed == null || x.IsReversed == false);
+        // A missing or non-numeric headquarters id becomes 0 rather than throwing.
+        headquarterRevenuneOfficeId = int.TryParse(_appSettings.Value.HeadquaterId, out var id) ? id : 0;
+        headquaterName = _appSettings.Value.HeadquaterName;
+    }
+    private EventId GetEventId(LogFunction logFunction)
+    {
+        return new EventId((int)logFunction, logFunction.ToString());
+    }
+    /// <summary>
+    /// Refreshes the local cache table from the provider database. It first removes cached payments
+    /// that have been reversed, then upserts current paid records enriched with location and sector
+    /// details. Errors are logged and not rethrown, so callers cannot tell a failed run from a
+    /// successful one.
+    /// </summary>
+    public async Task SaveCollectionReportsAsync(CancellationToken cancellationToken)
+    {
+        var cacheGExpiration = _appSettings.Value.CacheExpirationShortInMinute;
+        try
+        {
+
+            // Only active work sections flagged with IsRemitaCode supply agency codes.
+            List<string> agencyCode = [.. (await _dbContext.Set<WorkSection>()
+            .Where(x => x.IsActive == true && x.IsRemitaCode == true)
+                                   .Select(c => c.AgencyCode)
+                                   .ToListAsync(cancellationToken))];
+
+            // Only rows from the agency codes above, with a revenue code and a positive amount,
+            // are copied. An empty agency list copies nothing. The newest payments come first.
+            var records = await _collectionReports.AsNoTracking()
+            .Where(x => agencyCode.Contains(x.AgencyCode) && x.RevenueCode != null && x.Amount > 0)
+            .OrderByDescending(x => x.PaymentDate)
+            .Select(e => new CollectionProviderDto
+            {
+                MDARevenueOfficeId = e.RevenueOfficeId,
+                MDARevenueOfficeName = e.RevenueOfficeName,
+                LgaId = e.LgaId,
+                LgaName = e.LgaName,
+                PaymentId = new PaymentId(e.PaymentRefNumber),
+                PaymentRefNumber = e.PaymentRefNumber,
+                PaymentDate = e.PaymentDate,
+                PayerId = e.PayerID,
+                PayerName = e.PayerName,
+                TelephoneNumber = e.TelephoneNumber,
+                PayerUtin = e.PayerUtin,
+                PayerAddress = e.PayerAddress,
+                Amount = e.Amount * 100,
+                RevenueListID = e.RevenueListID,
+                RevenueCode = e.RevenueCode,
+                RevenueName = e.RevenueName,
+                IsReversed = e.IsReversed == null ? false : true,
+                AgencyCode = e.AgencyCode,
+                AgencyName = e.AgencyName,
+                AgencyShortName = e.AgencyShortName,
+                PaymentMethodGroupCode = e.PaymentMethod,
+                PaymentStatus = e.PaymentStatus,
+                DateChequeReturned = e.DateChequeReturned,
+                Provider = e.Provider,
+                Month = e.PaymentDate.Month,
+                Year = e.PaymentDate.Year,
+                ReversalId = e.ReversalId,
+                ReceiptNo = e.ReceiptNo,
+                ControlNumber = e.ControlNumber,
+                DratetraReceipt = e.DratetraReceipt,
+                ChannelCode = e.ChannelCode,
+                PayerType = e.PayerType
+
+            })
+            .ToListAsync(cancellationToken);
+            _logger.LogInformation("_Total Records from collection report {records}", records.Count);
+
+            if (records.Count > 0)
+            {
+                // Reversal ids are read from all provider rows, not only the agencies selected
+                // above, so a reversal removes its cached payment whatever its agency. The delete
+                // runs before the upsert, and the duplicates are dropped in memory after the
+                // query.
+                var reversalIds = (await _collectionReports.AsNoTracking()
+                .Where(x => x.ReversalId != null && x.Amount > 0)
+                .Select(x => x.ReversalId)
+                .ToListAsync(cancellationToken)).Distinct().ToList();
+                // The null-forgiving operator is used because the query already excludes null
+                // ReversalId values.
+                await BulkDeleteAsync(reversalIds!, cancellationToken);
+                _logger.LogInformation("_Total Record Reversed from collection report {reversalIds}", reversalIds!.Count);
+
+
+                // If the mapper returns null, enrichment and the upsert are skipped, but the final
+                // count is still logged.
+                List<CollectionReportCache>? resultsMdaCache = _mapper.Map<List<CollectionReportCache>>(records);
+                if (resultsMdaCache != null)
+                {
+                    // These lookup lists are cached under fixed keys with the short expiry, so a
+                    // new location or agency can take up to that long to appear in enriched rows.
+                    var lgaResultsCache = await _cacheService.GetAsync<List<LocalGovt>>("lgaCache", async cancellationToken =>
+                        await _cacheService.GetAllStateLocationAsync(cancellationToken),
+                        cacheGExpiration,
+                        cancellationToken
+                    );
+                    var secResultsCache = await _cacheService.GetAsync<List<Sector>>("agencyCache", async cancellationToken =>
+                  await _cacheService.GetAllAgenciesAsync(cancellationToken),
+                  cacheGExpiration,
+                  cancellationToken
+                    );
+                    List<string?> paymentRefNo = resultsMdaCache.Select(x => x.PaymentRefNumber).Distinct().ToList();
+                    List<string?> payerIDs = resultsMdaCache.Select(x => x.PayerID).Distinct().ToList();
+                    var revsCache = await _cacheService.GetAsync<List<ConstRevenue>>("ConstantRevenue", async cancellationToken =>
+                 await _cacheService.GetAllRevenueAsync(cancellationToken),
+                 cacheGExpiration,
+                 cancellationToken
+                   );
+                    List<string> rCodes = [.. resultsMdaCache.Select(z => z.RevenueCode.Substring(0, 5))];
+                    foreach (var mda in resultsMdaCache)
+                    {
+                        if (!string.IsNullOrEmpty(mda!.LgaId))
+                        {
+                            // Rows whose LgaId has no match keep empty location fields and are
+                            // still saved.
+                            var singleResult = lgaResultsCache!.AsQueryable().FirstOrDefault(i => i.MDALocationID == mda.LgaId);
+                            if (singleResult is not null)
+                            {
+                                mda.LocationCode = singleResult.LocationCode;
+                                mda.LocationType = singleResult.LocationType;
+                                mda.LocationName = singleResult.LocationName;
+                                mda.StateId = singleResult.State.StateId;
+                                mda.ZoneId = singleResult.GeoPoliticalNodeID;
+
+                            }
+                        }
+                        if (mda.AgencyCode is not null)
+                        {
+                            // The sector is matched on agency code alone. The first match wins if
+                            // the list holds duplicates.
+                            var singleSector = secResultsCache!.AsQueryable().FirstOrDefault(n => n.AgencyCode == mda.AgencyCode);
+                            if (singleSector is not null)
+                            {
+                                mda.SectorCode = singleSector.SectorCode;
+                                mda.SectorName = singleSector.SectorName;
+
+                            }
+                        }
+                    }
+                    // The upsert runs only after the enrichment loop, so saved rows already carry
+                    // the location and sector values.
+                    await BulkInsertOrUpdateCachesAsync(resultsMdaCache, cancellationToken);
+
+                }
+
+                _logger.LogInformation("_Total collection report recorded {recordCount}", records.Count);
+            }
+        }
+        catch (Exception ex)
+        {
+            // Only the message is logged; the exception is swallowed here.
+            _logger.LogError(ex.Message);
+        }
+        finally
+        {
+            await Task.CompletedTask;
+        }
+
+    }
+
+    private async Task AddRangeAsync(IEnumerable<CollectionReportCache> newData)
+    {
+        // Uses the bulk insert extension on the context instead of change tracking.
+        await _dbContext.BulkInsertAsync(newData);
+    }
+    /// <summary>
+    /// Filters rows already loaded into memory. A null or empty criterion places no restriction on
+    /// the rows.
+    /// </summary>
+    private IEnumerable<CollectionReportDto> FilterCacheResult(IEnumerable<CollectionReportDto> collectionReportDtos, CollectionFilter filter, TaxPayerArchiveFilter taxPayerArchiveFilter)
+    {
+        IEnumerable<CollectionReportDto> _results = collectionReportDtos
+   #region Advanced Search for Cache Table results filter
+       .Where(x => string.IsNullOrWhiteSpace(filter.RevenueCode) || x.RevenueCode == filter.RevenueCode)
+       .Where(x => string.IsNullOrWhiteSpace(filter.PaymentRefNumber) || x.PaymentRefNumber == filter.PaymentRefNumber)
+       .Where(x => filter.NotAgencyCodes == null || filter.NotAgencyCodes.Length <= 0 || !filter.NotAgencyCodes.Contains(x.AgencyCode))
+       .Where(x => filter.AgencyCodes == null || filter.AgencyCodes.Length <= 0 || filter.AgencyCodes.Contains(x.AgencyCode))
+       .Where(x => !filter.StartDate.HasValue || x.PaymentDate >= filter.StartDate!.Value)
+       .Where(x => !filter.EndDate.HasValue || x.PaymentDate <= filter.EndDate!.Value)
+       .Where(x => !filter.FromYear.HasValue || x.PaymentDate.Year >= filter.FromYear)
+       .Where(x => !filter.ToYear.HasValue || x.PaymentDate.Year <= filter.ToYear)
+       #endregion
+       ;
+
+        // A revenue office id replaces any agency locations the caller passed. The caller's filter
+        // object is changed as well.
+        if (taxPayerArchiveFilter.RevenueOfficeId != null)
+        {
+            taxPayerArchiveFilter.AgencyLocations = taxPayerArchiveFilter.AgencyLocations ?? new List<string>().ToArray();
+            taxPayerArchiveFilter.AgencyLocations = [$"{taxPayerArchiveFilter.RevenueOfficeId.Value}"];
+        }
+        if (taxPayerArchiveFilter.AgencyLocations != null && taxPayerArchiveFilter.AgencyLocations?.Length > 0)
+        {
+            // The office ids are compared as strings, so they must match the stored text exactly.
+            _results = _results.Where(t => taxPayerArchiveFilter.AgencyLocations.Contains(t.RevenueOfficeId));
+        }
+        // When AgentUtins and AgentUtin are both set, both filters apply, and only the single utin
+        // can match if it is in the list.
+        if (taxPayerArchiveFilter.AgentUtins != null && taxPayerArchiveFilter.AgentUtins.Count > 0)
+        {
+            _results = _results.Where(t => taxPayerArchiveFilter.AgentUtins.Contains(t.PayerID));
+        }
+        if (!string.IsNullOrWhiteSpace(taxPayerArchiveFilter.AgentUtin))
+        {
+            _results = _results.Where(t => t.PayerID == taxPayerArchiveFilter.AgentUtin);
+        }
+
+        return _results.ToList();
+    }
+
+    /// <summary>
+    /// Builds a cache key from the non-empty filter parts and returns the cached list for that key.
+    /// The key segments are added in a fixed order, so equal filters produce equal keys.
+    /// </summary>
+    private async Task<IEnumerable<CollectionReportCache>> FilterTableCacheResult(CollectionFilter filter, TaxPayerArchiveFilter taxPayerArchiveFilter)
+    {
+        var cacheExpiration = _appSettings.Value.CacheExpirationShortInMinute;
+
+        string cacheKey = "CollectionQuery_";
+
+        List<string> keyList = new List<string>();
+        #region Advanced Search for Cache Table results filter
+        if (!string.IsNullOrWhiteSpace(filter.RevenueCode))
+        {
+            keyList.Add("RevenueCode=" + filter.RevenueCode);
+        }
+
+        if (!string.IsNullOrWhiteSpace(filter.PaymentRefNumber))
+        {
+            keyList.Add("PaymentRefNumber=" + filter.PaymentRefNumber);
+        }
+
+        if (filter.AgencyCodes != null && filter.AgencyCodes.Length > 0)
+        {
+            keyList.Add("AgencyCode=" + string.Join(",", filter.AgencyCodes));
+        }
+        if (filter.StartDate != null)
+        {
+            // Dates enter the key at day precision, so two start times on the same day share a
+            // cache entry.
+            keyList.Add("StartDate=" + filter.StartDate.Value.ToString("yyyy-MM-dd"));
+        }
+
+        if (filter.EndDate != null)
+        {
+            keyList.Add("EndDate=" + filter.EndDate.Value.ToString("yyyy-MM-dd"));
+        }
+        #endregion
+
+        #region Additional Filter
+        if (taxPayerArchiveFilter.RevenueOfficeId != null)
+        {
+            keyList.Add($"RevenueOfficeId={taxPayerArchiveFilter.RevenueOfficeId.Value}");
+        }
+        // Agency locations are joined in the order given, so the same set in a different order
+        // produces a separate entry.
+        if (taxPayerArchiveFilter.AgencyLocations != null && taxPayerArchiveFilter.AgencyLocations.Any())
+        {
+            keyList.Add("AgencyLocations=" + string.Join(",", taxPayerArchiveFilter.AgencyLocations));
+        }
+        if (taxPayerArchiveFilter.AgentUtins != null && taxPayerArchiveFilter.AgentUtins.Any())
+        {
+            keyList.Add("AgentUtins=" + string.Join(",", taxPayerArchiveFilter.AgentUtins));
+        }
+        if (!string.IsNullOrWhiteSpace(taxPayerArchiveFilter.AgentUtin))
+        {
+            keyList.Add("AgentUtin=" + taxPayerArchiveFilter.AgentUtin);
+        }
+        #endregion
+
+
+        string key = $"{cacheKey}{string.Join("_", keyList)}";
+
+        var result = await _cacheService.GetAsync<List<CollectionReportCache>>(key, async cancellationToken =>
+        {
+            // The factory reads the whole cache table without tracking. The filter values above
+            // affect only the key.
+            List<CollectionReportCache> _records = await _collectionReportCaches.AsNoTracking().ToListAsync(cancellationToken);
+            foreach (var item in _records)
+            {
+                // RecordCount is set to the total number of loaded rows, and only on rows that
+                // have an LgaId and a PaymentStatus and no ReversalId.
+                if (item.LgaId is not null && item.ReversalId is null && item.PaymentStatus is not null)
+                {
+                    item.RecordCount = _records.Count();
+                }
+            }
+
+            return _records;
+        }, cacheExpiration);
+        return result;
+    }
+    /// <summary>
+    /// Returns a deferred query over the cache table. It runs only when the caller enumerates it,
+    /// using the filter values as they are at that moment.
+    /// </summary>
+    public IQueryable<CollectionReportDto> CollectionReportsLocal(CollectionFilter filter, TaxPayerArchiveFilter taxPayerArchiveFilter)
+    {
+        var records = _collectionReportCaches.AsQueryable()
+.Where(x => string.IsNullOrWhiteSpace(filter.RevenueCode) || x.RevenueCode == filter.RevenueCode)
+.Where(x => string.IsNullOrWhiteSpace(filter.PayerType) || x.PayerType == filter.PayerType)
+.Where(x => string.IsNullOrWhiteSpace(filter.PaymentRefNumber) || x.PaymentRefNumber == filter.PaymentRefNumber)
+.Where(x => filter.NotAgencyCodes == null || filter.NotAgencyCodes.Length <= 0 || !filter.NotAgencyCodes.Contains(x.AgencyCode))
+.Where(x => filter.AgencyCodes == null || filter.AgencyCodes.Length <= 0 || filter.AgencyCodes.Contains(x.AgencyCode))
+.Where(x => !filter.StartDate.HasValue || x.PaymentDate >= filter.StartDate!.Value)
+.Where(x => !filter.EndDate.HasValue || x.PaymentDate <= filter.EndDate!.Value)
+.Where(x => !filter.FromYear.HasValue || x.PaymentDate.Year >= filter.FromYear)
+.Where(x => !filter.ToYear.HasValue || x.PaymentDate.Year <= filter.ToYear)
+
+;
+
+        // A revenue office id overwrites the caller's agency locations, and the change is visible
+        // to the caller through the filter object.
+        if (taxPayerArchiveFilter.RevenueOfficeId != null)
+        {
+            taxPayerArchiveFilter.AgencyLocations = [$"{taxPayerArchiveFilter.RevenueOfficeId.Value}"];
+        }
+        if (taxPayerArchiveFilter.AgencyLocations != null && taxPayerArchiveFilter.AgencyLocations?.Length > 0)
+        {
+            // The stored office id is converted to text for the comparison, so "7" matches but
+            // "07" does not.
+            records = records.Where(t => taxPayerArchiveFilter.AgencyLocations.Contains(t.RevenueOfficeId.ToString()));
+        }
+        if (taxPayerArchiveFilter.AgentUtins != null && taxPayerArchiveFilter.AgentUtins.Count > 0)
+        {
+            records = records.Where(t => taxPayerArchiveFilter.AgentUtins.Contains(t.PayerID));
+        }
+        if (!string.IsNullOrWhiteSpace(taxPayerArchiveFilter.AgentUtin))
+        {
+            records = records.Where(t => t.PayerID == taxPayerArchiveFilter.AgentUtin);
+        }
+
+
+        // The projection maps stored columns only. The amount stays in the scaled units written
+        // during the refresh.
+        return records.Select(e => new CollectionReportDto
+        {
+            RevenueOfficeId = e.RevenueOfficeId,
+            RevenueOfficeName = e.RevenueOfficeName,
+            LgaId = e.LgaId,
+            LgaName = e.LgaName,
+            PaymentId = e.Id.Value,
+            PaymentRefNumber = e.PaymentRefNumber,
+            PaymentDate = e.PaymentDate,
+            PaymentDateFormatted = e.PaymentDateFormatted,
+            PayerID = e.PayerID,
+            PayerName = e.PayerName,
+            TelephoneNumber = e.TelephoneNumber,
+            Amount = e.Amount,
+            AmountFormatted = e.AmountFormatted,
+            RevenueListID = e.RevenueListID,
+            RevenueCode = e.RevenueCode,
+            RevenueName = e.RevenueName,
+            AgencyCode = e.AgencyCode,
+            AgencyName = e.AgencyName,
+            PaymentMethod = e.PaymentMethod,
+            PaymentStatus = e.PaymentStatus,
+            DateChequeReturned = e.DateChequeReturned,
+            Month = e.Month,
+            MonthName = e.MonthName,
+            Year = e.Year,
+            MonthYear = e.MonthYear,
+            ReversalId = e.ReversalId,
+            ReceiptNo = e.ReceiptNo,
+            ControlNumber = e.ControlNumber,
+            Provider = e.Provider,
+            PayerAddress = e.PayerAddress,
+            AgencyShortName = e.AgencyShortName,
+            IsReversed = e.IsReversed,
+            MerchantCode = e.MerchantCode,
+            Channel = e.Channel,
+            ProviderCode = e.ProviderCode,
+            ChannelCode = e.ChannelCode,
+            PayerUtin = e.PayerUtin,
+            DratetraReceipt = e.DratetraReceipt,
+            PayerType = e.PayerType
+        }).AsQueryable();
+
+    }
+}
