@@ -1,6 +1,4 @@
-using MIS.Domain.Emploees;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive.DTOs;
-using MIS.Domain.TaxReturns.DirectAssessments.DTOs;
 using MIS.Domain.TaxReturns.DirectAssessments;
 
 namespace MIS.Domain.TaxReturns;

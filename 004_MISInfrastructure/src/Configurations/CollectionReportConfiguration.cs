@@ -20,7 +20,7 @@ internal sealed class CollectionReportConfiguration : IEntityTypeConfiguration<C
         // Value conversions are never invoked for null on nullable columns, so a missing
         // MerchantCode stays null in both directions. The same holds for ColProviderCode,
         // ChannelCode, PaymentMethodCode and AgencyId below.
-        builder.Property(c => c.MerchantCode).HasConversion(aId => aId.Value, value => new MerchantCode(value)).HasColumnName("MerchantCode").HasMaxLength(100).IsRequired(false);
+        builder.Property(c => c.MerchantCode).HasConversion(aId => aId.Value, value => new MIS.Domain.Collections.Collection.MerchantCode(value)).HasColumnName("MerchantCode").HasMaxLength(100).IsRequired(false);
         builder.Property(c => c.ColProviderCode).HasConversion(aId => aId.Value, value => new ColProviderCode(value)).HasColumnName("ColProviderCode").HasMaxLength(500).IsRequired(false);
         builder.Property(c => c.ChannelCode).HasConversion(aId => aId.Value, value => new ChannelCode(value)).HasColumnName("ChannelCode").HasMaxLength(500).IsRequired(false);
 

@@ -119,10 +119,10 @@ namespace MIS.Infrastructure.Configurations
 
             // Configure Email value object conversion
             builder
-                .Property<Email?>(ta => ta.Email)
+                .Property<MIS.Domain.PayerRegistration.Taxpayer.Email?>(ta => ta.Email)
                 .HasConversion(
                     email => email!.Value,
-                    value => new Email(value))
+                    value => new MIS.Domain.PayerRegistration.Taxpayer.Email(value))
                 .HasMaxLength(100)
                 .IsRequired(false);
 

@@ -1,5 +1,4 @@
 using MIS.Domain.Abstractions;
-using MIS.Domain.Common;
 using MIS.Domain.PayerRegistration.Taxpayer;
 
 namespace MIS.Domain.PayerRegistration.Region;

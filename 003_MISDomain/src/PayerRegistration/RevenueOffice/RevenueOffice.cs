@@ -1,5 +1,4 @@
 using MIS.Domain.Abstractions;
-using MIS.Domain.Common;
 
 namespace MIS.Domain.PayerRegistration.RevenueOffice;
 

@@ -1,6 +1,4 @@
 using MIS.Domain.Abstractions;
-using MIS.Domain.Common.JSONConverters;
-using MIS.Domain.PayerRegistration.PaymentCenter;
 using MIS.Domain.PayerRegistration.Taxpayer;
 using System.Text.Json.Serialization;
 

@@ -1,5 +1,4 @@
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive.DTOs;
-using MIS.Domain.TaxCertificates.ExpirationRate;
 using MIS.Domain.TaxCertificates.TaxCertificate.DTOs;
 
 namespace MIS.Domain.TaxCertificates.TaxCertificate;

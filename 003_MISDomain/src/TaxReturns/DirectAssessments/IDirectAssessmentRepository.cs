@@ -1,5 +1,3 @@
-using MIS.Domain.TaxReturns.DirectAssessments.DTOs;
-
 namespace MIS.Domain.TaxReturns.DirectAssessments;
 
 public interface IDirectAssessmentRepository

@@ -1,4 +1,3 @@
-using MIS.Domain.Abstractions.Messages;
 using System;
 
 namespace MIS.Domain.Collections.Collection.DTOs

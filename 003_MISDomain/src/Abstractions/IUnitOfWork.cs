@@ -1,0 +1,6 @@
+namespace MIS.Domain.Abstractions;
+
+public interface IUnitOfWork
+{
+    Task<int> SaveChangesAsync(CancellationToken cancellationToken = default);
+}

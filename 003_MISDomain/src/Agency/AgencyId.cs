@@ -1,0 +1,6 @@
+namespace MIS.Domain.Agency;
+
+/// <summary>
+/// Numeric agency identifier, stored as an int column.
+/// </summary>
+public sealed record AgencyId(int Value);

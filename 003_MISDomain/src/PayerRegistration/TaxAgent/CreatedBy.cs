@@ -1,0 +1,6 @@
+namespace MIS.Domain.PayerRegistration.TaxAgent;
+
+/// <summary>
+/// Who created the record; Taxpayer uses this one too.
+/// </summary>
+public sealed record CreatedBy(string Value);

@@ -1,0 +1,6 @@
+namespace MIS.Domain.PayerRegistration.TaxAgent;
+
+/// <summary>
+/// Null when the record was never modified.
+/// </summary>
+public sealed record DateModified(DateTime? Value);

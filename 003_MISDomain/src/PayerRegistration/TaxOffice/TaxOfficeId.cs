@@ -1,0 +1,6 @@
+namespace MIS.Domain.PayerRegistration.TaxOffice;
+
+/// <summary>
+/// Defines the <see cref="TaxOfficeId"/> strongly-typed identifier.
+/// </summary>
+public sealed record TaxOfficeId(int Value);

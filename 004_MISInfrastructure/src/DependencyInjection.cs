@@ -1,0 +1,75 @@
+using Dapper;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Options;
+using MIS.Application.Abstractions.AppSettings;
+using MIS.Application.Abstractions.Clock;
+using MIS.Application.Abstractions.Data;
+using MIS.Domain.Abstractions;
+using MIS.Infrastructure.Clock;
+using MIS.Infrastructure.Configurations;
+using MIS.Infrastructure.Contexts;
+using MIS.Infrastructure.Data;
+using MIS.Infrastructure.ExternalApiData;
+using MIS.Infrastructure.Helpers;
+using Pomelo.EntityFrameworkCore.MySql.Infrastructure;
+
+namespace MIS.Infrastructure;
+
+public static class DependencyInjection
+{
+    public static IServiceCollection AddInfrastructure(this IServiceCollection services, IConfiguration configuration)
+    {
+        services.Configure<AppSettings>(configuration.GetSection(nameof(AppSettings)));
+        services.AddSingleton<IAppSettings>(sp => sp.GetRequiredService<IOptions<AppSettings>>().Value);
+        services.Configure<MicroserviceSettings>(configuration.GetSection(nameof(MicroserviceSettings)));
+        services.Configure<HeaderKeyValue>(configuration.GetSection(nameof(HeaderKeyValue)));
+        services.Configure<ExternalApiDataOptions>(configuration.GetSection(nameof(ExternalApiDataOptions)));
+        services.AddSingleton(configuration.GetSection(nameof(EmailConfiguration)).Get<EmailConfiguration>() ?? new EmailConfiguration());
+
+        services.AddTransient<IDateTimeProvider, DateTimeProvider>();
+
+        AddPersistence(services, configuration);
+
+        return services;
+    }
+
+    /// <summary>
+    /// "DatabaseProvider" picks SQL Server (the default) or MySql, the stand-in database.
+    /// </summary>
+    private static void AddPersistence(IServiceCollection services, IConfiguration configuration)
+    {
+        bool useMySql = string.Equals(configuration["DatabaseProvider"], "MySql", StringComparison.OrdinalIgnoreCase);
+
+        void UseDatabase(DbContextOptionsBuilder options, string name)
+        {
+            string connectionString = configuration.GetConnectionString(name)
+                ?? throw new InvalidOperationException($"Connection string '{name}' is missing.");
+            if (useMySql)
+            {
+                options.UseMySql(connectionString, ServerVersion.Parse("10.11.0-mariadb"),
+                    mySql => mySql.SchemaBehavior(MySqlSchemaBehavior.Ignore));
+            }
+            else
+            {
+                options.UseSqlServer(connectionString);
+            }
+        }
+
+        services.AddDbContext<ApplicationDbContext>(options => UseDatabase(options, "Application"));
+        services.AddDbContext<UserDbContext>(options => UseDatabase(options, "User"));
+        services.AddDbContext<TaxSmartSuiteDbContext>(options => UseDatabase(options, "TaxSmartSuite"));
+        services.AddDbContext<CollectionProviderDbContext>(options => UseDatabase(options, "CollectionProvider"));
+        services.AddDbContext<RegistrationProviderDbContext>(options => UseDatabase(options, "RegistrationProvider"));
+        services.AddDbContext<SelfServiceProviderDbContext>(options => UseDatabase(options, "SelfServiceProvider"));
+        services.AddDbContext<PaymentOnlineProviderDbContext>(options => UseDatabase(options, "PaymentOnlineProvider"));
+        services.AddDbContext<DratetraBudgetDbContext>(options => UseDatabase(options, "DratetraBudget"));
+
+        services.AddScoped<IUnitOfWork>(sp => sp.GetRequiredService<ApplicationDbContext>());
+
+        services.AddScoped<ISqlConnectionFactory>(_ =>
+            new SqlConnectionFactory(configuration.GetConnectionString("Application")!, useMySql));
+        SqlMapper.AddTypeHandler(new DateOnlyTypeHandler());
+    }
+}
