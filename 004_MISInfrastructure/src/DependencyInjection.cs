@@ -6,6 +6,15 @@ using Microsoft.Extensions.Options;
 using MIS.Application.Abstractions.AppSettings;
 using MIS.Application.Abstractions.Clock;
 using MIS.Application.Abstractions.Data;
+using MIS.Application.Abstractions.Authentication;
+using MIS.Application.Abstractions.Caching;
+using MIS.Application.Assessments;
+using MIS.Application.PayerRegistration;
+using MIS.Application.TaxCertificateService;
+using MIS.Application.Taxreturns;
+using MIS.Domain.Collections.Collection;
+using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive;
+using MIS.Domain.TaxCertificates.TaxCertificate;
 using MIS.Domain.Abstractions;
 using MIS.Infrastructure.Clock;
 using MIS.Infrastructure.Configurations;
@@ -13,6 +22,9 @@ using MIS.Infrastructure.Contexts;
 using MIS.Infrastructure.Data;
 using MIS.Infrastructure.ExternalApiData;
 using MIS.Infrastructure.Helpers;
+using MIS.Infrastructure.Repositories;
+using MIS.Infrastructure.Services;
+using Microsoft.Extensions.Logging;
 using Pomelo.EntityFrameworkCore.MySql.Infrastructure;
 
 namespace MIS.Infrastructure;
@@ -31,6 +43,36 @@ public static class DependencyInjection
         services.AddTransient<IDateTimeProvider, DateTimeProvider>();
 
         AddPersistence(services, configuration);
+
+        /* Tax certificates */
+        services.AddScoped<ITaxpayerPayerRegArchiveRepository, TaxpayerPayerRegArchiveRepository>();
+        services.AddScoped<ITaxCertificateService, TaxCertificateService>();
+        // IAssessmentService (repository), ITaxReturnService and ICollectionReportRepository (payer
+        // service) are read by no member the certificate routes call; they are taken with GetService
+        // so the two classes build before the assessment, tax-return and collection areas register them.
+        services.AddScoped<ITaxCertificateRepository>(sp => new TaxCertificateRepository(
+            sp.GetRequiredService<IOptions<AppSettings>>(),
+            sp.GetService<IAssessmentService>()!,
+            sp.GetRequiredService<ILogger<TaxCertificateRepository>>(),
+            sp.GetRequiredService<IUnitOfWork>(),
+            sp.GetRequiredService<IPayerService>(),
+            sp.GetRequiredService<ApplicationDbContext>(),
+            sp.GetRequiredService<TaxSmartSuiteDbContext>(),
+            sp.GetRequiredService<ITaxpayerPayerRegArchiveRepository>(),
+            sp.GetRequiredService<ICacheService>(),
+            sp.GetRequiredService<IUserContext>()));
+        services.AddScoped<IPayerService>(sp => new PayerService(
+            sp.GetRequiredService<ISqlConnectionFactory>(),
+            sp.GetService<ITaxReturnService>()!,
+            sp.GetService<ICollectionReportRepository>()!,
+            configuration,
+            sp.GetRequiredService<ApplicationDbContext>(),
+            sp.GetRequiredService<RegistrationProviderDbContext>(),
+            sp.GetRequiredService<ITaxpayerPayerRegArchiveRepository>(),
+            sp.GetRequiredService<IUnitOfWork>(),
+            sp.GetRequiredService<ILogger<PayerService>>(),
+            sp.GetRequiredService<IOptions<AppSettings>>(),
+            sp.GetRequiredService<ICacheService>()));
 
         return services;
     }

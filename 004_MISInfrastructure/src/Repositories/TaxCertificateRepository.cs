@@ -906,7 +906,7 @@ namespace MIS.Infrastructure.Repositories
 
                     // In this fallback the payer lookup uses the caller's filter rather than the
                     // certificate UTINs, and the call blocks on .Result.
-                    var _regArchive1 = _payerService.GetFilteredTaxPayerArchivesAsync(taxPayerArchiveFilter: taxPayerArchiveFilter, false).Result.ToList();
+                    var _regArchive1 = _payerService.GetFilteredTaxPayerArchivesAsync(filter: taxPayerArchiveFilter, false).Result.ToList();
                     var _regArchive2 = await _taxpayerPayerRegArchives.GetRelevantTaxPayersArchivesAsync(new TaxPayerArchiveFilter { AgentUtins = _utins });
 
                     var _regArchive = _regArchive1.Where(archive1 => _regArchive2.Any(archive2 => archive2.Id == archive1.Id)).ToList();

@@ -10,6 +10,14 @@ using MIS.Infrastructure.Contexts;
 using Microsoft.Extensions.Options;
 using MIS.Infrastructure.Helpers;
 using MIS.Application.Abstractions.Caching;
+using MIS.Domain.PayerRegistration.Address;
+using MIS.Domain.PayerRegistration.IndividualContact;
+using MIS.Domain.PayerRegistration.LGA;
+using MIS.Domain.PayerRegistration.OrganizationalContact;
+using MIS.Domain.PayerRegistration.RevenueOffice;
+using MIS.Domain.PayerRegistration.TaxAgent;
+using MIS.Domain.PayerRegistration.Taxpayer;
+using MIS.Domain.PayerRegistration.Telephone;
 
 namespace MIS.Infrastructure.Repositories
 {
@@ -26,8 +34,11 @@ namespace MIS.Infrastructure.Repositories
         private readonly ICacheService _cacheService;
         private string headquaterName = "Headquarter";
 
-        public TaxpayerPayerRegArchiveRepository(ApplicationDbContext dbContext, IOptions<AppSettings> appSettings, ICacheService cacheService) : base(dbContext)
+        private readonly RegistrationProviderDbContext _registrationProvider;
+
+        public TaxpayerPayerRegArchiveRepository(ApplicationDbContext dbContext, IOptions<AppSettings> appSettings, ICacheService cacheService, RegistrationProviderDbContext registrationProvider) : base(dbContext)
         {
+            _registrationProvider = registrationProvider;
             _dbSet = DbContext.Set<TaxpayerPayerRegArchive>();
             _appSettings = appSettings;
             _cacheService = cacheService;
@@ -355,6 +366,97 @@ namespace MIS.Infrastructure.Repositories
             });
 
             return results.AsQueryable();
+        }
+
+        /// <summary>
+        /// Individual taxpayers of the registration provider created after the newest archived "Ind"
+        /// row, with their contact address, LGA and revenue office; every one when none is archived.
+        /// </summary>
+        public async Task<List<TaxpayerPayerRegDTO>> GetRelevantTaxPayersAsync()
+        {
+            var lastDate = await _dbSet.Where(ac => ac.DateCreated != null && ac.PayerType == "Ind").MaxAsync(ac => ac.DateCreated);
+            return await _registrationProvider.Set<Taxpayer>()
+                .Where(taxpayer => lastDate == null || taxpayer.DateCreated > lastDate)
+                .GroupJoin(_registrationProvider.Set<IndividualContact>(), taxpayer => taxpayer.Id, contact => contact.TaxPayerReferenceNumber, (taxpayer, contacts) => new { taxpayer, contacts })
+                .SelectMany(x => x.contacts.DefaultIfEmpty(), (x, contact) => new { x.taxpayer, contact })
+                .GroupJoin(_registrationProvider.Set<Address>(), x => x.contact.Id, addr => addr.Id, (x, addresses) => new { x.taxpayer, addresses })
+                .SelectMany(x => x.addresses.DefaultIfEmpty(), (x, addr) => new { x.taxpayer, addr })
+                .GroupJoin(_registrationProvider.Set<Telephone>(), x => x.taxpayer.Id, tel => tel.Id, (x, telephones) => new { x.taxpayer, x.addr, telephones })
+                .SelectMany(x => x.telephones.DefaultIfEmpty(), (x, tel) => new { x.taxpayer, x.addr, tel })
+                .GroupJoin(_registrationProvider.Set<LGA>(), x => x.addr.LgaId, lga => lga.Id, (x, lgas) => new { x.taxpayer, x.addr, x.tel, lgas })
+                .SelectMany(x => x.lgas.DefaultIfEmpty(), (x, localGov) => new { x.taxpayer, x.addr, x.tel, localGov })
+                .GroupJoin(_registrationProvider.Set<RevenueOffice>(), x => x.addr.RevenueOfficeId, office => office.Id, (x, offices) => new { x.taxpayer, x.addr, x.tel, x.localGov, offices })
+                .SelectMany(x => x.offices.DefaultIfEmpty(), (x, revOffice) => new TaxpayerPayerRegDTO
+                {
+                    PayerName = x.taxpayer.CourtesyTitle.Value + " " + x.taxpayer.Surname.Value + " " + x.taxpayer.FirstName.Value + " " + x.taxpayer.OtherName.Value,
+                    UTIN = x.taxpayer.PayerUtin,
+                    Address = x.addr.Address1.Value + " " + x.addr.Address2.Value,
+                    Email = x.taxpayer.Email.Value,
+                    TelephoneNumber = x.tel.PhoneNo1.Value,
+                    MerchantCode = x.taxpayer.MerchantCode.Value,
+                    LgaId = (int?)x.addr.LgaId.Value,
+                    LgaName = x.localGov.LgaName.Value,
+                    PayerType = "Ind",
+                    StaffNumber = x.taxpayer.StaffNumber.Value,
+                    RegTypeCode = x.taxpayer.RegTypeCode.Value,
+                    RevenueOfficeId = (int?)x.addr.RevenueOfficeId.Value,
+                    RevenueOfficeName = revOffice.RevenueOfficeName,
+                    DateCreated = x.taxpayer.DateCreated,
+                    TaxAgentReferenceNumber = x.taxpayer.TaxAgentReferenceNumber.Value,
+                    JTBTin = x.taxpayer.JTBTin.Value,
+                    IsActive = x.taxpayer.IsActive ?? false
+                }).ToListAsync();
+        }
+
+        /// <summary>
+        /// Tax agents of the registration provider created after the newest archived "org" row, with
+        /// their organisation address, LGA and revenue office; every one when none is archived.
+        /// </summary>
+        public async Task<List<TaxpayerPayerRegDTO>> GetRelevantTaxAgentsAsync()
+        {
+            var lastDate = await _dbSet.Where(ac => ac.DateCreated != null && ac.PayerType == "org").MaxAsync(ac => ac.DateCreated);
+            return await _registrationProvider.Set<TaxAgent>()
+                .Where(taxAgent => lastDate == null || taxAgent.DateCreated.Value > lastDate)
+                .GroupJoin(_registrationProvider.Set<OrganizationalContact>(), taxAgent => taxAgent.Id, contact => contact.TaxAgentReferenceNumber, (taxAgent, contacts) => new { taxAgent, contacts })
+                .SelectMany(x => x.contacts.DefaultIfEmpty(), (x, contact) => new { x.taxAgent, contact })
+                .GroupJoin(_registrationProvider.Set<Address>(), x => x.contact.Id, addr => addr.Id, (x, addresses) => new { x.taxAgent, addresses })
+                .SelectMany(x => x.addresses.DefaultIfEmpty(), (x, addr) => new { x.taxAgent, addr })
+                .GroupJoin(_registrationProvider.Set<LGA>(), x => x.addr.LgaId, lga => lga.Id, (x, lgas) => new { x.taxAgent, x.addr, lgas })
+                .SelectMany(x => x.lgas.DefaultIfEmpty(), (x, localGov) => new { x.taxAgent, x.addr, localGov })
+                .GroupJoin(_registrationProvider.Set<RevenueOffice>(), x => x.addr.RevenueOfficeId, office => office.Id, (x, offices) => new { x.taxAgent, x.addr, x.localGov, offices })
+                .SelectMany(x => x.offices.DefaultIfEmpty(), (x, revOffice) => new TaxpayerPayerRegDTO
+                {
+                    PayerName = x.taxAgent.OrganizationName.Value,
+                    UTIN = x.taxAgent.TaxAgentTIN,
+                    Address = x.addr.Address1.Value + " " + x.addr.Address2.Value,
+                    Email = x.taxAgent.Email.Value,
+                    TelephoneNumber = x.taxAgent.MobileLine.Value,
+                    MerchantCode = x.taxAgent.MerchantCode.Value,
+                    LgaId = (int?)x.addr.LgaId.Value,
+                    LgaName = x.localGov.LgaName.Value,
+                    PayerType = "org",
+                    StaffNumber = x.taxAgent.StaffNumber.Value,
+                    CACNumber = x.taxAgent.RegistrationNumber.Value,
+                    RegTypeCode = x.taxAgent.RegTypeCode.Value,
+                    RevenueOfficeId = (int?)x.addr.RevenueOfficeId.Value,
+                    RevenueOfficeName = revOffice.RevenueOfficeName,
+                    DateCreated = (DateTime?)x.taxAgent.DateCreated.Value,
+                    TaxAgentReferenceNumber = x.taxAgent.Id.Value,
+                    JTBTin = x.taxAgent.JTBTin.Value,
+                    IsActive = (bool?)x.taxAgent.IsActive.Value
+                }).ToListAsync();
+        }
+
+        /// <summary>
+        /// Registrations with a creation date from the archive (the store this repository holds),
+        /// narrowed to the locations like the other filtered reads.
+        /// </summary>
+        public async Task<IEnumerable<TaxpayerPayerDetail>> GetAllTaxpayerPayerDetails(string[] agencyLocations, string source)
+        {
+            var archives = await GetFilteredTaxPayerArchivesFullAsync(new TaxPayerArchiveFilter { AgencyLocations = agencyLocations });
+            return archives.Where(x => x.DateCreated.HasValue)
+                .Select(x => new TaxpayerPayerDetail { DateCreated = x.DateCreated!.Value })
+                .ToList();
         }
 
         public async Task<TaxpayerPayerRegArchive> AddAsync(TaxpayerPayerRegArchive entity)

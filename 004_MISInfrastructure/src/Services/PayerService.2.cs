@@ -35,7 +35,7 @@ public partial class PayerService : IPayerService
         string[] payerType = { "Don’t know", "Govt Employee", "Individual", "Organisation" };
         // Keeps only archive registrations created in the requested year or the year before, which
         // are the two years being compared.
-        var archiveTaxpayerDetails = (await _payerRegRepo.GetAllTaxpayerPayerDetails(agencyLocations, "Archive"))
+        var archiveTaxpayerDetails = (await _taxpayerPayerRegArchiveRepository.GetAllTaxpayerPayerDetails(agencyLocations, "Archive"))
             .Where(a => a.DateCreated.Year >= currentYear - 1 && a.DateCreated.Year <= currentYear);
 
         var currentYearTotal = archiveTaxpayerDetails.Where(a => a.DateCreated.Year == currentYear).Count();

@@ -30,7 +30,7 @@ using MIS.Infrastructure.Helpers;
 
 namespace MIS.Infrastructure.Services;
 
-public class PayerService(
+public partial class PayerService(
     ISqlConnectionFactory sqlConnectionFactory,
     ITaxReturnService taxReturnService,
     ICollectionReportRepository collectionService,

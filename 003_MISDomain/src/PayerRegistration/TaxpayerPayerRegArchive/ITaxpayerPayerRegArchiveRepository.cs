@@ -35,4 +35,16 @@ public interface ITaxpayerPayerRegArchiveRepository
     /// </summary>
     Task<List<TaxPayerArchiveResult>> GetRelevantTaxPayersArchivesAsync(TaxPayerArchiveFilter filter);
     Task<IQueryable<TaxpayerPayerRegArchive>> GetFilteredTaxPayerArchivesFullAsync(TaxPayerArchiveFilter filter);
+    /// <summary>
+    /// Individual taxpayers of the registration provider created after the newest archived "Ind" row.
+    /// </summary>
+    Task<List<TaxpayerPayerRegDTO>> GetRelevantTaxPayersAsync();
+    /// <summary>
+    /// Tax agents of the registration provider created after the newest archived "org" row.
+    /// </summary>
+    Task<List<TaxpayerPayerRegDTO>> GetRelevantTaxAgentsAsync();
+    /// <summary>
+    /// Dated registrations of the given store ("Archive") within the locations.
+    /// </summary>
+    Task<IEnumerable<TaxpayerPayerDetail>> GetAllTaxpayerPayerDetails(string[] agencyLocations, string source);
 }
