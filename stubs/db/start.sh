@@ -1,14 +1,15 @@
 #!/usr/bin/env bash
 # Stand-in for the program's SQL Server databases: MariaDB (Debian's mariadb-server) on 127.0.0.1:3306.
 # Every connection string of the Development settings points at the one database `mis` made here
-# (user mis / password mis). Installs MariaDB where missing, starts it, creates the database and the
-# user, then loads schema.sql and seed.sql from this folder when they exist and the database holds no
-# tables yet. `--reset` drops and recreates the database before loading.
+# (user mis / password mis; env MIS_DB names another database, e.g. mis_<helper>; the user may use every
+# mis% database). Installs MariaDB where missing, starts it, creates the database and the user, then,
+# when the database holds no tables yet, builds the tables from the program's EF model (SchemaTool/)
+# and loads seed/*.sql in name order. `--reset` drops and recreates the database before loading.
 # Runs as root, needs no stdin, and can be run again while the server is up.
 set -euo pipefail
 
 HERE="$(cd "$(dirname "${BASH_SOURCE[0]}")" && pwd)"
-DB=mis
+DB="${MIS_DB:-mis}"
 DATADIR=/var/lib/mysql
 SOCKDIR=/run/mysqld
 LOG=/var/log/mysql/error.log
@@ -54,18 +55,21 @@ ALTER USER 'mis'@'localhost' IDENTIFIED BY 'mis';
 ALTER USER 'mis'@'127.0.0.1' IDENTIFIED BY 'mis';
 GRANT ALL PRIVILEGES ON \`$DB\`.* TO 'mis'@'localhost';
 GRANT ALL PRIVILEGES ON \`$DB\`.* TO 'mis'@'127.0.0.1';
+GRANT ALL PRIVILEGES ON \`mis%\`.* TO 'mis'@'localhost';
+GRANT ALL PRIVILEGES ON \`mis%\`.* TO 'mis'@'127.0.0.1';
 FLUSH PRIVILEGES;
 SQL
 
 TABLES=$(mariadb --protocol=socket -N -e "SELECT COUNT(*) FROM information_schema.tables WHERE table_schema='$DB';")
 if [[ $TABLES == 0 ]]; then
-  for f in schema.sql seed.sql; do
-    if [[ -f "$HERE/$f" ]]; then
-      echo "loading $f"
-      mariadb --protocol=socket --default-character-set=utf8mb4 "$DB" < "$HERE/$f"
-    fi
+  echo "building the tables of database $DB from the EF model"
+  dotnet run --project "$HERE/SchemaTool" -- "Server=127.0.0.1;Port=3306;Database=$DB;User ID=mis;Password=mis" \
+    || echo "warning: some statements of the EF model failed on MariaDB (see above)" >&2
+  for f in $(LC_ALL=C ls "$HERE"/seed/*.sql 2>/dev/null); do
+    echo "loading seed/$(basename "$f")"
+    mariadb --protocol=socket --default-character-set=utf8mb4 "$DB" < "$f"
   done
 else
-  echo "database $DB already holds $TABLES tables; run with --reset to reload schema.sql and seed.sql"
+  echo "database $DB already holds $TABLES tables; run with --reset to rebuild the schema and reload seed/"
 fi
 echo "MariaDB ready on 127.0.0.1:3306, database $DB, user mis/mis"
