@@ -23,8 +23,10 @@ public sealed class TaxCertificatesControllerTests(ApiFactory api)
         return JsonDocument.Parse(body).RootElement;
     }
 
-    private static string[] Strings(JsonElement array, string? property = null) =>
-        array.EnumerateArray().Select(e => (property is null ? e : e.GetProperty(property)).GetString()!).ToArray();
+    private static string[] Strings(JsonElement array, string? property = null) => Strings(array.EnumerateArray(), property);
+
+    private static string[] Strings(IEnumerable<JsonElement> array, string? property = null) =>
+        array.Select(e => (property is null ? e : e.GetProperty(property)).GetString()!).ToArray();
 
     private static int[] Ints(JsonElement array) => array.EnumerateArray().Select(e => e.GetInt32()).ToArray();
 
@@ -73,13 +75,13 @@ public sealed class TaxCertificatesControllerTests(ApiFactory api)
     [Fact]
     public async Task Expiration_rates_count_expiring_and_valid_certificates()
     {
-        DateTime[] expiries = ["2025-12-31", "2025-12-31", "2025-12-31", "2026-11-14", "2027-01-05", "2027-12-31",
-            "2027-01-10", "2027-12-31", "2027-09-20", "2027-11-30"].Select(DateTime.Parse).ToArray();
+        var expiries = new[] { "2025-12-31", "2025-12-31", "2025-12-31", "2026-11-14", "2027-01-05", "2027-12-31",
+            "2027-01-10", "2027-12-31", "2027-09-20", "2027-11-30" }.Select(DateTime.Parse).ToArray();
         var now = DateTime.Now;
         var rates = (await GetAsync("expiration-rates?" + BothYears)).GetProperty("value");
 
         Assert.Equal(["Expiring Soon", "Valid"], Strings(rates.GetProperty("labels")));
-        Assert.Equal([expiries.Count(e => e > now && e <= now.AddDays(30)), expiries.Count(e => e >= now)],
+        Assert.Equal(new[] { expiries.Count(e => e > now && e <= now.AddDays(30)), expiries.Count(e => e >= now) },
             Ints(rates.GetProperty("data")));
     }
 
