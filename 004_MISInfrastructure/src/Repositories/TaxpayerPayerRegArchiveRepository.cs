@@ -375,8 +375,7 @@ namespace MIS.Infrastructure.Repositories
         public async Task<List<TaxpayerPayerRegDTO>> GetRelevantTaxPayersAsync()
         {
             var lastDate = await _dbSet.Where(ac => ac.DateCreated != null && ac.PayerType == "Ind").MaxAsync(ac => ac.DateCreated);
-            return await _registrationProvider.Set<Taxpayer>()
-                .Where(taxpayer => lastDate == null || taxpayer.DateCreated > lastDate)
+            var taxpayers = await _registrationProvider.Set<Taxpayer>()
                 .GroupJoin(_registrationProvider.Set<IndividualContact>(), taxpayer => taxpayer.Id, contact => contact.TaxPayerReferenceNumber, (taxpayer, contacts) => new { taxpayer, contacts })
                 .SelectMany(x => x.contacts.DefaultIfEmpty(), (x, contact) => new { x.taxpayer, contact })
                 .GroupJoin(_registrationProvider.Set<Address>(), x => x.contact.Id, addr => addr.Id, (x, addresses) => new { x.taxpayer, addresses })
@@ -406,6 +405,8 @@ namespace MIS.Infrastructure.Repositories
                     JTBTin = x.taxpayer.JTBTin.Value,
                     IsActive = x.taxpayer.IsActive ?? false
                 }).ToListAsync();
+            // The creation dates are compared once loaded: the provider's value objects don't translate to SQL.
+            return taxpayers.Where(t => lastDate == null || t.DateCreated > lastDate).ToList();
         }
 
         /// <summary>
@@ -415,8 +416,7 @@ namespace MIS.Infrastructure.Repositories
         public async Task<List<TaxpayerPayerRegDTO>> GetRelevantTaxAgentsAsync()
         {
             var lastDate = await _dbSet.Where(ac => ac.DateCreated != null && ac.PayerType == "org").MaxAsync(ac => ac.DateCreated);
-            return await _registrationProvider.Set<TaxAgent>()
-                .Where(taxAgent => lastDate == null || taxAgent.DateCreated.Value > lastDate)
+            var taxAgents = await _registrationProvider.Set<TaxAgent>()
                 .GroupJoin(_registrationProvider.Set<OrganizationalContact>(), taxAgent => taxAgent.Id, contact => contact.TaxAgentReferenceNumber, (taxAgent, contacts) => new { taxAgent, contacts })
                 .SelectMany(x => x.contacts.DefaultIfEmpty(), (x, contact) => new { x.taxAgent, contact })
                 .GroupJoin(_registrationProvider.Set<Address>(), x => x.contact.Id, addr => addr.Id, (x, addresses) => new { x.taxAgent, addresses })
@@ -445,6 +445,7 @@ namespace MIS.Infrastructure.Repositories
                     JTBTin = x.taxAgent.JTBTin.Value,
                     IsActive = (bool?)x.taxAgent.IsActive.Value
                 }).ToListAsync();
+            return taxAgents.Where(t => lastDate == null || t.DateCreated > lastDate).ToList();
         }
 
         /// <summary>
