@@ -1,18 +1,34 @@
 using Dapper;
+using Microsoft.AspNetCore.Identity;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Options;
 using MIS.Application.Abstractions.AppSettings;
+using MIS.Application.Abstractions.Authentication;
+using MIS.Application.Abstractions.Caching;
+using MIS.Application.Abstractions.Email;
+using MIS.Application.Abstractions.Localization;
+using MIS.Application.Users.UserAgencies;
 using MIS.Application.Abstractions.Clock;
 using MIS.Application.Abstractions.Data;
 using MIS.Domain.Abstractions;
+using MIS.Domain.Menu;
+using MIS.Domain.Notifications;
+using MIS.Domain.Users;
+using MIS.Infrastructure.Authentication;
+using MIS.Infrastructure.Caching;
 using MIS.Infrastructure.Clock;
 using MIS.Infrastructure.Configurations;
 using MIS.Infrastructure.Contexts;
 using MIS.Infrastructure.Data;
+using MIS.Infrastructure.Email;
 using MIS.Infrastructure.ExternalApiData;
 using MIS.Infrastructure.Helpers;
+using MIS.Infrastructure.Localization;
+using MIS.Infrastructure.Menu;
+using MIS.Infrastructure.Repositories;
 using Pomelo.EntityFrameworkCore.MySql.Infrastructure;
 
 namespace MIS.Infrastructure;
@@ -32,7 +48,50 @@ public static class DependencyInjection
 
         AddPersistence(services, configuration);
 
+        AddUsers(services, configuration);
+
         return services;
+    }
+
+    /// <summary>
+    /// Users: Identity over UserDbContext, JWT tokens, the user context, caching, texts and e-mail.
+    /// </summary>
+    private static void AddUsers(IServiceCollection services, IConfiguration configuration)
+    {
+        services.Configure<JwtOptions>(configuration.GetSection("Jwt"));
+        services.AddIdentityCore<IdentityUser>()
+            .AddSignInManager()
+            .AddEntityFrameworkStores<UserDbContext>()
+            .AddDefaultTokenProviders();
+
+        services.AddScoped<IUserRepository, UserRepository>();
+        services.AddScoped<IUserRoleRepository, UserRoleRepository>();
+        services.AddScoped<IRoleRepository, RoleRepository>();
+        services.AddScoped<INotificationRepository, NotificationRepository>();
+        services.AddScoped<IMenuPermissionRepository, MenuPermissionRepository>();
+
+        services.AddScoped<IJwtService, JwtService>();
+        services.AddScoped<IUserContext, UserContext>();
+        // The agency/office mapping service comes with the mapping area; until it is registered,
+        // only GetAllUsersAsync (which reads it) fails.
+        services.AddScoped<IAuthenticationService>(sp => new AuthenticationService(
+            sp.GetService<IUserAgencyLocationMappingService>()!,
+            sp.GetRequiredService<IMenuPermissionRepository>(),
+            sp.GetRequiredService<IUserRepository>(),
+            sp.GetRequiredService<IRoleRepository>(),
+            sp.GetRequiredService<IUserRoleRepository>(),
+            sp.GetRequiredService<UserManager<IdentityUser>>(),
+            sp.GetRequiredService<SignInManager<IdentityUser>>(),
+            sp.GetRequiredService<INotificationRepository>(),
+            sp.GetRequiredService<ILogger<AuthenticationService>>(),
+            sp.GetRequiredService<ILocalizationService>(),
+            sp.GetRequiredService<IAppSettings>(),
+            sp.GetRequiredService<IJwtService>()));
+
+        services.AddDistributedMemoryCache();
+        services.AddSingleton<ICacheService, CacheService>();
+        services.AddSingleton<ILocalizationService, LocalizationService>();
+        services.AddTransient<IEmailService, EmailService>();
     }
 
     /// <summary>

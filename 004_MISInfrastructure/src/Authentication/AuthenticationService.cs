@@ -979,12 +979,12 @@ namespace MIS.Infrastructure.Authentication
         }
         private async Task<List<string>> GetUserRevenueOfficeCodesAsync(Guid userId)
         {
-            var offices = await _userAgencyLocationMappingService.GetUserRevenueOfficesByUserIdAsync(userId);
+            var offices = await _userAgencyLocationMappingService.GetUserRevenueOfficesByUserIdAsync(userId, default);
             return offices.Select(x => x.RevenueOfficeCode ?? "0").ToList();
         }
         private async Task<List<string>> GetUserAgencyCodesAsync(Guid userId)
         {
-            var agencies = await _userAgencyLocationMappingService.GetUserAgenciesByUserIdAsync(userId);
+            var agencies = await _userAgencyLocationMappingService.GetUserAgenciesByUserIdAsync(userId, default);
             return agencies.Select(x => x.AgencyCode ?? "0").ToList();
         }
 

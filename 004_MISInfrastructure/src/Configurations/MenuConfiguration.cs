@@ -5,6 +5,8 @@ using MIS.Domain.Menu;
 
 namespace MIS.Infrastructure.Configurations;
 
+using Menu = MIS.Domain.Menu.Menu;
+
 /// <summary>
 /// Maps menus to Menus, with each menu optionally nested under a parent through ParentId.
 /// </summary>

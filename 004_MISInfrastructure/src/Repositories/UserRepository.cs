@@ -4,6 +4,8 @@ using MIS.Infrastructure.Contexts;
 
 namespace MIS.Infrastructure.Repositories;
 
+using Email = MIS.Domain.Users.Email;
+
 /// <summary>
 /// Roles are loaded through the user-role repository on single-user lookups and rebuilt from the
 /// loaded join rows on list queries.
