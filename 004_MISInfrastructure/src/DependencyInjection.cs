@@ -28,6 +28,7 @@ using MIS.Infrastructure.ExternalApiData;
 using MIS.Infrastructure.Helpers;
 using MIS.Infrastructure.Localization;
 using MIS.Infrastructure.Menu;
+using MIS.Infrastructure.Outbox;
 using MIS.Infrastructure.Repositories;
 using Pomelo.EntityFrameworkCore.MySql.Infrastructure;
 
@@ -92,6 +93,7 @@ public static class DependencyInjection
         services.AddSingleton<ICacheService, CacheService>();
         services.AddSingleton<ILocalizationService, LocalizationService>();
         services.AddTransient<IEmailService, EmailService>();
+        services.AddHostedService<ProcessOutboxMessagesService>();
     }
 
     /// <summary>

@@ -479,7 +479,11 @@ namespace MIS.Infrastructure.Authentication
                 {
                     user.IsAuthenticated = false;
                     var result = await _identitySignInManager.CheckPasswordSignInAsync(identityUser, password, true);
-                    var loginUser = await _identitySignInManager.GetTwoFactorAuthenticationUserAsync();
+                    // The password sign-in sets the two-factor cookie of a user with two-factor on,
+                    // which VerifyTwoFactor signs in with.
+                    var loginUser = result.Succeeded && user.TwoFactorRequired
+                        && (await _identitySignInManager.PasswordSignInAsync(identityUser, password, false, false)).RequiresTwoFactor
+                        ? identityUser : null;
                     if (result.Succeeded)
                     {
                         var LastIPAddress = user.LastIPAddress ?? "";

@@ -73,6 +73,16 @@ public class UsersController : ControllerBase
         return await ToActionResultClearingCache(result);
     }
 
+    /// <summary>
+    /// Confirms the e-mail address of a registered user with the token from the verification mail.
+    /// </summary>
+    [HttpPost("verify-email")]
+    [AllowAnonymous]
+    public async Task<IActionResult> VerifyEmail(VerifyEmailCommand command, CancellationToken cancellationToken)
+    {
+        return ToActionResult(await _sender.Send(command, cancellationToken));
+    }
+
     [HttpPost("forgot-password")]
     [AllowAnonymous]
     public async Task<IActionResult> ForgotPassword(ForgotPasswordRequest request, CancellationToken cancellationToken)
