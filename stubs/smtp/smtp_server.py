@@ -30,7 +30,7 @@ class PrintingHandler:
         print()
         for part in message.walk():
             if part.get_content_maintype() == "text":
-                print(part.get_content())
+                print(part.get_content().replace("\r\n", "\n"))
         print("------------ END MESSAGE ------------", flush=True)
         return "250 Message accepted for delivery"
 
