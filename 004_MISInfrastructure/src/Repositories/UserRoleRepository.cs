@@ -33,6 +33,9 @@ namespace MIS.Infrastructure.Repositories
                 .Include(item => item.Role)
                 .Include(item => item.User)
                 .Where(item => item.UserId == new UserId(userId))
+                .AsEnumerable()
+                // Assignments already removed in this unit of work no longer count as the user's.
+                .Where(item => DbContext.Entry(item).State != EntityState.Deleted)
                 .ToList();
         }
 
@@ -107,7 +110,7 @@ namespace MIS.Infrastructure.Repositories
 
         public void DeleteUserRole(int userRoleId)
         {
-            var userRole = _userRoles.Find(userRoleId);
+            var userRole = _userRoles.Find(new UserRoleId(userRoleId));
             DbContext.Remove(userRole);
         }
 
