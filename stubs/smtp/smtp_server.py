@@ -15,6 +15,7 @@ import signal
 import ssl
 import sys
 import threading
+import warnings
 
 from aiosmtpd.controller import Controller
 from aiosmtpd.smtp import AuthResult
@@ -61,6 +62,8 @@ def serve_crl(host, port, crlfile):
 
 
 def main():
+    # aiosmtpd warns about its own deprecated attribute on every login.
+    warnings.filterwarnings("ignore", message="Session.login_data")
     host, port, certfile, keyfile = sys.argv[1], int(sys.argv[2]), sys.argv[3], sys.argv[4]
     serve_crl(host, int(sys.argv[6]), sys.argv[5])
     context = ssl.create_default_context(ssl.Purpose.CLIENT_AUTH)
