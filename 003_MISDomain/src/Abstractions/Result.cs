@@ -52,5 +52,7 @@ public class Result<TValue> : Result
         ? _value!
         : throw new InvalidOperationException("The value of a failure result can not be accessed.");
 
+    public static new Result<TValue> Failure(Error error) => new(default, false, error);
+
     public static implicit operator Result<TValue>(TValue? value) => Create(value);
 }

@@ -3,7 +3,6 @@ using MIS.Application.Abstractions.Authentication;
 using MIS.Application.Abstractions.Messaging;
 using MIS.Domain.Abstractions;
 using MIS.Domain.TaxReturns;
-using MIS.Domain.Tenants;
 
 namespace MIS.Application.Taxreturns.GetYearlyPayeeReturns;
 
