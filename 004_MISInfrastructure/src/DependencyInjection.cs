@@ -6,6 +6,14 @@ using Microsoft.Extensions.Options;
 using MIS.Application.Abstractions.AppSettings;
 using MIS.Application.Abstractions.Clock;
 using MIS.Application.Abstractions.Data;
+using MIS.Application.Assessments;
+using MIS.Application.Taxreturns;
+using MIS.Application.WithholdingsReturn;
+using MIS.Domain.Assessments.Assessment;
+using MIS.Domain.Collections.Collection;
+using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive;
+using MIS.Domain.TaxReturns;
+using MIS.Domain.WithholdingReturn;
 using MIS.Domain.Abstractions;
 using MIS.Infrastructure.Clock;
 using MIS.Infrastructure.Configurations;
@@ -13,6 +21,8 @@ using MIS.Infrastructure.Contexts;
 using MIS.Infrastructure.Data;
 using MIS.Infrastructure.ExternalApiData;
 using MIS.Infrastructure.Helpers;
+using MIS.Infrastructure.Repositories;
+using MIS.Infrastructure.Services;
 using Pomelo.EntityFrameworkCore.MySql.Infrastructure;
 
 namespace MIS.Infrastructure;
@@ -31,6 +41,16 @@ public static class DependencyInjection
         services.AddTransient<IDateTimeProvider, DateTimeProvider>();
 
         AddPersistence(services, configuration);
+
+        // Tax returns, with the assessments and withholding they combine
+        services.AddScoped<ITaxpayerPayerRegArchiveRepository, TaxpayerPayerRegArchiveRepository>();
+        services.AddScoped<ICollectionAgencyRepository, CollectionAgencyRepository>();
+        services.AddScoped<IAssessmentRepository, AssessmentRepository>();
+        services.AddScoped<IAssessmentService, AssessmentService>();
+        services.AddScoped<IWithholdingReturnRepository, WithholdingReturnRepository>();
+        services.AddScoped<IWithholdingReturnService, WithholdingReturnService>();
+        services.AddScoped<ITaxReturnRepository, TaxReturnRepository>();
+        services.AddScoped<ITaxReturnService, TaxReturnService>();
 
         return services;
     }
@@ -65,6 +85,7 @@ public static class DependencyInjection
         services.AddDbContext<SelfServiceProviderDbContext>(options => UseDatabase(options, "SelfServiceProvider"));
         services.AddDbContext<PaymentOnlineProviderDbContext>(options => UseDatabase(options, "PaymentOnlineProvider"));
         services.AddDbContext<DratetraBudgetDbContext>(options => UseDatabase(options, "DratetraBudget"));
+        services.AddDbContext<AssessmentDbContext>(options => UseDatabase(options, "Assessment"));
 
         services.AddScoped<IUnitOfWork>(sp => sp.GetRequiredService<ApplicationDbContext>());
 

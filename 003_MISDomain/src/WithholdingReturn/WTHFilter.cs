@@ -29,5 +29,13 @@ namespace MIS.Domain.WithholdingReturn
         /// </summary>
         public DateTime? LastDate { get; set; }
         public long? LastId { get; set; }
+
+        /// <summary>
+        /// Gives the list criteria an empty value where the caller left them unset.
+        /// </summary>
+        public void Initialize()
+        {
+            AgencyCodes ??= [];
+        }
     }
 }

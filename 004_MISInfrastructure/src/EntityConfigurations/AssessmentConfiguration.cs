@@ -1,18 +1,6 @@
 using MIS.Domain.Assessments.Assessment;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata.Builders;
-using MIS.Domain.Agency;
-using MIS.Domain.Audit;
-using MIS.Domain.Categories.Category;
-using MIS.Domain.Currencies;
-using MIS.Domain.EControl;
-using MIS.Domain.Fine;
-using MIS.Domain.LawEnforcement;
-using MIS.Domain.PaymentMethods.EntityTypes;
-using MIS.Domain.PaymentMethods.Modes;
-using MIS.Domain.Polices;
-using MIS.Domain.Revenues;
-using MIS.Domain.Services;
 
 namespace MIS.Infrastructure.EntityConfigurations;
 /// <summary>

@@ -1,11 +1,9 @@
 using MIS.Domain.Assessments.Assessment;
 using MIS.Domain.CacheDBStrategy.Assessments;
 using MIS.Domain.Collections.Collection;
-using MIS.Domain.Payment;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive.DTOs;
 using MIS.Domain.Shared;
 using Dapper;
-using MIS.Domain.Revenue.DTOs;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
 using MIS.Domain.Assessments.Assessment.DTOs;

@@ -1,17 +1,10 @@
 using Microsoft.Extensions.Options;
 using MIS.Application.Abstractions.Caching;
-using MIS.Application.Constants;
 using MIS.Domain.Assessments.Assessment;
 using MIS.Domain.Assessments.Assessment.DTOs;
-using MIS.Domain.BillPayment;
 using MIS.Domain.CacheDBStrategy.Assessments;
-using MIS.Domain.Enums;
-using MIS.Domain.ErrorPipeline.Erp.DTOs;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive.DTOs;
-using MIS.Domain.RWhile;
-using MIS.Domain.VirtualAccounting;
-using MIS.Domain.VirtualAccounting.DTOs;
 using MIS.Infrastructure.Helpers;
 using System.Linq.Expressions;
 
@@ -27,9 +20,9 @@ internal partial class AssessmentRepository : IAssessmentRepository
     public IQueryable<AssessmentDetailDto?> AssessmentsLocal(AssessmentFilter filter, TaxPayerArchiveFilter taxPayerArchiveFilter)
     {
         var query = __assessmentCacheRepository
-                .Where(x => filter.NotAgencyCodes is null || filter.NotAgencyCodes.Length == 0 || !filter.NotAgencyCodes.Contains(x.AgencyCode))
-                .Where(x => filter.AgencyCodes is null || filter.AgencyCodes.Length == 0 || filter.AgencyCodes.Contains(x.AgencyCode))
-                .Where(x => filter.PayerUtin is null || filter.PayerUtin.Length == 0 || filter.PayerUtin.Contains(x.AgentUtin))
+                .Where(x => filter.NotAgencyCodes == null || filter.NotAgencyCodes.Length == 0 || !filter.NotAgencyCodes.Contains(x.AgencyCode))
+                .Where(x => filter.AgencyCodes == null || filter.AgencyCodes.Length == 0 || filter.AgencyCodes.Contains(x.AgencyCode))
+                .Where(x => filter.PayerUtin == null || filter.PayerUtin.Length == 0 || filter.PayerUtin.Contains(x.AgentUtin))
                 ;
 
         var dashboardQuery = query

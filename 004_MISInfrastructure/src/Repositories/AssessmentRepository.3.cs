@@ -1,15 +1,7 @@
 using System.Globalization;
 using MIS.Domain.Assessments.Assessment;
 using MIS.Domain.Assessments.Assessment.DTOs;
-using MIS.Domain.Assessments.Demand;
-using MIS.Domain.Common;
-using MIS.Domain.IdentityModule;
-using MIS.Domain.IdentityModule.DTOs;
-using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive.Abstractions;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive.DTOs;
-using MIS.Infrastructure.Database;
-using MIS.Infrastructure.Database.Abstractions;
-using MIS.Infrastructure.Database.Repository;
 using Microsoft.EntityFrameworkCore;
 
 namespace MIS.Infrastructure.Repositories;

@@ -1,6 +1,5 @@
 using MIS.Domain.Assessments.Assessment;
 using MIS.Domain.Assessments.Assessment.DTOs;
-using MIS.Domain.Enums;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive.DTOs;
 using MIS.Infrastructure.Helpers;
@@ -23,7 +22,9 @@ namespace MIS.Infrastructure.Repositories
         /// filters (dates, agency codes, payer) narrow the result.
         /// </summary>
         public async Task<IEnumerable<AssessmentDetailDto>> AssessmentsAsync
-            (TaxPayerArchiveFilter taxPayerArchiveFilter, AssessmentFilter filter)
+            (TaxPayerArchiveFilter filter, AssessmentFilter filter2)
+            => await FilterAsync(filter2, filter);
+#if OTHER_VERSION // this body reads sets and extensions of another model (AssessmentLegacies, FilterTaxpayerAgencyLocations)
         {
             //Get list of taxpayers
             var taxpayers = await _appDbContext.TaxPayerPayerRegArchives.FilterTaxpayerAgencyLocations(dto => new MyOffice
@@ -107,6 +108,7 @@ namespace MIS.Infrastructure.Repositories
 
             return assessmentResult;
         }
+#endif
 
 
 

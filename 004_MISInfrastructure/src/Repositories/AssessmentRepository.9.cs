@@ -1,24 +1,10 @@
 using Microsoft.EntityFrameworkCore;
-using MIS.Application.UseCases.Assessments;
-using MIS.Application.UseCases.ExpectedPayers.DTOs;
-using MIS.Application.UseCases.Payers.DTOs;
-using MIS.Application.UseCases.RevenueItems.DTOs;
 using MIS.Domain;
 using MIS.Domain.Abstractions;
 using MIS.Domain.Assessments.Assessment;
-using MIS.Domain.Assessments.Assessment.DomainExceptions;
 using MIS.Domain.Assessments.Assessment.DTOs;
-using MIS.Domain.Assessments.Assessment.Enums;
-using MIS.Domain.Assessments.Assessment.ValueObjects;
-using MIS.Domain.Assessments.AssessmentOal;
 using MIS.Domain.CacheDBStrategy.Assessments;
-using MIS.Domain.ElasticSearch.Assessments.AssessmentDtls;
-using MIS.Domain.ElasticSearch.Assessments.AssessmentRead;
-using MIS.Domain.ExpectedPayers;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive.DTOs;
-using MIS.Domain.RevenueItems;
-using MIS.Domain.RevenueItems.DTOs;
-using MIS.Domain.RevenueItems.ValueObjects;
 using Newtonsoft.Json;
 using System.Linq.Expressions;
 

@@ -9,7 +9,6 @@ using MIS.Domain.CacheDBStrategy.Assessments;
 using MIS.Domain.Collections.Collection;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive.DTOs;
-using MIS.Domain.PayeRemittances.PayeReceipt.DTOs;
 using MIS.Domain.Shared;
 using MIS.Infrastructure.Contexts;
 using MIS.Infrastructure.Helpers;
@@ -90,7 +89,7 @@ namespace MIS.Infrastructure.Repositories
         public async Task<bool> DoesRecordExistAsync(long id)
         {
             // This is a read-only existence check. No entity is tracked by the context.
-            return await _assessmentReports.AsNoTracking().AnyAsync(x => x.Id == id);
+            return await _assessmentReports.AsNoTracking().AnyAsync(x => x.Id == new AssessmentID(id));
         }
 
         
@@ -193,7 +192,7 @@ namespace MIS.Infrastructure.Repositories
 
             // The query is wrapped in a factory and handed to the cache service with this key and
             // the short expiry from settings. The query itself runs only if the factory is called.
-            return await _cacheService.GetAsync(cacheKey, async () =>
+            return await _cacheService.GetAsync(cacheKey, async _ =>
             {
                 // Each Where below adds a predicate to one database query. Nothing is read until
                 // ToListAsync.
@@ -235,28 +234,28 @@ namespace MIS.Infrastructure.Repositories
                 if (filter.StartDate.HasValue)
                 {
                     // The bounds are inclusive, matching the in-memory filter.
-                    data = data.Where(t => t.CreationDate >= filter.StartDate.GetValueOrDefault())
+                    data = data.Where(t => t.DateCreated >= filter.StartDate.GetValueOrDefault())
                         .AsQueryable();
                 }
 
                 // filter by end date
                 if (filter.EndDate.HasValue)
                 {
-                    data = data.Where(t => t.CreationDate <= filter.EndDate.GetValueOrDefault()).AsQueryable();
+                    data = data.Where(t => t.DateCreated <= filter.EndDate.GetValueOrDefault()).AsQueryable();
                 }
 
 
                 if (filter.FromYear.HasValue)
                 {
                     // The year bounds are inclusive and compare only the year part of
-                    // CreationDate.
-                    data = data.Where(t => t.CreationDate.Year >= filter.FromYear.GetValueOrDefault())
+                    // DateCreated.
+                    data = data.Where(t => t.DateCreated.Value.Year >= filter.FromYear.GetValueOrDefault())
                         .AsQueryable();
                 }
 
                 if (filter.ToYear.HasValue)
                 {
-                    data = data.Where(t => t.CreationDate.Year <= filter.ToYear.GetValueOrDefault()).AsQueryable();
+                    data = data.Where(t => t.DateCreated.Value.Year <= filter.ToYear.GetValueOrDefault()).AsQueryable();
                 }
 
                 if (taxPayerArchiveFilter.RevenueOfficeId.HasValue)
@@ -270,9 +269,9 @@ namespace MIS.Infrastructure.Repositories
                 if (taxPayerArchiveFilter.AgencyLocations is not null &&
                     taxPayerArchiveFilter.AgencyLocations.Length > 0)
                 {
-                    // Here RevenueOfficeId on the cache row is matched directly against the
+                    // Here RevenueOfficeId on the cache row is matched, as text, against the
                     // location strings.
-                    data = data.Where(t => taxPayerArchiveFilter.AgencyLocations.Contains(t.RevenueOfficeId))
+                    data = data.Where(t => taxPayerArchiveFilter.AgencyLocations.Contains(t.RevenueOfficeId.ToString()))
                         .AsQueryable();
                 }
 

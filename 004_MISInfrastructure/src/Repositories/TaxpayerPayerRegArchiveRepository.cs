@@ -148,6 +148,9 @@ namespace MIS.Infrastructure.Repositories
             return results.AsQueryable();
         }
 
+        public async Task<List<TaxPayerArchiveResult>> GetAll(TaxPayerArchiveFilter filter)
+            => (await GetFilteredTaxPayerArchivesAsync(filter, true)).Where(x => x.Id != new UTIN("~")).ToList();
+
         /// <summary>
         /// This applies the same filters as GetFilteredTaxPayerArchivesAsync but returns whole
         /// entities, without the "~" restriction or the placeholder row.

@@ -1,9 +1,7 @@
 using MIS.Domain.CacheDBStrategy.WithholdingReturn;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive;
-using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive.Collections;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive.DTOs;
 using MIS.Domain.WithholdingReturn;
-using MIS.Infrastructure.Extensions;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
 using MIS.Domain.Shared;

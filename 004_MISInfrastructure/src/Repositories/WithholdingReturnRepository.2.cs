@@ -1,12 +1,9 @@
 using Microsoft.EntityFrameworkCore;
 using System.Text.Json;
 using MIS.Application.Abstractions.Caching;
-using MIS.Application.Core.Logging;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive.DTOs;
 using MIS.Domain.WithholdingReturn;
-using MIS.Domain.Common;
-using MIS.Infrastructure.Common;
 using MIS.Domain.Abstractions;
 using MIS.Domain.CacheDBStrategy.WithholdingReturn;
 

@@ -3,7 +3,6 @@ using MIS.Application.Abstractions.Caching;
 using MIS.Domain.CacheDBStrategy.WithholdingReturn;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive.DTOs;
-using MIS.Domain.Users.AdminstrativeSetting;
 using MIS.Domain.WithholdingReturn;
 using System;
 using System.Collections.Generic;

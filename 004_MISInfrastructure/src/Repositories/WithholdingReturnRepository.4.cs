@@ -4,7 +4,6 @@ using MIS.Domain.CacheDBStrategy.WithholdingReturn;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive.DTOs;
 using MIS.Domain.WithholdingReturn;
-using MIS.Infrastructure.Abstractions.Data;
 using System.Linq.Expressions;
 
 namespace MIS.Infrastructure.Repositories;

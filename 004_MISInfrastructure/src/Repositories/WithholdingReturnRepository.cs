@@ -10,18 +10,14 @@ using Microsoft.Data.SqlClient;
 using MIS.Application.Abstractions.Authentication;
 using MIS.Application.Abstractions.Caching;
 
-using MIS.Domain.CacheDBStrategy.AgentContact;
-using MIS.Domain.CacheDBStrategy.ProcessWrapper;
 
 using MIS.Domain.CacheDBStrategy.WithholdingReturn;
 
-using MIS.Domain.Common.Constants;
 
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive.DTOs;
 using MIS.Domain.Shared;
 
-using MIS.Domain.Existance;
 
 using MIS.Infrastructure.Contexts;
 using MIS.Infrastructure.Helpers;
@@ -40,6 +36,7 @@ using MIS.Domain.WithholdingReturn;
 
 using MIS.Domain.Abstractions;
 using System.Data;
+using StoredProcedureEFCore;
 
 namespace MIS.Infrastructure.Repositories
 {
@@ -322,7 +319,7 @@ namespace MIS.Infrastructure.Repositories
         {
             // Checks existence by id on the WithHoldinRecords set, not on the cache table. It
             // returns false when nothing has that id.
-            return await _dbContext.WithHoldinRecords.Where(w => w.Id == id).AnyAsync();
+            return await _withHoldingReturns.Where(w => w.Id == new WithholdingReturnsId(id)).AnyAsync();
         }
 
         /// <summary>
@@ -332,7 +329,7 @@ namespace MIS.Infrastructure.Repositories
         private async Task AddRangeAsync(IEnumerable<WithholdingReturnCache> newData)
         {
             await _withholdingReturnCaches.AddRangeAsync(newData);
-            await _unitOfWork.CompleteAsync();
+            await _unitOfWork.SaveChangesAsync();
         }
 
         public async Task CacheWithHoldinRecordsAsync(CancellationToken cancellationToken)
@@ -365,22 +362,22 @@ namespace MIS.Infrastructure.Repositories
 
                          CreatedBy = o.GetColumnOrDefault<string>("CreatedBy"),
                          CreatedOn = o.GetColumnOrDefault<DateTime?>("CreatedOn"),
-                         InstitutionId = o.GetColumnOrDefault<long?>("InstitutionId"),
+                         InstitutionId = o.GetColumnOrDefault<int?>("InstitutionId"),
                          IsDeleted = o.GetColumnOrDefault<bool>("IsDeleted"),
-                         PeriodId = o.GetColumnOrDefault<long>("PeriodId"),
+                         PeriodId = o.GetColumnOrDefault<int?>("PeriodId"),
                          ReturnType = o.GetColumnOrDefault<int>("ReturnType"),
                          TaxAgentReferenceNumber = o.GetColumnOrDefault<string>("TaxAgentReferenceNumber"),
                          TaxAgentUtin = o.GetColumnOrDefault<string>("TaxAgentUTIN"),
                          TaxYear = o.GetColumnOrDefault<int>("TaxYear"),
                          MonthId = o.GetColumnOrDefault<int>("MonthId"),
-                         MonthsMonthId = o.GetColumnOrDefault<long>("MonthsMonthId"),
+                         MonthsMonthId = o.GetColumnOrDefault<int?>("MonthsMonthId"),
                          TypeOfReturn = o.GetColumnOrDefault<string>("TypeOfReturn"),
                          WhtTransReferenceNumber = o.GetColumnOrDefault<string>("WhtTransReferenceNumber"),                                                 
                          ReturnFileName = o.GetColumnOrDefault<string>("ReturnFileName"),                         
                          ReturnFilePath = o.GetColumnOrDefault<string>("ReturnFilePath"),
                          AmountPaid = o.GetColumnOrDefault<decimal>("AmountPaid"),
                          AmountPaidOn = o.GetColumnOrDefault<DateTime?>("AmountPaidOn"),
-                         WorkedOn = o.GetColumnOrDefault<DateTime?>("WorkedOn"),
+                         WorkedOn = o.GetColumnOrDefault<bool?>("WorkedOn"),
 
                      });
                     
@@ -430,7 +427,7 @@ namespace MIS.Infrastructure.Repositories
 
                 if (archiveTaxpayers != null && archiveTaxpayers.Any())
                 {
-                    var list = archiveTaxpayers.Select(x => x.PayerTIN).ToList();
+                    var list = archiveTaxpayers.Select(x => x.PayerTIN).ToHashSet();
                     taxPayerArchiveFilter.AgentUtins = list;
                     taxPayerArchiveFilter.AgentUtin = null;
                     taxPayerArchiveFilter.RevenueOfficeId = null;
@@ -469,15 +466,15 @@ namespace MIS.Infrastructure.Repositories
                              ExpectedAmountWithHeld = o.GetColumnOrDefault<decimal>("ExpectedAmountWithHeld"),
                              CreatedBy = o.GetColumnOrDefault<string>("CreatedBy"),
                              CreatedOn = o.GetColumnOrDefault<DateTime?>("CreatedOn"),
-                             InstitutionId = o.GetColumnOrDefault<long?>("InstitutionId"),
+                             InstitutionId = o.GetColumnOrDefault<int?>("InstitutionId"),
                              IsDeleted = o.GetColumnOrDefault<bool>("IsDeleted"),
-                             PeriodId = o.GetColumnOrDefault<long>("PeriodId"),
+                             PeriodId = o.GetColumnOrDefault<int?>("PeriodId"),
                              ReturnType = o.GetColumnOrDefault<int>("ReturnType"),
                              TaxAgentReferenceNumber = o.GetColumnOrDefault<string>("TaxAgentReferenceNumber"),
                              TaxAgentUtin = o.GetColumnOrDefault<string>("TaxAgentUTIN"),
                              TaxYear = o.GetColumnOrDefault<int>("TaxYear"),
                              MonthId = o.GetColumnOrDefault<int>("MonthId"),
-                             MonthsMonthId = o.GetColumnOrDefault<long>("MonthsMonthId"),
+                             MonthsMonthId = o.GetColumnOrDefault<int?>("MonthsMonthId"),
                              TypeOfReturn = o.GetColumnOrDefault<string>("TypeOfReturn"),
                              WhtTransReferenceNumber = o.GetColumnOrDefault<string>("WhtTransReferenceNumber"),                                                 
                              ReturnFileName = o.GetColumnOrDefault<string>("ReturnFileName"),
@@ -485,7 +482,7 @@ namespace MIS.Infrastructure.Repositories
                              ReturnFilePath = o.GetColumnOrDefault<string>("ReturnFilePath"),
                              AmountPaid = o.GetColumnOrDefault<decimal>("AmountPaid"),
                              AmountPaidOn = o.GetColumnOrDefault<DateTime?>("AmountPaidOn"),
-                             WorkedOn = o.GetColumnOrDefault<DateTime?>("WorkedOn"),
+                             WorkedOn = o.GetColumnOrDefault<bool?>("WorkedOn"),
                             
                         });
                     
@@ -542,7 +539,7 @@ namespace MIS.Infrastructure.Repositories
 
                 if (archiveTaxpayers != null && archiveTaxpayers.Any())
                 {
-                    var list = archiveTaxpayers.Select(x => x.PayerTIN).ToList();
+                    var list = archiveTaxpayers.Select(x => x.PayerTIN).ToHashSet();
                     taxPayerArchiveFilter.AgentUtins = list;
                     taxPayerArchiveFilter.AgentUtin = null;
                     taxPayerArchiveFilter.RevenueOfficeId = null;
@@ -586,15 +583,15 @@ namespace MIS.Infrastructure.Repositories
                             ExpectedAmountWithHeld = o.GetColumnOrDefault<decimal>("ExpectedAmountWithHeld"),
                             CreatedBy = o.GetColumnOrDefault<string>("CreatedBy"),
                             CreatedOn = o.GetColumnOrDefault<DateTime?>("CreatedOn"),
-                            InstitutionId = o.GetColumnOrDefault<long?>("InstitutionId"),
+                            InstitutionId = o.GetColumnOrDefault<int?>("InstitutionId"),
                             IsDeleted = o.GetColumnOrDefault<bool>("IsDeleted"),
-                            PeriodId = o.GetColumnOrDefault<long>("PeriodId"),
+                            PeriodId = o.GetColumnOrDefault<int?>("PeriodId"),
                             ReturnType = o.GetColumnOrDefault<int>("ReturnType"),
                             TaxAgentReferenceNumber = o.GetColumnOrDefault<string>("TaxAgentReferenceNumber"),
                             TaxAgentUtin = o.GetColumnOrDefault<string>("TaxAgentUTIN"),
                             TaxYear = o.GetColumnOrDefault<int>("TaxYear"),
                             MonthId = o.GetColumnOrDefault<int>("MonthId"),
-                            MonthsMonthId = o.GetColumnOrDefault<long>("MonthsMonthId"),
+                            MonthsMonthId = o.GetColumnOrDefault<int?>("MonthsMonthId"),
                             TypeOfReturn = o.GetColumnOrDefault<string>("TypeOfReturn"),
                             WhtTransReferenceNumber = o.GetColumnOrDefault<string>("WhtTransReferenceNumber"),                                
                             ReturnFileName = o.GetColumnOrDefault<string>("ReturnFileName"),
@@ -602,7 +599,7 @@ namespace MIS.Infrastructure.Repositories
                             ReturnFilePath = o.GetColumnOrDefault<string>("ReturnFilePath"),
                             AmountPaid = o.GetColumnOrDefault<decimal>("AmountPaid"),
                             AmountPaidOn = o.GetColumnOrDefault<DateTime?>("AmountPaidOn"),
-                            WorkedOn = o.GetColumnOrDefault<DateTime?>("WorkedOn"),
+                            WorkedOn = o.GetColumnOrDefault<bool?>("WorkedOn"),
                             
 
                         });                        

@@ -35,4 +35,8 @@ public interface ITaxpayerPayerRegArchiveRepository
     /// </summary>
     Task<List<TaxPayerArchiveResult>> GetRelevantTaxPayersArchivesAsync(TaxPayerArchiveFilter filter);
     Task<IQueryable<TaxpayerPayerRegArchive>> GetFilteredTaxPayerArchivesFullAsync(TaxPayerArchiveFilter filter);
+    /// <summary>
+    /// The archives matching the filter, office names included, as a materialized list.
+    /// </summary>
+    Task<List<TaxPayerArchiveResult>> GetAll(TaxPayerArchiveFilter filter);
 }

@@ -10,6 +10,11 @@ namespace MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive.DTOs
         /// </summary>
         public UTIN Id { get; set; }
 
+        /// <summary>
+        /// The payer's UTIN as text.
+        /// </summary>
+        public string? PayerTIN => Id?.Value;
+
         public int? RevenueOfficeId { get; set; }
         public string RevenueOfficeName { get; set; }
         public string TaxPayerType { get; set; }
