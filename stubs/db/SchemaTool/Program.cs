@@ -14,7 +14,7 @@ string connectionString = args.Length > 0 ? args[0] : throw new ArgumentExceptio
 
 var settings = new Dictionary<string, string?> { ["DatabaseProvider"] = "MySql" };
 foreach (string name in new[] { "Application", "User", "TaxSmartSuite", "CollectionProvider", "RegistrationProvider",
-             "SelfServiceProvider", "PaymentOnlineProvider", "DratetraBudget" })
+             "SelfServiceProvider", "PaymentOnlineProvider", "DratetraBudget", "Assessment" })
 {
     settings[$"ConnectionStrings:{name}"] = connectionString;
 }
