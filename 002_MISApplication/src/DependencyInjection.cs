@@ -26,7 +26,8 @@ public static class DependencyInjection
         // handlers.
         services.AddValidatorsFromAssembly(
             typeof(DependencyInjection).Assembly,
-            ServiceLifetime.Scoped
+            ServiceLifetime.Scoped,
+            includeInternalTypes: true
         );
         services.AddTransient<PricingService>();
         return services;
