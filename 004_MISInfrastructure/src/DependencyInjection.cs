@@ -14,11 +14,15 @@ using MIS.Application.Users.UserAgencies;
 using MIS.Application.Abstractions.Clock;
 using MIS.Application.Abstractions.Data;
 using MIS.Application.Assessments;
-using MIS.Application.PayerRegistration;
-using MIS.Application.TaxCertificateService;
 using MIS.Application.Taxreturns;
+using MIS.Application.WithholdingsReturn;
+using MIS.Domain.Assessments.Assessment;
 using MIS.Domain.Collections.Collection;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive;
+using MIS.Domain.TaxReturns;
+using MIS.Domain.WithholdingReturn;
+using MIS.Application.PayerRegistration;
+using MIS.Application.TaxCertificateService;
 using MIS.Domain.TaxCertificates.TaxCertificate;
 using MIS.Domain.Abstractions;
 using MIS.Domain.Menu;
@@ -57,26 +61,24 @@ public static class DependencyInjection
 
         AddPersistence(services, configuration);
 
-        /* Tax certificates */
+        // Tax returns, with the assessments and withholding they combine
         services.AddScoped<ITaxpayerPayerRegArchiveRepository, TaxpayerPayerRegArchiveRepository>();
+        services.AddScoped<ICollectionAgencyRepository, CollectionAgencyRepository>();
+        services.AddScoped<IAssessmentRepository, AssessmentRepository>();
+        services.AddScoped<IAssessmentService, AssessmentService>();
+        services.AddScoped<IWithholdingReturnRepository, WithholdingReturnRepository>();
+        services.AddScoped<IWithholdingReturnService, WithholdingReturnService>();
+        services.AddScoped<ITaxReturnRepository, TaxReturnRepository>();
+        services.AddScoped<ITaxReturnService, TaxReturnService>();
+
+        /* Tax certificates */
+        services.AddScoped<ITaxCertificateRepository, TaxCertificateRepository>();
         services.AddScoped<ITaxCertificateService, TaxCertificateService>();
-        // IAssessmentService (repository), ITaxReturnService and ICollectionReportRepository (payer
-        // service) are read by no member the certificate routes call; they are taken with GetService
-        // so the two classes build before the assessment, tax-return and collection areas register them.
-        services.AddScoped<ITaxCertificateRepository>(sp => new TaxCertificateRepository(
-            sp.GetRequiredService<IOptions<AppSettings>>(),
-            sp.GetService<IAssessmentService>()!,
-            sp.GetRequiredService<ILogger<TaxCertificateRepository>>(),
-            sp.GetRequiredService<IUnitOfWork>(),
-            sp.GetRequiredService<IPayerService>(),
-            sp.GetRequiredService<ApplicationDbContext>(),
-            sp.GetRequiredService<TaxSmartSuiteDbContext>(),
-            sp.GetRequiredService<ITaxpayerPayerRegArchiveRepository>(),
-            sp.GetRequiredService<ICacheService>(),
-            sp.GetRequiredService<IUserContext>()));
+        // ICollectionReportRepository is read only by PayerService.2's collection reports, which the
+        // certificate routes don't call; it is taken with GetService until the collections area registers it.
         services.AddScoped<IPayerService>(sp => new PayerService(
             sp.GetRequiredService<ISqlConnectionFactory>(),
-            sp.GetService<ITaxReturnService>()!,
+            sp.GetRequiredService<ITaxReturnService>(),
             sp.GetService<ICollectionReportRepository>()!,
             configuration,
             sp.GetRequiredService<ApplicationDbContext>(),
@@ -164,6 +166,7 @@ public static class DependencyInjection
         services.AddDbContext<SelfServiceProviderDbContext>(options => UseDatabase(options, "SelfServiceProvider"));
         services.AddDbContext<PaymentOnlineProviderDbContext>(options => UseDatabase(options, "PaymentOnlineProvider"));
         services.AddDbContext<DratetraBudgetDbContext>(options => UseDatabase(options, "DratetraBudget"));
+        services.AddDbContext<AssessmentDbContext>(options => UseDatabase(options, "Assessment"));
 
         services.AddScoped<IUnitOfWork>(sp => sp.GetRequiredService<ApplicationDbContext>());
 

@@ -47,4 +47,8 @@ public interface ITaxpayerPayerRegArchiveRepository
     /// Dated registrations of the given store ("Archive") within the locations.
     /// </summary>
     Task<IEnumerable<TaxpayerPayerDetail>> GetAllTaxpayerPayerDetails(string[] agencyLocations, string source);
+    /// <summary>
+    /// The archives matching the filter, office names included, as a materialized list.
+    /// </summary>
+    Task<List<TaxPayerArchiveResult>> GetAll(TaxPayerArchiveFilter filter);
 }
