@@ -7,12 +7,14 @@ using MIS.Application.Abstractions.AppSettings;
 using MIS.Application.Abstractions.Clock;
 using MIS.Application.Abstractions.Data;
 using MIS.Domain.Abstractions;
+using MIS.Domain.Users;
 using MIS.Infrastructure.Clock;
 using MIS.Infrastructure.Configurations;
 using MIS.Infrastructure.Contexts;
 using MIS.Infrastructure.Data;
 using MIS.Infrastructure.ExternalApiData;
 using MIS.Infrastructure.Helpers;
+using MIS.Infrastructure.Repositories;
 using Pomelo.EntityFrameworkCore.MySql.Infrastructure;
 
 namespace MIS.Infrastructure;
@@ -31,6 +33,10 @@ public static class DependencyInjection
         services.AddTransient<IDateTimeProvider, DateTimeProvider>();
 
         AddPersistence(services, configuration);
+
+        // Roles
+        services.AddScoped<IRoleRepository, RoleRepository>();
+        services.AddScoped<IUserRoleRepository, UserRoleRepository>();
 
         return services;
     }

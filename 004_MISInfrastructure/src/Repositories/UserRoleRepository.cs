@@ -107,7 +107,7 @@ namespace MIS.Infrastructure.Repositories
 
         public void DeleteUserRole(int userRoleId)
         {
-            var userRole = _userRoles.Find(userRoleId);
+            var userRole = _userRoles.Find(new UserRoleId(userRoleId));
             DbContext.Remove(userRole);
         }
 

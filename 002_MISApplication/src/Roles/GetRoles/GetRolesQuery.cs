@@ -1,6 +1,6 @@
 using MediatR;
 using MIS.Application.Abstractions.Authentication;
-using MIS.Application.Abstractions.Cache;
+using MIS.Application.Abstractions.Caching;
 using MIS.Application.Abstractions.Messaging;
 using MIS.Application.Users.LogInUser;
 using MIS.Domain.Abstractions;

@@ -1,7 +1,7 @@
 using System.Linq.Expressions;
 using FluentValidation;
 using MIS.Application.Abstractions.Authentication;
-using MIS.Application.Abstractions.Cache;
+using MIS.Application.Abstractions.Caching;
 using MIS.Application.Abstractions.Messaging;
 using MIS.Domain.Abstractions;
 using MIS.Domain.Users;

@@ -5,6 +5,6 @@ using MIS.Domain.Users;
 namespace MIS.Application.UserRoles.AddUserRole;
 
 /// <summary>
-/// Ids arrive as raw Guids and are wrapped in typed ids by the handler.
+/// Ids arrive raw (a Guid user id, an int role id) and are wrapped in typed ids by the handler.
 /// </summary>
-public sealed record AddUserRoleCommand(Guid UserId, Guid RoleId): ICommand<UserRole>;
+public sealed record AddUserRoleCommand(Guid UserId, int RoleId): ICommand<UserRole>;

@@ -6,8 +6,8 @@ internal sealed class AddUserRoleCommandValidator: AbstractValidator<AddUserRole
 {
     public AddUserRoleCommandValidator()
     {
-        // A Guid is a value type and can never be null, so these rules always pass; Guid.Empty is
-        // accepted.
+        // Guid and int are value types and can never be null, so these rules always pass; Guid.Empty
+        // and 0 are accepted.
         RuleFor(command => command.UserId).NotNull().WithMessage("User Id cannot be null");
         RuleFor(command => command.RoleId).NotNull().WithMessage("Role Id cannot be null");
     }

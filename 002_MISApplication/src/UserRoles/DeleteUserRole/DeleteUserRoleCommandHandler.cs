@@ -20,7 +20,7 @@ internal sealed class DeleteUserRoleCommandHandler : ICommandHandler<DeleteUserR
         try
         {
             // The delete only takes effect once the unit of work saves it.
-            _repository.DeleteUserRole(request.UserRoleId);
+            _repository.DeleteUserRole(request.UserRoleId.Value);
             await _unitOfWork.SaveChangesAsync();
             var response = Result.Success();
             response.SetMessage("The user role was successfully deleted");

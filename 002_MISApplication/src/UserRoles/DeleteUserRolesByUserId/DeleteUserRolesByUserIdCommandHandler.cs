@@ -21,7 +21,7 @@ internal sealed class DeleteUserRolesByUserIdCommandHandler : ICommandHandler<De
         {
             // All of the user's assignments are removed in a single save, so they go together or
             // not at all.
-            _repository.DeleteUserRoles(request.UserId);
+            _repository.DeleteUserRoles(request.UserId.Value);
             await _unitOfWork.SaveChangesAsync();
             var response = Result.Success();
             response.SetMessage("The user role was successfully deleted for the user");

@@ -1,4 +1,5 @@
 using Asp.Versioning;
+using MIS.Api.Controllers.Roles;
 using MIS.Api.Helpers;
 using MIS.Api.Utility;
 using MIS.Api.Utulity;

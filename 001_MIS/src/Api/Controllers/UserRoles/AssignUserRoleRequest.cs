@@ -1,0 +1,6 @@
+namespace MIS.Api.Controllers.UserRoles;
+
+/// <summary>
+/// Gives the role RoleId to the user UserId.
+/// </summary>
+public sealed record AssignUserRoleRequest(Guid UserId, int RoleId);
