@@ -92,7 +92,7 @@ public static class ObjectExtensions
                         }
                     }
                 }
-                else if (sourceProperty.PropertyType.GetProperty("Value") != null)
+                else if (sourceProperty.PropertyType.GetProperty("Value") != null && Nullable.GetUnderlyingType(sourceProperty.PropertyType) is null)
                 {
                     // Handle nested/complex types (e.g., DistrictDto inside Resource)
                     object sourceNestedObject = sourceProperty.GetValue(source);
