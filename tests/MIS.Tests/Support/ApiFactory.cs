@@ -22,7 +22,7 @@ public sealed class ApiFactory : WebApplicationFactory<Program>
     private static readonly string[] ConnectionNames =
     [
         "Application", "User", "TaxSmartSuite", "CollectionProvider", "RegistrationProvider",
-        "SelfServiceProvider", "PaymentOnlineProvider", "DratetraBudget"
+        "SelfServiceProvider", "PaymentOnlineProvider", "DratetraBudget", "Assessment"
     ];
 
     protected override void ConfigureWebHost(IWebHostBuilder builder)
