@@ -6,13 +6,20 @@ using Microsoft.Extensions.Options;
 using MIS.Application.Abstractions.AppSettings;
 using MIS.Application.Abstractions.Clock;
 using MIS.Application.Abstractions.Data;
+using MIS.Application.Users.UserAgencies;
 using MIS.Domain.Abstractions;
+using MIS.Domain.Collections.Collection;
+using MIS.Domain.PayerRegistration.RevenueOffice;
+using MIS.Domain.Users.UserAgencies;
+using MIS.Domain.Users.UserRevenueOffice;
 using MIS.Infrastructure.Clock;
 using MIS.Infrastructure.Configurations;
 using MIS.Infrastructure.Contexts;
 using MIS.Infrastructure.Data;
 using MIS.Infrastructure.ExternalApiData;
 using MIS.Infrastructure.Helpers;
+using MIS.Infrastructure.Repositories;
+using MIS.Infrastructure.Services;
 using Pomelo.EntityFrameworkCore.MySql.Infrastructure;
 
 namespace MIS.Infrastructure;
@@ -31,6 +38,13 @@ public static class DependencyInjection
         services.AddTransient<IDateTimeProvider, DateTimeProvider>();
 
         AddPersistence(services, configuration);
+
+        // User agency and revenue-office mapping
+        services.AddScoped<IUserAgencyRepository, UserAgencyRepository>();
+        services.AddScoped<IUserRevenueOfficeRepository, UserRevenueOfficeRepository>();
+        services.AddScoped<ICollectionAgencyRepository, CollectionAgencyRepository>();
+        services.AddScoped<IRevenueOfficeRepository, RevenueOfficeRepository>();
+        services.AddScoped<IUserAgencyLocationMappingService, UserAgencyLocationMappingService>();
 
         return services;
     }

@@ -88,7 +88,7 @@ internal class UserRevenueOfficeRepository : Repository<UserRevenueOffice, UserR
 
         foreach (var userRevenueOffice in userRevenueOffices)
         {
-            _userRevenueOffices.Entry(userRevenueOffice).State = EntityState.Detached;
+            _userRevenueOffices.Entry(userRevenueOffice).State = EntityState.Deleted;
         }
     }
 }

@@ -1,7 +1,6 @@
 using MediatR;
 using MIS.Application.Abstractions.Messaging;
 using MIS.Domain.Abstractions;
-using MIS.Domain.NotificationMessageTemplates;
 using System.Threading;
 using System.Threading.Tasks;
 

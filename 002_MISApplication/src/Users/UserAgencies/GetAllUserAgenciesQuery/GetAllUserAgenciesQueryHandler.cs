@@ -1,7 +1,6 @@
 using MIS.Application.Abstractions.Messaging;
 using MIS.Application.Users.UserAgencies.DTO;
 using MIS.Domain.Abstractions;
-using MIS.Domain.Interfaces;
 
 namespace MIS.Application.Users.UserAgencies.GetAllUserAgenciesQuery
 {
