@@ -35,14 +35,14 @@ namespace MIS.Infrastructure.Repositories
         public async Task AddAsync(UserAgency userAgency, CancellationToken cancellationToken)
         {
             // Duplicates are judged by user and agency code, not by Id. More than one existing
-            // match makes SingleOrDefault throw.
+            // match makes SingleOrDefault throw. The query tracks, so a link already marked for
+            // deletion (DeleteRange) comes back in that state and counts as absent.
             var exists = await _userAgencies
-                .AsNoTracking()
                 .SingleOrDefaultAsync(x => x.UserId == userAgency.UserId && x.AgencyCode == userAgency.AgencyCode, cancellationToken);
             
             // An existing link is silently kept and the passed instance is never added, so the
             // caller gets no signal either way.
-            if (exists == null)
+            if (exists == null || DbContext.Entry(exists).State == EntityState.Deleted)
             {
                 await _userAgencies.AddAsync(userAgency, cancellationToken);
             }

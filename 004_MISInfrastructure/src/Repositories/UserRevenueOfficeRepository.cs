@@ -36,14 +36,13 @@ internal class UserRevenueOfficeRepository : Repository<UserRevenueOffice, UserR
 
     public async Task AddAsync(UserRevenueOffice userRevenueOffice, CancellationToken cancellationToken)
     {
-        // A duplicate is the same UserId and RevenueOfficeCode pair. No tracking is needed because
-        // only existence is checked.
+        // A duplicate is the same UserId and RevenueOfficeCode pair. The query tracks, so a row
+        // already marked for deletion (DeleteRange) comes back in that state and counts as absent.
         var exists = await _userRevenueOffices
-            .AsNoTracking()
             .SingleOrDefaultAsync(x => x.UserId == userRevenueOffice.UserId && x.RevenueOfficeCode == userRevenueOffice.RevenueOfficeCode, cancellationToken);
 
         // A duplicate assignment is skipped silently, with no error raised.
-        if (exists == null)
+        if (exists == null || DbContext.Entry(exists).State == EntityState.Deleted)
         {
             // This only marks the entry Added, and the row is inserted when the context saves.
             await _userRevenueOffices.AddAsync(userRevenueOffice, cancellationToken);
