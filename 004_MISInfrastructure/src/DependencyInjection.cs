@@ -13,8 +13,15 @@ using MIS.Application.Abstractions.Localization;
 using MIS.Application.Users.UserAgencies;
 using MIS.Application.Abstractions.Clock;
 using MIS.Application.Abstractions.Data;
-using MIS.Domain.Abstractions;
+using MIS.Application.Assessments;
+using MIS.Application.Taxreturns;
+using MIS.Application.WithholdingsReturn;
+using MIS.Domain.Assessments.Assessment;
 using MIS.Domain.Collections.Collection;
+using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive;
+using MIS.Domain.TaxReturns;
+using MIS.Domain.WithholdingReturn;
+using MIS.Domain.Abstractions;
 using MIS.Domain.PayerRegistration.RevenueOffice;
 using MIS.Domain.Users.UserAgencies;
 using MIS.Domain.Users.UserRevenueOffice;
@@ -35,6 +42,7 @@ using MIS.Infrastructure.Localization;
 using MIS.Infrastructure.Menu;
 using MIS.Infrastructure.Outbox;
 using MIS.Infrastructure.Repositories;
+using MIS.Infrastructure.Services;
 using Pomelo.EntityFrameworkCore.MySql.Infrastructure;
 
 namespace MIS.Infrastructure;
@@ -57,9 +65,18 @@ public static class DependencyInjection
         // User agency and revenue-office mapping
         services.AddScoped<IUserAgencyRepository, UserAgencyRepository>();
         services.AddScoped<IUserRevenueOfficeRepository, UserRevenueOfficeRepository>();
-        services.AddScoped<ICollectionAgencyRepository, CollectionAgencyRepository>();
         services.AddScoped<IRevenueOfficeRepository, RevenueOfficeRepository>();
         services.AddScoped<IUserAgencyLocationMappingService, UserAgencyLocationMappingService>();
+
+        // Tax returns, with the assessments and withholding they combine
+        services.AddScoped<ITaxpayerPayerRegArchiveRepository, TaxpayerPayerRegArchiveRepository>();
+        services.AddScoped<ICollectionAgencyRepository, CollectionAgencyRepository>();
+        services.AddScoped<IAssessmentRepository, AssessmentRepository>();
+        services.AddScoped<IAssessmentService, AssessmentService>();
+        services.AddScoped<IWithholdingReturnRepository, WithholdingReturnRepository>();
+        services.AddScoped<IWithholdingReturnService, WithholdingReturnService>();
+        services.AddScoped<ITaxReturnRepository, TaxReturnRepository>();
+        services.AddScoped<ITaxReturnService, TaxReturnService>();
 
         AddUsers(services, configuration);
 
@@ -138,6 +155,7 @@ public static class DependencyInjection
         services.AddDbContext<SelfServiceProviderDbContext>(options => UseDatabase(options, "SelfServiceProvider"));
         services.AddDbContext<PaymentOnlineProviderDbContext>(options => UseDatabase(options, "PaymentOnlineProvider"));
         services.AddDbContext<DratetraBudgetDbContext>(options => UseDatabase(options, "DratetraBudget"));
+        services.AddDbContext<AssessmentDbContext>(options => UseDatabase(options, "Assessment"));
 
         services.AddScoped<IUnitOfWork>(sp => sp.GetRequiredService<ApplicationDbContext>());
 

@@ -1,6 +1,6 @@
 namespace MIS.Domain.Agency;
 
 /// <summary>
-/// Defines the <see cref="AgencyCode"/> strongly-typed identifier: the agency code text.
+/// Agency code as text, e.g. "1" for the board of internal revenue.
 /// </summary>
 public sealed record AgencyCode(string Value);
