@@ -6,14 +6,14 @@ using MIS.Tests.Support;
 namespace MIS.Tests.UserMapping;
 
 /// <summary>
-/// api/v1/user-mapping as the seeded Super Admin, over stubs/db/seed/30-mapping.sql. Writes go to
-/// fresh user ids, so the seeded mappings stay as they are.
+/// api/v1/user-mapping as the seeded Super Admin, over stubs/db/seed/30-mapping.sql (mappings of
+/// user@mis.local). Writes go to fresh user ids, so the seeded mappings stay as they are.
 /// </summary>
 [Collection(ApiCollection.Name)]
 public sealed class UserMappingControllerTests(ApiFactory api)
 {
     private const string Route = "api/v1/user-mapping/";
-    private const string Admin = "9e2a41c7-3b8d-4f60-a1e5-000000000001";
+    private const string SeededUser = "9e2a41c7-3b8d-4f60-a1e5-000000000002";
 
     private static async Task<JsonElement> ReadAsync(HttpResponseMessage response)
     {
@@ -55,19 +55,19 @@ public sealed class UserMappingControllerTests(ApiFactory api)
     public async Task User_agencies_by_user_id_join_the_agency_names()
     {
         using var client = await api.CreateClientAsync();
-        var agencies = await ListAsync(client, $"user-agencies-get-by-user-id?userId={Admin}");
-        Assert.Equal(["Board of Internal Revenue", "Ministry of Health"], Values(agencies, "agencyName"));
+        var agencies = await ListAsync(client, $"user-agencies-get-by-user-id?userId={SeededUser}");
+        Assert.Equal(["BOARD OF INTERNAL REVENUE", "MINISTRY OF EDUCATION"], Values(agencies, "agencyName"));
     }
 
     [Fact]
     public async Task User_agency_by_id_returns_the_mapping_and_null_for_a_missing_id()
     {
         using var client = await api.CreateClientAsync();
-        var (userId, id) = await AddAgencyAsync(client, "MOE");
+        var (userId, id) = await AddAgencyAsync(client, "3");
 
         var agency = (await ReadAsync(await client.GetAsync(Route + $"user-agency-get-by-id?id={id}"))).GetProperty("value");
         Assert.Equal(userId, agency.GetProperty("userId").GetGuid());
-        Assert.Equal("Ministry of Education", agency.GetProperty("agencyName").GetString());
+        Assert.Equal("MINISTRY OF EDUCATION", agency.GetProperty("agencyName").GetString());
         var missing = await ReadAsync(await client.GetAsync(Route + "user-agency-get-by-id?id=987654"));
         Assert.Equal(JsonValueKind.Null, missing.GetProperty("value").ValueKind);
     }
@@ -77,8 +77,8 @@ public sealed class UserMappingControllerTests(ApiFactory api)
     {
         using var client = await api.CreateClientAsync();
         var agencies = await LoadAsync(client, "user-agencies-get-all");
-        Assert.Contains(agencies, a => a.GetProperty("agencyCode").GetString() == "MOE"
-            && a.GetProperty("userId").GetString() == "9e2a41c7-3b8d-4f60-a1e5-000000000002");
+        Assert.Contains(agencies, a => a.GetProperty("agencyCode").GetString() == "3"
+            && a.GetProperty("userId").GetString() == SeededUser);
     }
 
     [Fact]
@@ -86,7 +86,7 @@ public sealed class UserMappingControllerTests(ApiFactory api)
     {
         using var client = await api.CreateClientAsync();
         var office = (await ReadAsync(await client.GetAsync(Route + "user-office-get-by-id?id=1"))).GetProperty("value");
-        Assert.Equal("Ikeja Tax Office", office.GetProperty("revenueOffice").GetString());
+        Assert.Equal("Yaba Tax Office", office.GetProperty("revenueOffice").GetString());
     }
 
     [Fact]
@@ -95,7 +95,7 @@ public sealed class UserMappingControllerTests(ApiFactory api)
         using var client = await api.CreateClientAsync();
         var offices = await LoadAsync(client, "user-offices-get-all");
         Assert.Contains(offices, o => o.GetProperty("revenueOffice").GetString() == "Surulere Tax Office"
-            && o.GetProperty("userId").GetString() == "9e2a41c7-3b8d-4f60-a1e5-000000000002");
+            && o.GetProperty("userId").GetString() == SeededUser);
     }
 
     [Fact]
@@ -103,7 +103,7 @@ public sealed class UserMappingControllerTests(ApiFactory api)
     {
         using var client = await api.CreateClientAsync();
         var agencies = await LoadAsync(client, "collection-agency-get-all");
-        Assert.Equal(["BIR", "MOE", "MOH", "MOT"], Values(agencies, "agencyCode"));
+        Assert.Equal(["1", "2", "3", "4"], Values(agencies, "agencyCode"));
     }
 
     [Fact]
@@ -119,9 +119,9 @@ public sealed class UserMappingControllerTests(ApiFactory api)
     public async Task Adding_a_user_agency_shows_in_the_user_agencies_and_an_empty_body_is_refused()
     {
         using var client = await api.CreateClientAsync();
-        var (userId, _) = await AddAgencyAsync(client, "MOH");
+        var (userId, _) = await AddAgencyAsync(client, "2");
         var agencies = await ListAsync(client, $"user-agencies-get-by-user-id?userId={userId}");
-        Assert.Equal("Ministry of Health", Assert.Single(agencies).GetProperty("agencyName").GetString());
+        Assert.Equal("MINISTRY OF HEALTH", Assert.Single(agencies).GetProperty("agencyName").GetString());
 
         var empty = await client.PostAsJsonAsync(Route + "user-agencies-add", new { });
         Assert.Equal(HttpStatusCode.BadRequest, empty.StatusCode);
@@ -131,17 +131,17 @@ public sealed class UserMappingControllerTests(ApiFactory api)
     public async Task Updating_a_user_agency_changes_its_code()
     {
         using var client = await api.CreateClientAsync();
-        var (userId, id) = await AddAgencyAsync(client, "MOE");
-        await PostAsync(client, "user-agencies-update", new { id, userId, agencyCode = "MOT", isActive = true });
+        var (userId, id) = await AddAgencyAsync(client, "3");
+        await PostAsync(client, "user-agencies-update", new { id, userId, agencyCode = "4", isActive = true });
         var agencies = await ListAsync(client, $"user-agencies-get-by-user-id?userId={userId}");
-        Assert.Equal("Ministry of Transport", Assert.Single(agencies).GetProperty("agencyName").GetString());
+        Assert.Equal("MINISTRY OF TRANSPORT", Assert.Single(agencies).GetProperty("agencyName").GetString());
     }
 
     [Fact]
     public async Task Deleting_a_user_agency_removes_it()
     {
         using var client = await api.CreateClientAsync();
-        var (userId, id) = await AddAgencyAsync(client, "BIR");
+        var (userId, id) = await AddAgencyAsync(client, "1");
         await PostAsync(client, $"user-agencies-delete?id={id}");
         Assert.Empty(await ListAsync(client, $"user-agencies-get-by-user-id?userId={userId}"));
     }
@@ -150,8 +150,8 @@ public sealed class UserMappingControllerTests(ApiFactory api)
     public async Task User_offices_by_user_id_join_the_office_names()
     {
         using var client = await api.CreateClientAsync();
-        var offices = await ListAsync(client, $"user-offices-get-by-user-id?userId={Admin}");
-        Assert.Equal(["Ikeja Tax Office", "Yaba Tax Office"], Values(offices, "revenueOffice"));
+        var offices = await ListAsync(client, $"user-offices-get-by-user-id?userId={SeededUser}");
+        Assert.Equal(["Surulere Tax Office", "Yaba Tax Office"], Values(offices, "revenueOffice"));
     }
 
     [Fact]
@@ -195,16 +195,16 @@ public sealed class UserMappingControllerTests(ApiFactory api)
         var userId = Guid.NewGuid();
         await PostAsync(client, "user-agencies-revenue-offices-add-or-update", new
         {
-            userId, agencyCode = "BIR", userRevenueOffices = new[] { new { revenueOfficeCode = "1" }, new { revenueOfficeCode = "2" } }
+            userId, agencyCode = "1", userRevenueOffices = new[] { new { revenueOfficeCode = "1" }, new { revenueOfficeCode = "2" } }
         });
         // Same agency again and an overlapping set of offices: the old office 1 goes, 2 stays, 3 comes.
         await PostAsync(client, "user-agencies-revenue-offices-add-or-update", new
         {
-            userId, agencyCode = "BIR", userRevenueOffices = new[] { new { revenueOfficeCode = "2" }, new { revenueOfficeCode = "3" } }
+            userId, agencyCode = "1", userRevenueOffices = new[] { new { revenueOfficeCode = "2" }, new { revenueOfficeCode = "3" } }
         });
 
         var agencies = await ListAsync(client, $"user-agencies-get-by-user-id?userId={userId}");
-        Assert.Equal("BIR", Assert.Single(agencies).GetProperty("agencyCode").GetString());
+        Assert.Equal("1", Assert.Single(agencies).GetProperty("agencyCode").GetString());
         var offices = await ListAsync(client, $"user-offices-get-by-user-id?userId={userId}");
         Assert.Equal(["2", "3"], Values(offices, "revenueOfficeCode"));
     }
