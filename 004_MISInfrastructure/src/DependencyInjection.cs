@@ -123,21 +123,7 @@ public static class DependencyInjection
 
         services.AddScoped<IJwtService, JwtService>();
         services.AddScoped<IUserContext, UserContext>();
-        // The agency/office mapping service comes with the mapping area; until it is registered,
-        // only GetAllUsersAsync (which reads it) fails.
-        services.AddScoped<IAuthenticationService>(sp => new AuthenticationService(
-            sp.GetService<IUserAgencyLocationMappingService>()!,
-            sp.GetRequiredService<IMenuPermissionRepository>(),
-            sp.GetRequiredService<IUserRepository>(),
-            sp.GetRequiredService<IRoleRepository>(),
-            sp.GetRequiredService<IUserRoleRepository>(),
-            sp.GetRequiredService<UserManager<IdentityUser>>(),
-            sp.GetRequiredService<SignInManager<IdentityUser>>(),
-            sp.GetRequiredService<INotificationRepository>(),
-            sp.GetRequiredService<ILogger<AuthenticationService>>(),
-            sp.GetRequiredService<ILocalizationService>(),
-            sp.GetRequiredService<IAppSettings>(),
-            sp.GetRequiredService<IJwtService>()));
+        services.AddScoped<IAuthenticationService, AuthenticationService>();
 
         services.AddDistributedMemoryCache();
         services.AddSingleton<ICacheService, CacheService>();
