@@ -3,7 +3,7 @@
 # 127.0.0.1:2525 (SMTP_PORT overrides), with TLS from the start of the connection and any login
 # accepted, as EmailService connects. Its certificate is signed by a local CA made here once and added
 # to the machine's trusted store (update-ca-certificates); the CA's (empty) revocation list is served on
-# 127.0.0.1:2580. Every message is printed, decoded, to
+# 127.0.0.1:2580 (the SMTP port + 55). Every message is printed, decoded, to
 # stubs/smtp/smtp.log (read reset links and two-factor codes there). Installs the package where
 # missing; does nothing when the port already answers.
 set -euo pipefail
@@ -11,8 +11,10 @@ set -euo pipefail
 HERE="$(cd "$(dirname "${BASH_SOURCE[0]}")" && pwd)"
 PORT="${SMTP_PORT:-2525}"
 PY=/usr/bin/python3   # Debian's interpreter, the one python3-aiosmtpd installs into
-TLS="$HERE/tls"
-CRL_PORT=2580   # the CA's revocation list, served by smtp_server.py
+TLS="$HERE/tls/$PORT"
+CRL_PORT=$((PORT + 55))   # the CA's revocation list, served by smtp_server.py (2580 for 2525)
+# One trusted CA per checkout and port, so several checkouts on one machine do not replace each other's.
+TRUSTED="/usr/local/share/ca-certificates/mis-smtp-ca-$(printf '%s' "$TLS" | sha1sum | cut -c1-8).crt"
 
 if ! "$PY" -c 'import aiosmtpd' 2>/dev/null; then
   export DEBIAN_FRONTEND=noninteractive
@@ -37,8 +39,8 @@ if [[ ! -f "$TLS/server.crt" ]]; then
   openssl x509 -req -in "$TLS/server.csr" -CA "$TLS/ca.crt" -CAkey "$TLS/ca.key" -CAcreateserial -days 3650 \
     -extfile "$TLS/server.ext" -out "$TLS/server.crt" 2>/dev/null
 fi
-if ! cmp -s "$TLS/ca.crt" /usr/local/share/ca-certificates/mis-smtp-ca.crt; then
-  cp "$TLS/ca.crt" /usr/local/share/ca-certificates/mis-smtp-ca.crt
+if ! cmp -s "$TLS/ca.crt" "$TRUSTED"; then
+  cp "$TLS/ca.crt" "$TRUSTED"
   update-ca-certificates >/dev/null
 fi
 
