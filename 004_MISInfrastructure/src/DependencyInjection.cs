@@ -6,13 +6,29 @@ using Microsoft.Extensions.Options;
 using MIS.Application.Abstractions.AppSettings;
 using MIS.Application.Abstractions.Clock;
 using MIS.Application.Abstractions.Data;
+using MIS.Application.LGARegion;
 using MIS.Domain.Abstractions;
+using MIS.Domain.Agency;
+using MIS.Domain.Apartments;
+using MIS.Domain.Bookings;
+using MIS.Domain.CacheDBStrategy;
+using MIS.Domain.Collections.Collection;
+using MIS.Domain.Merchant;
+using MIS.Domain.PayerRegistration;
+using MIS.Domain.PayerRegistration.TaxAgent;
+using MIS.Domain.PayerRegistration.TaxOffice;
+using MIS.Domain.PayerRegistration.Taxpayer;
+using MIS.Domain.PayerRegistration.Telephone;
+using MIS.Domain.TaxReturns.DirectAssessments;
 using MIS.Infrastructure.Clock;
 using MIS.Infrastructure.Configurations;
 using MIS.Infrastructure.Contexts;
 using MIS.Infrastructure.Data;
 using MIS.Infrastructure.ExternalApiData;
 using MIS.Infrastructure.Helpers;
+using MIS.Infrastructure.Repositories;
+using MIS.Infrastructure.Repositories.CacheStrategy;
+using MIS.Infrastructure.Services;
 using Pomelo.EntityFrameworkCore.MySql.Infrastructure;
 
 namespace MIS.Infrastructure;
@@ -31,6 +47,29 @@ public static class DependencyInjection
         services.AddTransient<IDateTimeProvider, DateTimeProvider>();
 
         AddPersistence(services, configuration);
+
+        // Agencies, locations, merchants and registration repositories
+        services.AddScoped<IAgencyRepository, AgencyRepository>();
+        services.AddScoped<IAgencyLocationRepository, AgencyLocationRepository>();
+        services.AddScoped<ILocationRepository, LocationRepository>();
+        services.AddScoped<IMerchantRepository, MerchantRepository>();
+        services.AddScoped<IBookingRepository, BookingRepository>();
+        services.AddScoped<IApartmentRepository, ApartmentRepository>();
+        services.AddScoped<IPaymentMethodRepository, PaymentMethodRepository>();
+        services.AddScoped<IRegionRepository, RegionRepository>();
+        services.AddScoped<ITaxAgentRepository, TaxAgentRepository>();
+        services.AddScoped<ITaxOfficeRepository, TaxOfficeRepository>();
+        services.AddScoped<ITaxpayerRepository, TaxpayerRepository>();
+        services.AddScoped<ITelephoneRepository, TelephoneRepository>();
+        services.AddScoped<IDirectAssessmentRepository, DirectAssessmentRepository>();
+        services.AddScoped<ICollectionProviderRepository, CollectionProviderRepository>();
+        services.AddScoped<ICollectionChannelRepository, CollectionChannelRepository>();
+        services.AddScoped<IAssessmentCacheRepository, AssessmentCacheRepository>();
+        services.AddScoped<ICollectionReportCacheRepository, CollectionReportCacheRepository>();
+        services.AddScoped<ITaxCertificateCacheRepository, TaxCertificateCacheRepository>();
+        services.AddScoped<ITaxReturnCacheRepository, TaxReturnCacheRepository>();
+        services.AddScoped<IWithholdingReturnCacheRepository, WithholdingReturnCacheRepository>();
+        services.AddScoped<ILgaRegionService, LgaRegionService>();
 
         return services;
     }

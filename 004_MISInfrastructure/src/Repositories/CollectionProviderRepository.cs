@@ -1,7 +1,5 @@
 using MIS.Domain.Abstractions;
 using MIS.Domain.Collections.Collection;
-using MIS.Domain.Organization.Directorate;
-using MIS.Domain.Organization.PhysicalRevenueOffice;
 using MIS.Domain.PayerRegistration.Taxpayer;
 using MIS.Infrastructure.Contexts;
 using Microsoft.EntityFrameworkCore;

@@ -1,7 +1,6 @@
 using FluentValidation;
 using MIS.Application.Abstractions.Messaging;
 using MediatR;
-using MIS.Domain.Agency.Interfaces;
 using MIS.Domain.Abstractions;
 using MIS.Domain.Agency;
 

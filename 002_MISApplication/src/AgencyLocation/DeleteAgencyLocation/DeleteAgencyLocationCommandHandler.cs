@@ -1,7 +1,6 @@
 using MIS.Application.Abstractions.Messaging;
 using MIS.Domain.Abstractions;
 using MIS.Domain.Agency;
-using MIS.Domain.Apps;
 
 namespace MIS.Application.AgencyLocation.DeleteAgencyLocation;
 /// <summary>

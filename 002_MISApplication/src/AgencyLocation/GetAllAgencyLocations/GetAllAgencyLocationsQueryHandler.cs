@@ -3,7 +3,6 @@ using Microsoft.Extensions.Logging;
 using MIS.Application.Abstractions.Messaging;
 using MIS.Domain.Abstractions;
 using MIS.Domain.Agency;
-using MIS.Domain.Apps;
 namespace MIS.Application.AgencyLocation.GetAllAgencyLocations;
 
 public class GetAllAgencyLocationsQueryHandler : IQueryHandler<GetAllAgencyLocationsQuery, IEnumerable<AgencyLocationResponse>>

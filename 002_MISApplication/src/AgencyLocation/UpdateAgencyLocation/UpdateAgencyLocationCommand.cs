@@ -1,10 +1,8 @@
 using FluentValidation;
 using MIS.Application.Abstractions.Messaging;
 using MediatR;
-using MIS.Domain.Agency.Interfaces;
 using MIS.Domain.Abstractions;
 using MIS.Domain.Agency;
-using MIS.Domain.Agency.Errors;
 
 namespace MIS.Application.AgencyLocation.UpdateAgencyLocation;
 

@@ -1,0 +1,5 @@
+using MIS.Application.Abstractions.Messaging;
+
+namespace MIS.Application.Merchant.GetMerchantById;
+
+public sealed record GetMerchantByIdQuery(int Id) : IQuery<MerchantResponse>;

@@ -1,0 +1,13 @@
+using MIS.Domain.Agency;
+
+namespace MIS.Domain.Collections.Collection;
+
+/// <summary>
+/// Read access to the collection agencies of the collection provider.
+/// </summary>
+public interface ICollectionAgencyRepository
+{
+    Task<IQueryable<CollectionAgency>> GetAllAsync();
+
+    Task<CollectionAgency> GetByCodeAsync(AgencyCode agencyCode);
+}
