@@ -7,11 +7,8 @@ public class Result
 {
     public Result(bool isSuccess, Error error)
     {
-        if (isSuccess && error != Error.None && !string.IsNullOrEmpty(error.Code))
-        {
-            throw new InvalidOperationException("A successful result cannot carry an error.");
-        }
-
+        // A success may carry an error: handlers report "not found" as a success with a false or
+        // empty value and the reason in the error.
         IsSuccess = isSuccess;
         Error = error;
     }
