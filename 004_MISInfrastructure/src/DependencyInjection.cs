@@ -13,13 +13,20 @@ using MIS.Application.Abstractions.Localization;
 using MIS.Application.Users.UserAgencies;
 using MIS.Application.Abstractions.Clock;
 using MIS.Application.Abstractions.Data;
+using MIS.Application.Assessments;
+using MIS.Application.Taxreturns;
+using MIS.Application.WithholdingsReturn;
+using MIS.Domain.Assessments.Assessment;
+using MIS.Domain.Collections.Collection;
+using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive;
+using MIS.Domain.TaxReturns;
+using MIS.Domain.WithholdingReturn;
 using MIS.Application.LGARegion;
 using MIS.Domain.Abstractions;
 using MIS.Domain.Agency;
 using MIS.Domain.Apartments;
 using MIS.Domain.Bookings;
 using MIS.Domain.CacheDBStrategy;
-using MIS.Domain.Collections.Collection;
 using MIS.Domain.Merchant;
 using MIS.Domain.PayerRegistration;
 using MIS.Domain.PayerRegistration.TaxAgent;
@@ -86,6 +93,16 @@ public static class DependencyInjection
         services.AddScoped<ITaxReturnCacheRepository, TaxReturnCacheRepository>();
         services.AddScoped<IWithholdingReturnCacheRepository, WithholdingReturnCacheRepository>();
         services.AddScoped<ILgaRegionService, LgaRegionService>();
+
+        // Tax returns, with the assessments and withholding they combine
+        services.AddScoped<ITaxpayerPayerRegArchiveRepository, TaxpayerPayerRegArchiveRepository>();
+        services.AddScoped<ICollectionAgencyRepository, CollectionAgencyRepository>();
+        services.AddScoped<IAssessmentRepository, AssessmentRepository>();
+        services.AddScoped<IAssessmentService, AssessmentService>();
+        services.AddScoped<IWithholdingReturnRepository, WithholdingReturnRepository>();
+        services.AddScoped<IWithholdingReturnService, WithholdingReturnService>();
+        services.AddScoped<ITaxReturnRepository, TaxReturnRepository>();
+        services.AddScoped<ITaxReturnService, TaxReturnService>();
 
         AddUsers(services, configuration);
 
@@ -164,6 +181,7 @@ public static class DependencyInjection
         services.AddDbContext<SelfServiceProviderDbContext>(options => UseDatabase(options, "SelfServiceProvider"));
         services.AddDbContext<PaymentOnlineProviderDbContext>(options => UseDatabase(options, "PaymentOnlineProvider"));
         services.AddDbContext<DratetraBudgetDbContext>(options => UseDatabase(options, "DratetraBudget"));
+        services.AddDbContext<AssessmentDbContext>(options => UseDatabase(options, "Assessment"));
 
         services.AddScoped<IUnitOfWork>(sp => sp.GetRequiredService<ApplicationDbContext>());
 
