@@ -34,6 +34,12 @@ using MIS.Domain.PayerRegistration.TaxOffice;
 using MIS.Domain.PayerRegistration.Taxpayer;
 using MIS.Domain.PayerRegistration.Telephone;
 using MIS.Domain.TaxReturns.DirectAssessments;
+using MIS.Application.PayerRegistration;
+using MIS.Application.TaxCertificateService;
+using MIS.Domain.TaxCertificates.TaxCertificate;
+using MIS.Domain.PayerRegistration.RevenueOffice;
+using MIS.Domain.Users.UserAgencies;
+using MIS.Domain.Users.UserRevenueOffice;
 using MIS.Domain.Menu;
 using MIS.Domain.Notifications;
 using MIS.Domain.Users;
@@ -46,12 +52,12 @@ using MIS.Infrastructure.Data;
 using MIS.Infrastructure.Email;
 using MIS.Infrastructure.ExternalApiData;
 using MIS.Infrastructure.Helpers;
+using MIS.Infrastructure.Services;
 using MIS.Infrastructure.Localization;
 using MIS.Infrastructure.Menu;
 using MIS.Infrastructure.Outbox;
 using MIS.Infrastructure.Repositories;
 using MIS.Infrastructure.Repositories.CacheStrategy;
-using MIS.Infrastructure.Services;
 using Pomelo.EntityFrameworkCore.MySql.Infrastructure;
 
 namespace MIS.Infrastructure;
@@ -94,6 +100,12 @@ public static class DependencyInjection
         services.AddScoped<IWithholdingReturnCacheRepository, WithholdingReturnCacheRepository>();
         services.AddScoped<ILgaRegionService, LgaRegionService>();
 
+        // User agency and revenue-office mapping
+        services.AddScoped<IUserAgencyRepository, UserAgencyRepository>();
+        services.AddScoped<IUserRevenueOfficeRepository, UserRevenueOfficeRepository>();
+        services.AddScoped<IRevenueOfficeRepository, RevenueOfficeRepository>();
+        services.AddScoped<IUserAgencyLocationMappingService, UserAgencyLocationMappingService>();
+
         // Tax returns, with the assessments and withholding they combine
         services.AddScoped<ITaxpayerPayerRegArchiveRepository, TaxpayerPayerRegArchiveRepository>();
         services.AddScoped<ICollectionAgencyRepository, CollectionAgencyRepository>();
@@ -103,6 +115,24 @@ public static class DependencyInjection
         services.AddScoped<IWithholdingReturnService, WithholdingReturnService>();
         services.AddScoped<ITaxReturnRepository, TaxReturnRepository>();
         services.AddScoped<ITaxReturnService, TaxReturnService>();
+
+        /* Tax certificates */
+        services.AddScoped<ITaxCertificateRepository, TaxCertificateRepository>();
+        services.AddScoped<ITaxCertificateService, TaxCertificateService>();
+        // ICollectionReportRepository is read only by PayerService.2's collection reports, which the
+        // certificate routes don't call; it is taken with GetService until the collections area registers it.
+        services.AddScoped<IPayerService>(sp => new PayerService(
+            sp.GetRequiredService<ISqlConnectionFactory>(),
+            sp.GetRequiredService<ITaxReturnService>(),
+            sp.GetService<ICollectionReportRepository>()!,
+            configuration,
+            sp.GetRequiredService<ApplicationDbContext>(),
+            sp.GetRequiredService<RegistrationProviderDbContext>(),
+            sp.GetRequiredService<ITaxpayerPayerRegArchiveRepository>(),
+            sp.GetRequiredService<IUnitOfWork>(),
+            sp.GetRequiredService<ILogger<PayerService>>(),
+            sp.GetRequiredService<IOptions<AppSettings>>(),
+            sp.GetRequiredService<ICacheService>()));
 
         AddUsers(services, configuration);
 
