@@ -21,10 +21,22 @@ using MIS.Domain.Collections.Collection;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive;
 using MIS.Domain.TaxReturns;
 using MIS.Domain.WithholdingReturn;
+using MIS.Application.LGARegion;
+using MIS.Domain.Abstractions;
+using MIS.Domain.Agency;
+using MIS.Domain.Apartments;
+using MIS.Domain.Bookings;
+using MIS.Domain.CacheDBStrategy;
+using MIS.Domain.Merchant;
+using MIS.Domain.PayerRegistration;
+using MIS.Domain.PayerRegistration.TaxAgent;
+using MIS.Domain.PayerRegistration.TaxOffice;
+using MIS.Domain.PayerRegistration.Taxpayer;
+using MIS.Domain.PayerRegistration.Telephone;
+using MIS.Domain.TaxReturns.DirectAssessments;
 using MIS.Application.PayerRegistration;
 using MIS.Application.TaxCertificateService;
 using MIS.Domain.TaxCertificates.TaxCertificate;
-using MIS.Domain.Abstractions;
 using MIS.Domain.PayerRegistration.RevenueOffice;
 using MIS.Domain.Users.UserAgencies;
 using MIS.Domain.Users.UserRevenueOffice;
@@ -45,7 +57,7 @@ using MIS.Infrastructure.Localization;
 using MIS.Infrastructure.Menu;
 using MIS.Infrastructure.Outbox;
 using MIS.Infrastructure.Repositories;
-using MIS.Infrastructure.Services;
+using MIS.Infrastructure.Repositories.CacheStrategy;
 using Pomelo.EntityFrameworkCore.MySql.Infrastructure;
 
 namespace MIS.Infrastructure;
@@ -64,6 +76,29 @@ public static class DependencyInjection
         services.AddTransient<IDateTimeProvider, DateTimeProvider>();
 
         AddPersistence(services, configuration);
+
+        // Agencies, locations, merchants and registration repositories
+        services.AddScoped<IAgencyRepository, AgencyRepository>();
+        services.AddScoped<IAgencyLocationRepository, AgencyLocationRepository>();
+        services.AddScoped<ILocationRepository, LocationRepository>();
+        services.AddScoped<IMerchantRepository, MerchantRepository>();
+        services.AddScoped<IBookingRepository, BookingRepository>();
+        services.AddScoped<IApartmentRepository, ApartmentRepository>();
+        services.AddScoped<IPaymentMethodRepository, PaymentMethodRepository>();
+        services.AddScoped<IRegionRepository, RegionRepository>();
+        services.AddScoped<ITaxAgentRepository, TaxAgentRepository>();
+        services.AddScoped<ITaxOfficeRepository, TaxOfficeRepository>();
+        services.AddScoped<ITaxpayerRepository, TaxpayerRepository>();
+        services.AddScoped<ITelephoneRepository, TelephoneRepository>();
+        services.AddScoped<IDirectAssessmentRepository, DirectAssessmentRepository>();
+        services.AddScoped<ICollectionProviderRepository, CollectionProviderRepository>();
+        services.AddScoped<ICollectionChannelRepository, CollectionChannelRepository>();
+        services.AddScoped<IAssessmentCacheRepository, AssessmentCacheRepository>();
+        services.AddScoped<ICollectionReportCacheRepository, CollectionReportCacheRepository>();
+        services.AddScoped<ITaxCertificateCacheRepository, TaxCertificateCacheRepository>();
+        services.AddScoped<ITaxReturnCacheRepository, TaxReturnCacheRepository>();
+        services.AddScoped<IWithholdingReturnCacheRepository, WithholdingReturnCacheRepository>();
+        services.AddScoped<ILgaRegionService, LgaRegionService>();
 
         // User agency and revenue-office mapping
         services.AddScoped<IUserAgencyRepository, UserAgencyRepository>();
