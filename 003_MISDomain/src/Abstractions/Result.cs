@@ -45,9 +45,11 @@ public class Result<TValue> : Result
         _value = value;
     }
 
-    public TValue Value => IsSuccess
-        ? _value!
-        : throw new InvalidOperationException("The value of a failure result can not be accessed.");
+    /// <summary>
+    /// A failure's value is whatever it was built with (usually null), so a failed result still
+    /// serializes as the controllers return it.
+    /// </summary>
+    public TValue Value => _value!;
 
     public static new Result<TValue> Failure(Error error) => new(default, false, error);
 
