@@ -1,6 +1,5 @@
 using MIS.Domain.Collections.Collection;
 using MIS.Domain.Collections.Collection.DTOs;
-using MIS.Domain.Dashboards.DTOs;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,6 @@
 using MIS.Domain.Agency;
 using MIS.Domain.Collections.Collection;
 using Dapper;
-using MIS.Domain.Payment;
 using Microsoft.EntityFrameworkCore;
 using MIS.Infrastructure.Contexts;
 

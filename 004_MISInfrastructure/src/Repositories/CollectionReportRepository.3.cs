@@ -1,10 +1,8 @@
 using Microsoft.EntityFrameworkCore;
 using MIS.Application.Abstractions.Caching;
-using MIS.Application.Extensions;
 using MIS.Domain.Collections.Collection;
 using MIS.Domain.Collections.Collection.DTOs;
 using MIS.Domain.Collections.CollectionsReportArchive;
-using MIS.Domain.PayerRegistration.Contracts.DTOs;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive.DTOs;
 

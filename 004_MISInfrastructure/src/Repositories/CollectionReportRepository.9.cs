@@ -1,12 +1,7 @@
 using MIS.Domain.Collections.Collection;
 using MIS.Domain.Collections.Collection.DTOs;
-using MIS.Domain.Collections.Collection.SpInput;
 using MIS.Domain.Collections.CollectionsReportArchive;
-using MIS.Domain.IdentityAndAccess.User;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive.DTOs;
-using MIS.Domain.Shared.Configuration;
-using MIS.Domain.Shared.Enum;
-using MIS.Infrastructure.DBContext.WriteDbContext;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Query;
 using Microsoft.Extensions.Options;

@@ -1,8 +1,6 @@
 using MIS.Application.Collections;
-using MIS.Application.Collections.Queries;
 using MIS.Domain.Collections.Collection;
 using MIS.Domain.Collections.Collection.DTOs;
-using MIS.Domain.Common.DTOs;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive.DTOs;
 using System.Linq.Expressions;
 

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using MIS.Domain.Budgets.RevenueBudget;
 using MIS.Domain.Budgets.TaxOffice;
 using MIS.Domain.Budgets.TaxOffice.DTO;
-using MIS.Domain.Budgets.TaxOffice.Interfaces;
 using MIS.Domain.Collections.Collection;
 using MIS.Domain.Collections.Collection.DTOs;
 using System.Linq;

@@ -1,3 +1,4 @@
+using FluentValidation;
 using MediatR;
 using MIS.Application.Abstractions.Authentication;
 using MIS.Application.Abstractions.Messaging;

@@ -3,7 +3,6 @@ using MIS.Application.Abstractions.Messaging;
 using MIS.Domain.Abstractions;
 using MIS.Domain.Budgets.RevenueBudget;
 using MIS.Domain.Budgets.RevenueBudget.DTOs;
-using MIS.Domain.ErrorMessages;
 using System;
 using System.Linq;
 using System.Threading;

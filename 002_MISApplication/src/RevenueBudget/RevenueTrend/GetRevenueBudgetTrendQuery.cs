@@ -1,0 +1,5 @@
+using MIS.Application.Abstractions.Messaging;
+using MIS.Domain.Budgets.RevenueBudget.DTOs;
+namespace MIS.Application.RevenueBudget.RevenueTrend;
+
+public sealed record GetRevenueBudgetTrendQuery(int FiscalYear) : IQuery<ActualBudgetedRevenueYearlyResponse>;
