@@ -4,4 +4,4 @@ namespace MIS.Domain.Shared;
 /// Categories for audit log actions. Underlying values follow declaration order, so inserting a
 /// member shifts the values of those after it.
 /// </summary>
-public enum LogFunction { Create, Read, Update, Delete, Security, Other, Login }
+public enum LogFunction { Create, Read, Update, Delete, Security, Other, Login, CreateException }

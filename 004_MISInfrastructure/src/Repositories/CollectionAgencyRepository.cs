@@ -1,5 +1,6 @@
 using MIS.Domain.Agency;
 using MIS.Domain.Collections.Collection;
+using MIS.Domain.Collections.Collection.DTOs;
 using Dapper;
 using Microsoft.EntityFrameworkCore;
 using MIS.Infrastructure.Contexts;
@@ -29,6 +30,13 @@ internal class CollectionAgencyRepository : ICollectionAgencyRepository
     /// </summary>
     public  async Task<CollectionAgency> GetByCodeAsync(AgencyCode agencyCode) =>
         await _collectionAgencyReports.FirstOrDefaultAsync(x => x.AgencyCode == agencyCode.Value);
+
+    /// <summary>
+    /// Returns an unexecuted query; no codes means every agency.
+    /// </summary>
+    public Task<IQueryable<CollectionAgency>> GetFilterableAllQAsync(CollectionAgencyFilter filter) =>
+        Task.FromResult(_collectionAgencyReports.Where(x =>
+            filter.AgencyCodes == null || filter.AgencyCodes.Length == 0 || filter.AgencyCodes.Contains(x.AgencyCode)));
 
    
 }

@@ -128,7 +128,7 @@ internal partial class CollectionReportRepository : Repository<CollectionsReport
             // mapped to the cache entity.
             if (e.cr.PayerID != null && revenueOffices.TryGetValue(e.cr.PayerID, out var office))
             {
-                e.cr.RevenueOfficeId = office.Id;
+                e.cr.RevenueOfficeId = office.Id?.ToString();
                 e.cr.RevenueOfficeName = office.Name;
                 e.cr.LgaId = office.LgaID;
                 e.cr.LgaName = office.LgaName;

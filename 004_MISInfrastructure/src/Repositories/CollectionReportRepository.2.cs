@@ -151,7 +151,7 @@ namespace MIS.Infrastructure.Repositories
 
         public async Task<IQueryable<CollectionReport>> GetAllAsync(CancellationToken cancellationToken)
         {
-            return await Task.Run(() => __collectionReports1);
+            return await Task.Run(() => _activeCollectionReports);
         }
 
         public async Task AddAsync(CollectionReport collectionReport, CancellationToken cancellationToken)
@@ -197,7 +197,7 @@ namespace MIS.Infrastructure.Repositories
             // whole set.
             var collectionsList = await _cacheService.GetAsync(
                 key: "_Collections_",
-                factory: key => _collectionReportCaches.AsQueryable()
+                retrieveData: key => _collectionReportCaches.AsQueryable()
                 .Select(e => new CollectionReportDto
                 {
                     RevenueOfficeId = e.RevenueOfficeId,
@@ -252,57 +252,36 @@ namespace MIS.Infrastructure.Repositories
             // newest payment first. It expires after CacheExpirationLongInMinute minutes from
             // settings. This fills the cacheGKey key, not the "_Collections_" key that is read
             // elsewhere.
-            await _cacheService.SetAsync(key: cacheGKey, factory: async (key) =>
+            await _cacheService.SetAsync(key: cacheGKey, retrieveData: async (key) =>
             {
-                var collectionsList = await _collectionReports.AsNoTracking()
+                var collectionsList = await _activeCollectionReports.AsNoTracking()
                 .OrderByDescending(t => t.PaymentDate)
                 .Select(e => new CollectionReportDto
                 {
-                    RevenueOfficeId = e.RevenueOffice.Id.Value,
-                    RevenueOfficeName = e.RevenueOffice.Name,
-                    LgaId = e.RevenueOffice.LgaId,
-                    LgaName = e.RevenueOffice.Lga.Name,
                     PaymentId = e.Id.Value,
                     PaymentRefNumber = e.PaymentRefNumber,
-                    PaymentDate = e.PaymentDate,
-                    PaymentDateFormatted = e.PaymentDate.ToString("yyyy-MM-dd"),
+                    PaymentDate = e.PaymentDate ?? DateTime.MinValue,
                     PayerID = e.PayerID,
                     PayerName = e.PayerName,
                     TelephoneNumber = e.TelephoneNumber,
-                    Amount = e.Amount,
-                    AmountFormatted = e.Amount.ToString(),
-                    RevenueListID = e.RevenueList.Id.Value,
-                    RevenueCode = e.RevenueList.Code,
-                    RevenueName = e.RevenueList.Name,
-                    AgencyCode = e.RevenueList.MDA.Code,
-                    AgencyName = e.RevenueList.MDA.Name,
-                    PaymentMethod = e.PaymentMethod.Value,
-                    PaymentStatus = e.PaymentStatus,
-                    DateChequeReturned = e.DateChequeReturned,
-                    Month = e.Month,
-                    MonthName = e.MonthName,
-                    Year = e.Year,
-                    MonthYear = e.MonthYear,
-                    ReversalId = null,
+                    Amount = e.Amount ?? 0,
+                    RevenueListID = e.RevenueId ?? 0,
+                    RevenueCode = e.RevenueCode,
+                    RevenueName = e.RevenueName,
+                    AgencyCode = e.AgencyCode,
+                    AgencyName = e.AgencyName,
+                    PaymentStatus = e.ValueStatus,
+                    ReversalId = e.ReversalId,
                     ReceiptNo = e.ReceiptNo,
                     ControlNumber = e.ControlNumber,
-                    Provider = e.Provider,
                     PayerAddress = e.PayerAddress,
-                    AgencyShortName = e.RevenueList.MDA.Slug,
-                    IsReversed = !(e.Reversals == null || e.Reversals.Count == 0),
-                    MerchantCode = e.MerchantCode,
-                    Channel = e.Channel,
-                    ProviderCode = e.ProviderCode,
-                    ChannelCode = e.ChannelCode,
+                    IsReversed = e.IsReversed == true,
                     PayerUtin = e.PayerUtin,
                     DratetraReceipt = e.DratetraReceipt,
-                    PayerType = e.PayerType.Value,
-                    FromYear = e.FromYear,
-                    ToYear = e.ToYear,
-                }).ToListAsync();
+                }).ToListAsync(cancellationToken);
 
                 return collectionsList;
-            }, duration: duration);
+            }, minutes: duration, cancellationToken);
         }
 
         public async Task<IQueryable<PaymentTypeDistributionDto>> GetPaymentTypesDistributionAsync(
@@ -312,26 +291,30 @@ namespace MIS.Infrastructure.Repositories
                 string[] agencyLocations, CancellationToken cancellationToken)
         {
 
-            // Two known payment method values are renamed to their report labels. Any other value,
-            // including an unexpected one, passes through unchanged.
-            var format = (string v) => v switch
+            var filter = new CollectionFilter
             {
-                var a when a == PaymentMethod.E_Channel.Value => "connectOnline",
-                var b when b == PaymentMethod.E_Challan.Value => "connectDirect",
-                _ => v,
+                StartDate = startDate,
+                EndDate = endDate,
+                AgencyCodes = agencyCodes
+            };
+            var taxpayerFilter = new TaxPayerArchiveFilter()
+            {
+                AgencyLocations = agencyLocations
             };
 
-            var collectionsList = await GetCollectionsAsync(startDate, endDate, agencyCodes, agencyLocations);
-
-            // There is one row per distinct PaymentMethod. Every row has the same Period text,
-            // built from the requested range in the form "dd MMM yyyy - dd MMM yyyy".
-            var distribution = collectionsList.GroupBy(c => c.PaymentMethod)
+            // Rows with a null PaymentMethod form one group of their own and are labelled "Unknown
+            // Payment Method".
+            var distribution = CollectionReportsLocal(filter, taxpayerFilter, cr => new
+            {
+                cr.PaymentMethod,
+                cr.Amount
+            })
+                .GroupBy(cr => cr.PaymentMethod)
                 .Select(g => new PaymentTypeDistributionDto
                 {
-                    PaymentMethod = format(g.Key),
-                    Period = $"{startDate:dd MMM yyyy} - {endDate:dd MMM yyyy}",
-                    TransactionCount = g.Count(),
-                    TotalAmount = g.Sum(c => c.Amount),
+                    PaymentMethod = g.Key ?? "Unknown Payment Method",
+                    Amount = g.Sum(x => x.Amount),
+                    Count = g.Count()
                 }).ToList();
 
             return await Task.Run(() => distribution.AsQueryable());
@@ -344,24 +327,7 @@ namespace MIS.Infrastructure.Repositories
             string[] agencyLocations,
             CancellationToken cancellationToken)
         {
-            var collections = await GetCollectionsAsync(startDate, endDate, agencyCodes, agencyLocations);
-
-
-            // Rows are grouped per year and month and then ordered by Year, then Month. Budget is
-            // always 0 here. Amount is summed as decimal after a round trip through the amount's
-            // string form.
-            var data = collections.GroupBy(c => new { c.Year, c.Month, c.MonthYear })
-                .Select(g => new CollectionTrendsDto
-                {
-                    Year = g.Key.Year,
-                    Month = g.Key.Month,
-                    Period = FormatPeriod(startDate, endDate, g.Key.Month, g.Key.Year),
-                    Amount = g.Sum(c => decimal.Parse(c.Amount.ToString())),
-                    Budget = 0
-                }).OrderBy(t => t.Year).ThenBy(t => t.Month).AsQueryable();
-
-
-            return await Task.Run(() => data);
+            return await GetCollectionTrends(startDate, endDate, agencyCodes, agencyLocations);
         }
 
         public async Task<IQueryable<CollectionTrendsDto>> GetWTHCollectionTrendsAsync(
@@ -371,22 +337,7 @@ namespace MIS.Infrastructure.Repositories
             string[] agencyLocations,
             CancellationToken cancellationToken)
         {
-            var collections = await GetCollectionsAsync(startDate, endDate, agencyCodes, agencyLocations);
-
-            // This is the same grouping as GetCollectionTrendsAsync but with no ordering. Groups
-            // appear in the order their first row occurs in the filtered list.
-            var data = collections.GroupBy(c => new { c.Year, c.Month, c.MonthYear })
-                .Select(g => new CollectionTrendsDto
-                {
-                    Year = g.Key.Year,
-                    Month = g.Key.Month,
-                    Period = FormatPeriod(startDate, endDate, g.Key.Month, g.Key.Year),
-                    Amount = g.Sum(c => decimal.Parse(c.Amount.ToString())),
-                    Budget = 0
-                }).AsQueryable();
-
-
-            return await Task.Run(() => data);
+            return await CollectionTrendsAsync(startDate, endDate, agencyCodes, agencyLocations);
         }
 
         public async Task<IQueryable<CollectionReportDto>> GetTransactionDetailsByAgencyAsync(
@@ -420,29 +371,43 @@ namespace MIS.Infrastructure.Repositories
             string[] agencyLocations,
             CancellationToken cancellationToken)
         {
-            var collectionsList = await GetCollectionsAsync(startDate, endDate, agencyCodes, agencyLocations);
-
-            // TotalTransactions counts distinct receipt numbers, while TotalAmount sums every row.
-            // For example, rows with receipts A, A, B and amounts 10, 20, 5 give an amount of 35
-            // and a count of 2. All rows with a null receipt number count as one.
-            var distinctReceipts = collectionsList
-                .GroupBy(p => p.ReceiptNo)
-                .Select(g => g.First())
-                .ToList();
-
-
-            // Each row would build an identical summary, and only the first is kept. When no
-            // collections match, FirstOrDefault returns null rather than a zero summary.
-            var query = collectionsList
-            .Select(g => new CollectionsSummaryDto
+            var filter = new CollectionFilter
             {
-                TotalAmount = collectionsList.Select(t=> t.Amount).Sum(),
-                TotalBudget = 0,
-                TotalTransactions = distinctReceipts.Count(),
+                StartDate = startDate,
+                EndDate = endDate,
+                AgencyCodes = agencyCodes
+            };
+            var taxpayerFilter = new TaxPayerArchiveFilter()
+            {
+                AgencyLocations = agencyLocations
+            };
+            var revenueBudget = await GetBudgetedRevenue(startDate, endDate, agencyCodes);
+            var revenueBudgetSum = revenueBudget.Sum(x => x.Amount);
+            // Grouping every row under one constant key lets the sum, count and distinct
+            // payment-method count come from a single aggregate query over the filtered collections.
+            var statistics = CollectionReportsLocal(filter, taxpayerFilter, cr => new
+            {
+                cr.PaymentMethod,
+                cr.Amount
             })
-            .FirstOrDefault();
-
-            return query;
+                .GroupBy(cr => 1)
+                .Select(g => new CollectionsSummaryDto
+                {
+                    TotalCollections = g.Sum(cr => cr.Amount),
+                    TotalCollectionCount = g.Count(),
+                    PaymentTypeCount = g.Select(cr => cr.PaymentMethod).Distinct().Count(),
+                    TotalBudgetAmount = revenueBudgetSum
+                }).FirstOrDefault();
+            // With no matching collections the budget total is reported as 0 here, even when
+            // revenueBudgetSum is non-zero.
+            statistics ??= new CollectionsSummaryDto()
+            {
+                TotalCollections = 0,
+                TotalCollectionCount = 0,
+                PaymentTypeCount = 0,
+                TotalBudgetAmount = default(decimal)
+            };
+            return statistics;
         }
 
         public async Task<List<CollectionReportDto>> GetCollectionsAsync(

@@ -76,33 +76,5 @@ namespace MIS.Infrastructure.Repositories
                 .AsQueryable();
             return contributions;
         }
-
-        public async Task<IQueryable<CollectionTrendsDto>> GetCollectionTrends(DateTime startDate, DateTime endDate, string[] agencyCodes, string[] agencyLocations)
-        {
-            var filter = new CollectionFilter
-            {
-                StartDate = startDate,
-                EndDate = endDate,
-                AgencyCodes = agencyCodes,
-            };
-            var taxPayerfilter = new TaxPayerArchiveFilter { AgencyLocations = agencyLocations };
-            // Grouping is by both name and code, so one agency code with two spellings of its name
-            // yields two rows. The query is not materialised here and only runs when the caller
-            // enumerates the result.
-            var contributions = CollectionReportsLocal(filter, taxPayerfilter, x => new
-                {
-                    x.AgencyCode,
-                    x.AgencyName,
-                    x.Amount,
-                })
-                .GroupBy(g => new { g.AgencyName, g.AgencyCode })
-                .Select(group => new CollectionTrendsDto
-                {
-                    AgencyCode = group.Key.AgencyCode,
-                    AgencyName = group.Key.AgencyName,
-                    TotalAmount = (decimal?)group.Sum(x => x.Amount),
-                });
-            return contributions;
-        }
     }
 }

@@ -1,4 +1,5 @@
 using Dapper;
+using EFCore.BulkExtensions;
 using MIS.Application.Abstractions.Caching;
 using MIS.Domain.Abstractions;
 using MIS.Domain.Budgets.RevenueBudget;
@@ -75,163 +76,67 @@ internal partial class CollectionReportRepository : Repository<CollectionsReport
         return new EventId((int)logFunction, logFunction.ToString());
     }
     /// <summary>
-    /// Refreshes the local cache table from the provider database. It first removes cached payments
-    /// that have been reversed, then upserts current paid records enriched with location and sector
-    /// details. Errors are logged and not rethrown, so callers cannot tell a failed run from a
-    /// successful one.
+    /// Refreshes the local cache table from the provider database: reversed payments leave the
+    /// cache, and current payments with a revenue code and a positive amount are added or updated.
+    /// Errors are logged and not rethrown, so callers cannot tell a failed run from a successful
+    /// one.
     /// </summary>
     public async Task SaveCollectionReportsAsync(CancellationToken cancellationToken)
     {
-        var cacheGExpiration = _appSettings.Value.CacheExpirationShortInMinute;
         try
         {
-
-            // Only active work sections flagged with IsRemitaCode supply agency codes.
-            List<string> agencyCode = [.. (await _dbContext.Set<WorkSection>()
-            .Where(x => x.IsActive == true && x.IsRemitaCode == true)
-                                   .Select(c => c.AgencyCode)
-                                   .ToListAsync(cancellationToken))];
-
-            // Only rows from the agency codes above, with a revenue code and a positive amount,
-            // are copied. An empty agency list copies nothing. The newest payments come first.
-            var records = await _collectionReports.AsNoTracking()
-            .Where(x => agencyCode.Contains(x.AgencyCode) && x.RevenueCode != null && x.Amount > 0)
-            .OrderByDescending(x => x.PaymentDate)
-            .Select(e => new CollectionProviderDto
-            {
-                MDARevenueOfficeId = e.RevenueOfficeId,
-                MDARevenueOfficeName = e.RevenueOfficeName,
-                LgaId = e.LgaId,
-                LgaName = e.LgaName,
-                PaymentId = new PaymentId(e.PaymentRefNumber),
-                PaymentRefNumber = e.PaymentRefNumber,
-                PaymentDate = e.PaymentDate,
-                PayerId = e.PayerID,
-                PayerName = e.PayerName,
-                TelephoneNumber = e.TelephoneNumber,
-                PayerUtin = e.PayerUtin,
-                PayerAddress = e.PayerAddress,
-                Amount = e.Amount * 100,
-                RevenueListID = e.RevenueListID,
-                RevenueCode = e.RevenueCode,
-                RevenueName = e.RevenueName,
-                IsReversed = e.IsReversed == null ? false : true,
-                AgencyCode = e.AgencyCode,
-                AgencyName = e.AgencyName,
-                AgencyShortName = e.AgencyShortName,
-                PaymentMethodGroupCode = e.PaymentMethod,
-                PaymentStatus = e.PaymentStatus,
-                DateChequeReturned = e.DateChequeReturned,
-                Provider = e.Provider,
-                Month = e.PaymentDate.Month,
-                Year = e.PaymentDate.Year,
-                ReversalId = e.ReversalId,
-                ReceiptNo = e.ReceiptNo,
-                ControlNumber = e.ControlNumber,
-                DratetraReceipt = e.DratetraReceipt,
-                ChannelCode = e.ChannelCode,
-                PayerType = e.PayerType
-
-            })
-            .ToListAsync(cancellationToken);
+            var records = await _activeCollectionReports.AsNoTracking()
+                .Where(x => x.RevenueCode != null && x.Amount > 0)
+                .OrderByDescending(x => x.PaymentDate)
+                .ToListAsync(cancellationToken);
             _logger.LogInformation("_Total Records from collection report {records}", records.Count);
 
-            if (records.Count > 0)
-            {
-                // Reversal ids are read from all provider rows, not only the agencies selected
-                // above, so a reversal removes its cached payment whatever its agency. The delete
-                // runs before the upsert, and the duplicates are dropped in memory after the
-                // query.
-                var reversalIds = (await _collectionReports.AsNoTracking()
+            var reversalIds = (await _collectionReports.AsNoTracking()
                 .Where(x => x.ReversalId != null && x.Amount > 0)
                 .Select(x => x.ReversalId)
                 .ToListAsync(cancellationToken)).Distinct().ToList();
-                // The null-forgiving operator is used because the query already excludes null
-                // ReversalId values.
-                await BulkDeleteAsync(reversalIds!, cancellationToken);
-                _logger.LogInformation("_Total Record Reversed from collection report {reversalIds}", reversalIds!.Count);
+            var reversed = await _collectionReportCaches.Where(x => reversalIds.Contains(x.PaymentRefNumber)).ToListAsync(cancellationToken);
+            _collectionReportCaches.RemoveRange(reversed);
+            _logger.LogInformation("_Total Record Reversed from collection report {reversalIds}", reversed.Count);
 
-
-                // If the mapper returns null, enrichment and the upsert are skipped, but the final
-                // count is still logged.
-                List<CollectionReportCache>? resultsMdaCache = _mapper.Map<List<CollectionReportCache>>(records);
-                if (resultsMdaCache != null)
+            var cached = await _collectionReportCaches.ToDictionaryAsync(x => x.Id, cancellationToken);
+            foreach (var e in records)
+            {
+                var paymentDate = e.PaymentDate ?? DateTime.MinValue;
+                if (!cached.TryGetValue(e.Id, out var cache))
                 {
-                    // These lookup lists are cached under fixed keys with the short expiry, so a
-                    // new location or agency can take up to that long to appear in enriched rows.
-                    var lgaResultsCache = await _cacheService.GetAsync<List<LocalGovt>>("lgaCache", async cancellationToken =>
-                        await _cacheService.GetAllStateLocationAsync(cancellationToken),
-                        cacheGExpiration,
-                        cancellationToken
-                    );
-                    var secResultsCache = await _cacheService.GetAsync<List<Sector>>("agencyCache", async cancellationToken =>
-                  await _cacheService.GetAllAgenciesAsync(cancellationToken),
-                  cacheGExpiration,
-                  cancellationToken
-                    );
-                    List<string?> paymentRefNo = resultsMdaCache.Select(x => x.PaymentRefNumber).Distinct().ToList();
-                    List<string?> payerIDs = resultsMdaCache.Select(x => x.PayerID).Distinct().ToList();
-                    var revsCache = await _cacheService.GetAsync<List<ConstRevenue>>("ConstantRevenue", async cancellationToken =>
-                 await _cacheService.GetAllRevenueAsync(cancellationToken),
-                 cacheGExpiration,
-                 cancellationToken
-                   );
-                    List<string> rCodes = [.. resultsMdaCache.Select(z => z.RevenueCode.Substring(0, 5))];
-                    foreach (var mda in resultsMdaCache)
-                    {
-                        if (!string.IsNullOrEmpty(mda!.LgaId))
-                        {
-                            // Rows whose LgaId has no match keep empty location fields and are
-                            // still saved.
-                            var singleResult = lgaResultsCache!.AsQueryable().FirstOrDefault(i => i.MDALocationID == mda.LgaId);
-                            if (singleResult is not null)
-                            {
-                                mda.LocationCode = singleResult.LocationCode;
-                                mda.LocationType = singleResult.LocationType;
-                                mda.LocationName = singleResult.LocationName;
-                                mda.StateId = singleResult.State.StateId;
-                                mda.ZoneId = singleResult.GeoPoliticalNodeID;
-
-                            }
-                        }
-                        if (mda.AgencyCode is not null)
-                        {
-                            // The sector is matched on agency code alone. The first match wins if
-                            // the list holds duplicates.
-                            var singleSector = secResultsCache!.AsQueryable().FirstOrDefault(n => n.AgencyCode == mda.AgencyCode);
-                            if (singleSector is not null)
-                            {
-                                mda.SectorCode = singleSector.SectorCode;
-                                mda.SectorName = singleSector.SectorName;
-
-                            }
-                        }
-                    }
-                    // The upsert runs only after the enrichment loop, so saved rows already carry
-                    // the location and sector values.
-                    await BulkInsertOrUpdateCachesAsync(resultsMdaCache, cancellationToken);
-
+                    cache = new CollectionReportCache(e.Id, e.PaymentRefNumber!, paymentDate, paymentDate.ToString("yyyy-MM-dd"),
+                        e.PayerID!, e.PayerName!, e.TelephoneNumber!, e.Amount ?? 0, (e.Amount ?? 0).ToString("N2"), e.RevenueId ?? 0,
+                        e.RevenueCode!, e.RevenueName!, e.AgencyCode!, e.AgencyName!, e.BranchId ?? 0, e.BranchCode!, e.BranchName!,
+                        e.BankCode!, e.BankName!, $"{e.BankName} {e.BranchName}".Trim(), e.PaymentMethodCode?.Value!, null!, e.ValueStatus!,
+                        null, paymentDate.Month, paymentDate.ToString("MMMM"), paymentDate.Year, paymentDate.ToString("MMM yyyy"), null!,
+                        e.ValueDate, e.ReversalId!, e.ReceiptNo!, e.ControlNumber!, e.ColProviderCode?.Value!, e.PayerAddress!, null!,
+                        e.IsReversed == true, e.MerchantCode?.Value!, e.ChannelCode?.Value!, e.ColProviderCode?.Value!, e.ChannelCode?.Value!,
+                        e.PayerUtin!, e.DratetraReceipt!, null!, null!, e.PaymentBalance, null!, null!);
+                    _collectionReportCaches.Add(cache);
+                    cached[e.Id] = cache;
                 }
-
-                _logger.LogInformation("_Total collection report recorded {recordCount}", records.Count);
+                else
+                {
+                    cache.Amount = e.Amount ?? 0;
+                    cache.PaymentStatus = e.ValueStatus!;
+                    cache.IsReversed = e.IsReversed == true;
+                }
             }
+            await _unitOfWork.SaveChangesAsync(cancellationToken);
+            _logger.LogInformation("_Total collection report recorded {recordCount}", records.Count);
         }
         catch (Exception ex)
         {
             // Only the message is logged; the exception is swallowed here.
             _logger.LogError(ex.Message);
         }
-        finally
-        {
-            await Task.CompletedTask;
-        }
-
     }
 
     private async Task AddRangeAsync(IEnumerable<CollectionReportCache> newData)
     {
         // Uses the bulk insert extension on the context instead of change tracking.
-        await _dbContext.BulkInsertAsync(newData);
+        await DbContext.BulkInsertAsync(newData);
     }
     /// <summary>
     /// Filters rows already loaded into memory. A null or empty criterion places no restriction on
@@ -341,11 +246,11 @@ internal partial class CollectionReportRepository : Repository<CollectionsReport
 
         string key = $"{cacheKey}{string.Join("_", keyList)}";
 
-        var result = await _cacheService.GetAsync<List<CollectionReportCache>>(key, async cancellationToken =>
+        var result = await _cacheService.GetAsync<List<CollectionReportCache>>(key, async _ =>
         {
             // The factory reads the whole cache table without tracking. The filter values above
             // affect only the key.
-            List<CollectionReportCache> _records = await _collectionReportCaches.AsNoTracking().ToListAsync(cancellationToken);
+            List<CollectionReportCache> _records = await _collectionReportCaches.AsNoTracking().ToListAsync();
             foreach (var item in _records)
             {
                 // RecordCount is set to the total number of loaded rows, and only on rows that

@@ -1,4 +1,6 @@
 using MIS.Domain.Budgets.MonthlyBudget;
+using MIS.Domain.Budgets.RevenueBudget;
+using MIS.Domain.Budgets.RevenueBudget.DTOs;
 using MIS.Domain.Budgets.TaxOffice;
 using MIS.Infrastructure.Contexts;
 using Microsoft.EntityFrameworkCore;
@@ -70,6 +72,53 @@ namespace MIS.Infrastructure.Repositories
             {
                 _dbSet.Remove(revenueBudgetMonthly);
             }
+        }
+
+        /// <summary>
+        /// The months of one revenue code's budget in a fiscal year; the revenue name comes from the
+        /// yearly budget of the same agency, revenue code and year.
+        /// </summary>
+        public Task<IQueryable<MonthlyRevenueBudgetByRevenueDto>> GetFilterableMonthlyRevenueDetails(int fiscalYear, string revenueCode)
+        {
+            var year = fiscalYear.ToString();
+            var query = from m in _dbSet
+                        where m.FiscalYear == year && m.RevenueCode == revenueCode
+                        join b in _dbContext.Set<RevenueBudget>()
+                            on new { m.AgencyCode, m.RevenueCode, FiscalYear = fiscalYear } equals new { b.AgencyCode, b.RevenueCode, b.FiscalYear } into yearly
+                        from b in yearly.DefaultIfEmpty()
+                        orderby m.Month
+                        select new MonthlyRevenueBudgetByRevenueDto
+                        {
+                            RevenueCode = m.RevenueCode,
+                            RevenueName = b != null ? b.RevenueName : m.RevenueCode,
+                            Month = m.Month,
+                            ProjectedRevenue = m.ProjectedRevenue,
+                            ActualRevenue = m.ActualRevenue ?? 0
+                        };
+            return Task.FromResult(query);
+        }
+
+        /// <summary>
+        /// One agency's monthly budgets of a fiscal year, summed per revenue code.
+        /// </summary>
+        public Task<IQueryable<RevenueBudgetsDto>> GetFilterableMonthlyAgencyRevenueDetails(int fiscalYear, string agencyCode)
+        {
+            var year = fiscalYear.ToString();
+            var query = from m in _dbSet
+                        where m.FiscalYear == year && m.AgencyCode == agencyCode
+                        group m by new { m.AgencyCode, m.RevenueCode } into g
+                        join b in _dbContext.Set<RevenueBudget>().Where(b => b.FiscalYear == fiscalYear)
+                            on new { g.Key.AgencyCode, g.Key.RevenueCode } equals new { b.AgencyCode, b.RevenueCode } into yearly
+                        from b in yearly.DefaultIfEmpty()
+                        select new RevenueBudgetsDto
+                        {
+                            AgencyCode = g.Key.AgencyCode,
+                            RevenueCode = g.Key.RevenueCode,
+                            RevenueName = b != null ? b.RevenueName : g.Key.RevenueCode,
+                            ProjectedRevenue = g.Sum(x => x.ProjectedRevenue),
+                            ActualRevenue = g.Sum(x => x.ActualRevenue ?? 0)
+                        };
+            return Task.FromResult(query);
         }
     }
 }

@@ -9,7 +9,7 @@ using MIS.Domain.Collections.Collection.DTOs;
 
 namespace MIS.Infrastructure.Services;
 
-public class RevenueBudgetService : IRevenueBudgetService
+public partial class RevenueBudgetService : IRevenueBudgetService
 {
 
   private readonly ICollectionAgencyRepository _collectionAgencyRepository;

@@ -132,6 +132,10 @@ namespace MIS.Domain.CacheDBStrategy.Collections
         /// </summary>
         public float? PaymentBalance { get; set; }
         public string PayerType { get; set; }
+        /// <summary>
+        /// Rows loaded with the entry; not stored.
+        /// </summary>
+        public int RecordCount { get; set; }
 
     }
 }

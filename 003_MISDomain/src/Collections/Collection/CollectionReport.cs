@@ -20,8 +20,8 @@ public class CollectionReport : Entity<PaymentId>
     public ChannelCode ChannelCode { get; private set; } = null!;
 
     public string? PaymentRefNumber { get; private set; }
-    public DateTime? PaymentDate { get; private set; }
-    public decimal? Amount { get; private set; }
+    public DateTime? PaymentDate { get; init; }
+    public decimal? Amount { get; init; }
     public string? PayerName { get; private set; }
     public string? PayerID { get; private set; }
     public string? PayerAddress { get; private set; }
@@ -38,11 +38,11 @@ public class CollectionReport : Entity<PaymentId>
     public DateTime? DratetraReceiptDate { get; private set; }
 
     public long? RevenueId { get; private set; }
-    public string? RevenueCode { get; private set; }
-    public string? RevenueName { get; private set; }
+    public string? RevenueCode { get; init; }
+    public string? RevenueName { get; init; }
     public AgencyId AgencyId { get; private set; } = null!;
-    public string? AgencyCode { get; private set; }
-    public string? AgencyName { get; private set; }
+    public string? AgencyCode { get; init; }
+    public string? AgencyName { get; init; }
     public string? BankCode { get; private set; }
     public string? BankName { get; private set; }
     public int? BranchId { get; private set; }

@@ -59,6 +59,7 @@ namespace MIS.Infrastructure.Configurations.CacheStrategy
 
 
             builder.ToTable("CollectionReportCache", "Cache");
+            builder.Ignore(c => c.RecordCount);
 
             builder.HasKey(c => c.Id);
             // The payment id is stored as its raw Value under the column PaymentId. The

@@ -42,5 +42,6 @@ namespace MIS.Domain.Collections.Collection.DTOs
         public string[]? NotAgencyCodes { get; set; }
 		
 		public string? PayerType { get; set; }
+        public bool IsV1 { get; set; }
 	}
 }
