@@ -17,6 +17,14 @@ using MIS.Domain.Abstractions;
 using MIS.Domain.Menu;
 using MIS.Domain.Notifications;
 using MIS.Domain.Users;
+using MIS.Application.Collections;
+using MIS.Application.RevenueAndBudget;
+using MIS.Domain.Budgets.MonthlyBudget;
+using MIS.Domain.Budgets.RevenueBudget;
+using MIS.Domain.Budgets.TaxOffice;
+using MIS.Domain.Collections.Collection;
+using MIS.Domain.Collections.CollectionsReportArchive;
+using MIS.Domain.PayerRegistration.RevenueOffice;
 using MIS.Infrastructure.Authentication;
 using MIS.Infrastructure.Caching;
 using MIS.Infrastructure.Clock;
@@ -30,6 +38,7 @@ using MIS.Infrastructure.Localization;
 using MIS.Infrastructure.Menu;
 using MIS.Infrastructure.Outbox;
 using MIS.Infrastructure.Repositories;
+using MIS.Infrastructure.Services;
 using Pomelo.EntityFrameworkCore.MySql.Infrastructure;
 
 namespace MIS.Infrastructure;
@@ -50,6 +59,18 @@ public static class DependencyInjection
         AddPersistence(services, configuration);
 
         AddUsers(services, configuration);
+
+        // Collections and revenue budgets
+        services.AddScoped<ICollectionReportRepository, CollectionReportRepository>();
+        services.AddScoped<ICollectionsReportArchiveRepository, CollectionsReportArchiveRepository>();
+        services.AddScoped<ICollectionAgencyRepository, CollectionAgencyRepository>();
+        services.AddScoped<IRevenueOfficeRepository, RevenueOfficeRepository>();
+        services.AddScoped<IRevenueBudgetRepository, RevenueBudgetRepository>();
+        services.AddScoped<IRevenueBudgetMonthlyRepository, RevenueBudgetMonthlyRepository>();
+        services.AddScoped<IRevenueBudgetTaxOfficeMonthlyRepository, RevenueBudgetTaxOfficeMonthlyRepository>();
+        services.AddScoped<ICollectionService, CollectionService>();
+        services.AddScoped<IRevenueBudgetService, RevenueBudgetService>();
+        services.AddScoped<IRevenueAndBudgetService, RevenueAndBudgetService>();
 
         return services;
     }

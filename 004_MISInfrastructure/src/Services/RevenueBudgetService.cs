@@ -94,10 +94,10 @@ public partial class RevenueBudgetService : IRevenueBudgetService
       AgencyName = keyVal[g.Key.AgencyCode]
     }).AsQueryable();
 
-    var budgetsReports = await GetFiltrableDateRangeAllQAsync(new DateBasedBudgetFilter { Year = fiscalYear, AgencyCodes = agencyCodes });
+    var budgetsReports = await GetFiltrableDateRangeAllQAsync(new DateBasedBudgetFilter { BudgetFilter = new BudgetFilter { FiscalYear = fiscalYear, AgencyCodes = agencyCodes } });
 
     var budgetReports = budgetsReports
-    .GroupBy(b => new { b.AgencyCode, b.Year })
+    .GroupBy(b => new { b.AgencyCode, Year = b.Year.GetValueOrDefault() })
     .Select(g => new
     {
       g.Key.Year,
@@ -112,7 +112,7 @@ public partial class RevenueBudgetService : IRevenueBudgetService
               {
                 AgencyCode = collection.AgencyCode,
                 AgencyName = collection.AgencyName,
-                FiscalYear = collection.Year.GetValueOrDefault().ToString(),
+                FiscalYear = collection.Year.ToString(),
                 ProjectedRevenue = budget.ActualTotal,
                 ActualRevenue = collection.ActualTotal,
                 Variance = budget.ActualTotal - collection.ActualTotal,
@@ -125,7 +125,7 @@ public partial class RevenueBudgetService : IRevenueBudgetService
     var reports = await GetAgencyBudgetedRevenue(dateFrom, dateTo, agencyCodes);
 
     var totalBudgetedGroupAmount = reports
-        .GroupBy(b => new { b.AgencyCode, b.Year })
+        .GroupBy(b => new { b.AgencyCode, Year = b.Year.GetValueOrDefault() })
         .Select(g => new
         {
           g.Key.AgencyCode,
@@ -139,18 +139,17 @@ public partial class RevenueBudgetService : IRevenueBudgetService
 
 
     var collectionReports = await _collectionReportRepo.GetCollectionReportsIQueriableAsync(
-         new CollectionFilterDateRange
+         new CollectionFilter
          {
            StartDate = dateFrom,
            EndDate = dateTo,
            AgencyCodes = agencyCodes
          });
 
-    // Reports with Imported status or with no agency code are left out here. The fiscal-year
-    // overload does not apply this filter, so the two overloads can total differently for the same
-    // period.
+    // Reports with no agency code are left out here. The fiscal-year overload does not apply this
+    // filter, so the two overloads can total differently for the same period.
     var actualCollectionSumGrouped = collectionReports
-  .Where(b => b.Status != CollectionReportStatus.Imported && !string.IsNullOrEmpty(b.AgencyCode))
+  .Where(b => !string.IsNullOrEmpty(b.AgencyCode))
   .GroupBy(b => new { b.AgencyCode, b.Year })
   .Select(g => new
   {
@@ -169,7 +168,7 @@ public partial class RevenueBudgetService : IRevenueBudgetService
               {
                 AgencyCode = actual.AgencyCode,
                 AgencyName = actual.AgencyName,
-                FiscalYear = actual.Year.GetValueOrDefault().ToString(),
+                FiscalYear = actual.Year.ToString(),
                 ProjectedRevenue = budget.TotalBudgetedAmount,
                 ActualRevenue = actual.ActualTotal,
                 Variance = budget.TotalBudgetedAmount - actual.ActualTotal,
@@ -237,7 +236,7 @@ public partial class RevenueBudgetService : IRevenueBudgetService
 
     return new List<YearlyRevenue>
     {
-      new YearlyRevenue {Amount = totalProjectedRevenue, Year = fiscalYear }
+      new YearlyRevenue {Amount = totalProjectedRevenue, Year = fiscalYear.ToString() }
     };
   }
 
@@ -245,7 +244,7 @@ public partial class RevenueBudgetService : IRevenueBudgetService
   {
     var queryCollection = await _collectionReportRepo.GetCollectionReportsIQueriableAsync(new CollectionFilter { Year = fiscalYear, AgencyCodes = agencyCodes });
     var totalActualRevenue = queryCollection.Sum(b => b.Amount);
-    return new List<YearlyRevenue>() { new YearlyRevenue { Amount = totalActualRevenue, Year = fiscalYear } };
+    return new List<YearlyRevenue>() { new YearlyRevenue { Amount = totalActualRevenue, Year = fiscalYear.ToString() } };
   }
 
   private async Task<List<MonthlyRevenue>> ActualRevenue(int fiscalYear, string[] agencyCodes)
@@ -261,7 +260,7 @@ public partial class RevenueBudgetService : IRevenueBudgetService
     .GroupBy(b => new { b.Month, b.Year })
     .Select(g => new { Month = g.Key.Month, Amount = g.Sum(b => b.Amount), Year = g.Key.Year })
     .OrderBy(a => a.Month)
-    .Select(g => new MonthlyRevenue { Amount = g.Amount, Month = months[g.Month.GetValueOrDefault()] })
+    .Select(g => new MonthlyRevenue { Amount = g.Amount, Month = months[g.Month] })
     .ToList();
     return collectionMonthlyReports;
   }
@@ -277,22 +276,26 @@ public partial class RevenueBudgetService : IRevenueBudgetService
     return months.Select(x => new MonthlyRevenue { Amount = (totalProjectedRevenue / 12), Month = x.Value }).ToList();
   }
 
-  private async Task<List<MonthlyRevenue>> GetFiltrableDateRangeAllQAsync(DateBasedBudgetFilter dateBasedBudgetFilter)
+  private async Task<List<MonthlyAgencyRevenue>> GetFiltrableDateRangeAllQAsync(DateBasedBudgetFilter dateBasedBudgetFilter)
   {
-    var budgetRevenueQ = await _revenueBudgetRepo.GetFiltrableAllQAsync(new BudgetFilter { AgencyCodes = dateBasedBudgetFilter.AgencyCodes, FiscalYear = dateBasedBudgetFilter.Year });
-    var totalProjectedRevenueFromQ = await budgetRevenueQ.SumAsync(b => b.ProjectedRevenue);
-    // Only Year and AgencyCodes reach the budget query, and the total is split evenly over the 12
-    // months. Labels take the form "Mon yyyy" to match the date-range actual-revenue labels.
-    return months.Select(m => new MonthlyRevenue { Year = dateBasedBudgetFilter.Year, Month = $"{m.Value} {dateBasedBudgetFilter.Year}", Amount = totalProjectedRevenueFromQ / 12 }).ToList()!;
+    var budgetFilter = dateBasedBudgetFilter.BudgetFilter;
+    var budgetRevenueQ = await _revenueBudgetRepo.GetFiltrableAllQAsync(new BudgetFilter { AgencyCodes = budgetFilter.AgencyCodes, FiscalYear = budgetFilter.FiscalYear });
+    var totalsPerAgency = await budgetRevenueQ
+      .GroupBy(b => b.AgencyCode)
+      .Select(g => new { AgencyCode = g.Key, Total = g.Sum(b => b.ProjectedRevenue) })
+      .ToListAsync();
+    // Only Year and AgencyCodes reach the budget query, and each agency's total is split evenly over
+    // the 12 months. Labels take the form "Mon yyyy" to match the date-range actual-revenue labels.
+    return totalsPerAgency.SelectMany(a => months.Select(m => new MonthlyAgencyRevenue { AgencyCode = a.AgencyCode, Year = budgetFilter.FiscalYear, Month = $"{m.Value} {budgetFilter.FiscalYear}", Amount = a.Total / 12 })).ToList();
   }
 
   private async Task<List<MonthlyAgencyRevenue>> GetAgencyBudgetedRevenue(DateTime dateFrom, DateTime dateTo, string[] agencyCodes)
   {
     var generateDateAgencyBudgets = await GetFiltrableDateRangeAllQAsync(new DateBasedBudgetFilter
     {
-      AgencyCodes = agencyCodes,
-      StartDate = dateFrom,
-      EndDate = dateTo
+      BudgetFilter = new BudgetFilter { AgencyCodes = agencyCodes },
+      DateFrom = dateFrom,
+      DateTo = dateTo
     });
     // Every month row is assigned to the first agency code, so agencyCodes must hold at least one
     // entry. An empty array throws IndexOutOfRangeException.
@@ -341,7 +344,7 @@ public partial class RevenueBudgetService : IRevenueBudgetService
 
   private async Task<List<MonthlyRevenue>> ActualRevenue(DateTime dateFrom, DateTime dateTo, string[] agencyCodes)
   {
-    var queryCollectionReports = await _collectionReportRepo.GetCollectionReportsIQueriableAsync(new CollectionFilterDateRange { StartDate = dateFrom, EndDate = dateTo, AgencyCodes = agencyCodes });
+    var queryCollectionReports = await _collectionReportRepo.GetCollectionReportsIQueriableAsync(new CollectionFilter { StartDate = dateFrom, EndDate = dateTo, AgencyCodes = agencyCodes });
 
     var collectionMonthlyReportsSum = queryCollectionReports
     .GroupBy(b => new { b.Month, b.Year })
@@ -351,7 +354,7 @@ public partial class RevenueBudgetService : IRevenueBudgetService
 
     // Same rule: Month must be 1 to 12. Rows are already ordered by year, then month.
     return collectionMonthlyReportsSum.Select(
-          x => new MonthlyRevenue { Amount = x.Amount, Month = $"{months[x.Month!.GetValueOrDefault()]} {x.Year}", Year = x.Year }
+          x => new MonthlyRevenue { Amount = x.Amount, Month = $"{months[x.Month]} {x.Year}", Year = x.Year }
           ).ToList();
   }
 
@@ -373,19 +376,6 @@ public partial class RevenueBudgetService : IRevenueBudgetService
       string[]? agencyCodes,
       string[]? agencyLocations)
   {
-    var collectionDetailFilter = new CollectionFilter
-    {
-      StartDate = startDate,
-      EndDate = endDate,
-      AgencyCodes = agencyCodes,
-    };
-
-    var collectionReports = await _collectionReportRepo.GetCollectionReportsPagedAsync(collectionDetailFilter);
-
-    return collectionReports.Data.Select(c => new RevenueDetailByRevenue
-    {
-      RevenueTypeDesc = c.RevenueTypeDesc,
-      Amount = c.Amount,
-    }).ToList();
+    return await GetRevenueDetailByRevenueAsync(agencyCodes!, startDate, endDate, agencyLocations!);
   }
 }
