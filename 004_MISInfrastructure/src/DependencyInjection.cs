@@ -13,6 +13,14 @@ using MIS.Application.Abstractions.Localization;
 using MIS.Application.Users.UserAgencies;
 using MIS.Application.Abstractions.Clock;
 using MIS.Application.Abstractions.Data;
+using MIS.Application.Assessments;
+using MIS.Application.Taxreturns;
+using MIS.Application.WithholdingsReturn;
+using MIS.Domain.Assessments.Assessment;
+using MIS.Domain.Collections.Collection;
+using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive;
+using MIS.Domain.TaxReturns;
+using MIS.Domain.WithholdingReturn;
 using MIS.Domain.Abstractions;
 using MIS.Domain.Menu;
 using MIS.Domain.Notifications;
@@ -58,12 +66,20 @@ public static class DependencyInjection
 
         AddPersistence(services, configuration);
 
+        // Tax returns, with the assessments and withholding they combine
+        services.AddScoped<ITaxpayerPayerRegArchiveRepository, TaxpayerPayerRegArchiveRepository>();
+        services.AddScoped<ICollectionAgencyRepository, CollectionAgencyRepository>();
+        services.AddScoped<IAssessmentRepository, AssessmentRepository>();
+        services.AddScoped<IAssessmentService, AssessmentService>();
+        services.AddScoped<IWithholdingReturnRepository, WithholdingReturnRepository>();
+        services.AddScoped<IWithholdingReturnService, WithholdingReturnService>();
+        services.AddScoped<ITaxReturnRepository, TaxReturnRepository>();
+        services.AddScoped<ITaxReturnService, TaxReturnService>();
         AddUsers(services, configuration);
 
         // Collections and revenue budgets
         services.AddScoped<ICollectionReportRepository, CollectionReportRepository>();
         services.AddScoped<ICollectionsReportArchiveRepository, CollectionsReportArchiveRepository>();
-        services.AddScoped<ICollectionAgencyRepository, CollectionAgencyRepository>();
         services.AddScoped<IRevenueOfficeRepository, RevenueOfficeRepository>();
         services.AddScoped<IRevenueBudgetRepository, RevenueBudgetRepository>();
         services.AddScoped<IRevenueBudgetMonthlyRepository, RevenueBudgetMonthlyRepository>();
@@ -147,6 +163,7 @@ public static class DependencyInjection
         services.AddDbContext<SelfServiceProviderDbContext>(options => UseDatabase(options, "SelfServiceProvider"));
         services.AddDbContext<PaymentOnlineProviderDbContext>(options => UseDatabase(options, "PaymentOnlineProvider"));
         services.AddDbContext<DratetraBudgetDbContext>(options => UseDatabase(options, "DratetraBudget"));
+        services.AddDbContext<AssessmentDbContext>(options => UseDatabase(options, "Assessment"));
 
         services.AddScoped<IUnitOfWork>(sp => sp.GetRequiredService<ApplicationDbContext>());
 
