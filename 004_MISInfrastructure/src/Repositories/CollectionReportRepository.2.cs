@@ -194,7 +194,7 @@ namespace MIS.Infrastructure.Repositories
             var merchantCode = _appSettings.Value.MerchantCode;
             // Rows read here come from the "_Collections_" entry. The factory projects every
             // cached record with no filter applied, so every call that fills this entry loads the
-            // whole set.
+            // whole set; the filter is applied to the list read back.
             var collectionsList = await _cacheService.GetAsync(
                 key: "_Collections_",
                 retrieveData: key => _collectionReportCaches.AsQueryable()
@@ -241,7 +241,9 @@ namespace MIS.Infrastructure.Repositories
                     PayerType = e.PayerType,
                 }).ToListAsync());
 
-            return await Task.Run(() => collectionsList.AsQueryable());
+            return await Task.Run(() => FilterCacheResult(collectionsList, filter, new TaxPayerArchiveFilter())
+                .Where(x => !filter.Year.HasValue || x.Year == filter.Year.Value)
+                .AsQueryable());
 
         }
 
@@ -395,9 +397,12 @@ namespace MIS.Infrastructure.Repositories
                 {
                     TotalCollections = g.Sum(cr => cr.Amount),
                     TotalCollectionCount = g.Count(),
-                    PaymentTypeCount = g.Select(cr => cr.PaymentMethod).Distinct().Count(),
-                    TotalBudgetAmount = revenueBudgetSum
+                    PaymentTypeCount = g.Select(cr => cr.PaymentMethod).Distinct().Count()
                 }).FirstOrDefault();
+            if (statistics != null)
+            {
+                statistics.TotalBudgetAmount = revenueBudgetSum;
+            }
             // With no matching collections the budget total is reported as 0 here, even when
             // revenueBudgetSum is non-zero.
             statistics ??= new CollectionsSummaryDto()

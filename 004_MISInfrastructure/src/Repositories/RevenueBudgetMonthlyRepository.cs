@@ -101,24 +101,26 @@ namespace MIS.Infrastructure.Repositories
         /// <summary>
         /// One agency's monthly budgets of a fiscal year, summed per revenue code.
         /// </summary>
-        public Task<IQueryable<RevenueBudgetsDto>> GetFilterableMonthlyAgencyRevenueDetails(int fiscalYear, string agencyCode)
+        public async Task<IQueryable<RevenueBudgetsDto>> GetFilterableMonthlyAgencyRevenueDetails(int fiscalYear, string agencyCode)
         {
             var year = fiscalYear.ToString();
-            var query = from m in _dbSet
-                        where m.FiscalYear == year && m.AgencyCode == agencyCode
-                        group m by new { m.AgencyCode, m.RevenueCode } into g
-                        join b in _dbContext.Set<RevenueBudget>().Where(b => b.FiscalYear == fiscalYear)
-                            on new { g.Key.AgencyCode, g.Key.RevenueCode } equals new { b.AgencyCode, b.RevenueCode } into yearly
-                        from b in yearly.DefaultIfEmpty()
-                        select new RevenueBudgetsDto
-                        {
-                            AgencyCode = g.Key.AgencyCode,
-                            RevenueCode = g.Key.RevenueCode,
-                            RevenueName = b != null ? b.RevenueName : g.Key.RevenueCode,
-                            ProjectedRevenue = g.Sum(x => x.ProjectedRevenue),
-                            ActualRevenue = g.Sum(x => x.ActualRevenue ?? 0)
-                        };
-            return Task.FromResult(query);
+            var totals = await _dbSet
+                .Where(m => m.FiscalYear == year && m.AgencyCode == agencyCode)
+                .GroupBy(m => m.RevenueCode)
+                .Select(g => new { RevenueCode = g.Key, Projected = g.Sum(x => x.ProjectedRevenue), Actual = g.Sum(x => x.ActualRevenue ?? 0) })
+                .ToListAsync();
+            var names = await _dbContext.Set<RevenueBudget>()
+                .Where(b => b.FiscalYear == fiscalYear && b.AgencyCode == agencyCode)
+                .Select(b => new { b.RevenueCode, b.RevenueName })
+                .ToListAsync();
+            return totals.Select(t => new RevenueBudgetsDto
+            {
+                AgencyCode = agencyCode,
+                RevenueCode = t.RevenueCode,
+                RevenueName = names.FirstOrDefault(n => n.RevenueCode == t.RevenueCode)?.RevenueName ?? t.RevenueCode,
+                ProjectedRevenue = t.Projected,
+                ActualRevenue = t.Actual
+            }).AsQueryable();
         }
     }
 }

@@ -208,7 +208,7 @@ namespace MIS.Infrastructure.Services
             // Collections are summed in memory into the fixed twelve-slot list, so every month
             // appears in the result even when it had no payments. Months outside 1 to 12 are
             // skipped rather than causing an index error.
-            foreach (var collection in await collections.ToListAsync())
+            foreach (var collection in collections.ToList())
             {
                 var month = collection.Month;
                 if (month >= 1 && month <= 12)
@@ -261,9 +261,9 @@ namespace MIS.Infrastructure.Services
                 }, true);
             
             // Get collections with payment refs
-            var paymentRefs = await collections
+            var paymentRefs = collections
                 .Select(a => new { a.PaymentRefNumber, a.Amount })
-                .ToListAsync();
+                .ToList();
             
             // Keys the lookup by the taxpayer archive Id so a collection's PaymentRefNumber can be
             // matched to a taxpayer; a null Id becomes "NA". ToDictionary throws on duplicate
@@ -357,7 +357,7 @@ namespace MIS.Infrastructure.Services
             
             // Only revenue codes that have collections produce a row. Budgeted revenue codes with
             // no collections in the period are left out of this breakdown.
-            var collectionsByRevenue = await collections
+            var collectionsByRevenue = collections
                 .GroupBy(a => a.RevenueCode)
                 .Select(g => new 
                 {
@@ -365,7 +365,7 @@ namespace MIS.Infrastructure.Services
                     Revenue = g.FirstOrDefault()!.RevenueName,
                     ActualRevenue = g.Sum(a => a.Amount)
                 })
-                .ToListAsync();
+                .ToList();
             
             var budgetsByRevenue = budgets
                 .GroupBy(b => b.RevenueCode)

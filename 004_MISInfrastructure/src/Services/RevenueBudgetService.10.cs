@@ -40,17 +40,17 @@ public partial class RevenueBudgetService : IRevenueBudgetService
             ToYear = endDate?.Year,
             AgencyLocations = agencyLocations
         });
-        // Grouping and summing run in the database. The name comes from an arbitrary row in the
-        // group, so if one code has several names, any of them may appear. Every group has at
-        // least one row, so FirstOrDefault is not null here.
-        var actuals = await actualsQuery.GroupBy(a => a.RevenueCode)
+        // Grouping and summing run over the repository's collections. The name comes from an
+        // arbitrary row in the group, so if one code has several names, any of them may appear.
+        // Every group has at least one row, so FirstOrDefault is not null here.
+        var actuals = actualsQuery.GroupBy(a => a.RevenueCode)
         .Select(g => new
         {
             RevenueCode = g.Key,
             Revenue = g.FirstOrDefault()!.RevenueName,
             ActualRevenue = g.Sum(a => a.Amount)
         })
-        .ToListAsync();
+        .ToList();
 
         // Budgets are filtered by whole years, so March–June 2024 matches all of 2024's
         // projections. A null RevenueCode key makes ToDictionary throw.
