@@ -21,6 +21,9 @@ using MIS.Domain.Collections.Collection;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive;
 using MIS.Domain.TaxReturns;
 using MIS.Domain.WithholdingReturn;
+using MIS.Application.PayerRegistration;
+using MIS.Application.TaxCertificateService;
+using MIS.Domain.TaxCertificates.TaxCertificate;
 using MIS.Domain.Abstractions;
 using MIS.Domain.Menu;
 using MIS.Domain.Notifications;
@@ -75,6 +78,25 @@ public static class DependencyInjection
         services.AddScoped<IWithholdingReturnService, WithholdingReturnService>();
         services.AddScoped<ITaxReturnRepository, TaxReturnRepository>();
         services.AddScoped<ITaxReturnService, TaxReturnService>();
+
+        /* Tax certificates */
+        services.AddScoped<ITaxCertificateRepository, TaxCertificateRepository>();
+        services.AddScoped<ITaxCertificateService, TaxCertificateService>();
+        // ICollectionReportRepository is read only by PayerService.2's collection reports, which the
+        // certificate routes don't call; it is taken with GetService until the collections area registers it.
+        services.AddScoped<IPayerService>(sp => new PayerService(
+            sp.GetRequiredService<ISqlConnectionFactory>(),
+            sp.GetRequiredService<ITaxReturnService>(),
+            sp.GetService<ICollectionReportRepository>()!,
+            configuration,
+            sp.GetRequiredService<ApplicationDbContext>(),
+            sp.GetRequiredService<RegistrationProviderDbContext>(),
+            sp.GetRequiredService<ITaxpayerPayerRegArchiveRepository>(),
+            sp.GetRequiredService<IUnitOfWork>(),
+            sp.GetRequiredService<ILogger<PayerService>>(),
+            sp.GetRequiredService<IOptions<AppSettings>>(),
+            sp.GetRequiredService<ICacheService>()));
+
         AddUsers(services, configuration);
 
         // Collections and revenue budgets

@@ -36,6 +36,18 @@ public interface ITaxpayerPayerRegArchiveRepository
     Task<List<TaxPayerArchiveResult>> GetRelevantTaxPayersArchivesAsync(TaxPayerArchiveFilter filter);
     Task<IQueryable<TaxpayerPayerRegArchive>> GetFilteredTaxPayerArchivesFullAsync(TaxPayerArchiveFilter filter);
     /// <summary>
+    /// Individual taxpayers of the registration provider created after the newest archived "Ind" row.
+    /// </summary>
+    Task<List<TaxpayerPayerRegDTO>> GetRelevantTaxPayersAsync();
+    /// <summary>
+    /// Tax agents of the registration provider created after the newest archived "org" row.
+    /// </summary>
+    Task<List<TaxpayerPayerRegDTO>> GetRelevantTaxAgentsAsync();
+    /// <summary>
+    /// Dated registrations of the given store ("Archive") within the locations.
+    /// </summary>
+    Task<IEnumerable<TaxpayerPayerDetail>> GetAllTaxpayerPayerDetails(string[] agencyLocations, string source);
+    /// <summary>
     /// The archives matching the filter, office names included, as a materialized list.
     /// </summary>
     Task<List<TaxPayerArchiveResult>> GetAll(TaxPayerArchiveFilter filter);
