@@ -105,14 +105,16 @@ internal partial class CollectionReportRepository : Repository<CollectionsReport
                 var paymentDate = e.PaymentDate ?? DateTime.MinValue;
                 if (!cached.TryGetValue(e.Id, out var cache))
                 {
-                    cache = new CollectionReportCache(e.Id, e.PaymentRefNumber!, paymentDate, paymentDate.ToString("yyyy-MM-dd"),
-                        e.PayerID!, e.PayerName!, e.TelephoneNumber!, e.Amount ?? 0, (e.Amount ?? 0).ToString("N2"), e.RevenueId ?? 0,
-                        e.RevenueCode!, e.RevenueName!, e.AgencyCode!, e.AgencyName!, e.BranchId ?? 0, e.BranchCode!, e.BranchName!,
-                        e.BankCode!, e.BankName!, $"{e.BankName} {e.BranchName}".Trim(), e.PaymentMethodCode?.Value!, null!, e.ValueStatus!,
-                        null, paymentDate.Month, paymentDate.ToString("MMMM"), paymentDate.Year, paymentDate.ToString("MMM yyyy"), null!,
-                        e.ValueDate, e.ReversalId!, e.ReceiptNo!, e.ControlNumber!, e.ColProviderCode?.Value!, e.PayerAddress!, null!,
-                        e.IsReversed == true, e.MerchantCode?.Value!, e.ChannelCode?.Value!, e.ColProviderCode?.Value!, e.ChannelCode?.Value!,
-                        e.PayerUtin!, e.DratetraReceipt!, null!, null!, e.PaymentBalance, null!, null!);
+                    // The cache columns are required text, so a missing value is stored as "".
+                    cache = new CollectionReportCache(e.Id, e.PaymentRefNumber ?? "", paymentDate, paymentDate.ToString("yyyy-MM-dd"),
+                        e.PayerID ?? "", e.PayerName ?? "", e.TelephoneNumber ?? "", e.Amount ?? 0, (e.Amount ?? 0).ToString("N2"), e.RevenueId ?? 0,
+                        e.RevenueCode ?? "", e.RevenueName ?? "", e.AgencyCode ?? "", e.AgencyName ?? "", e.BranchId ?? 0, e.BranchCode ?? "",
+                        e.BranchName ?? "", e.BankCode ?? "", e.BankName ?? "", $"{e.BankName} {e.BranchName}".Trim(),
+                        e.PaymentMethodCode?.Value ?? "", "", e.ValueStatus ?? "", null, paymentDate.Month, paymentDate.ToString("MMMM"),
+                        paymentDate.Year, paymentDate.ToString("MMM yyyy"), "", e.ValueDate, e.ReversalId ?? "", e.ReceiptNo ?? "",
+                        e.ControlNumber ?? "", e.ColProviderCode?.Value ?? "", e.PayerAddress ?? "", e.AgencyCode ?? "",
+                        e.IsReversed == true, e.MerchantCode?.Value ?? "", e.ChannelCode?.Value ?? "", e.ColProviderCode?.Value ?? "",
+                        e.ChannelCode?.Value ?? "", e.PayerUtin ?? "", e.DratetraReceipt ?? "", "", "", e.PaymentBalance, "", "");
                     _collectionReportCaches.Add(cache);
                     cached[e.Id] = cache;
                 }
