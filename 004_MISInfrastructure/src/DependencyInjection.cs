@@ -25,6 +25,9 @@ using MIS.Application.PayerRegistration;
 using MIS.Application.TaxCertificateService;
 using MIS.Domain.TaxCertificates.TaxCertificate;
 using MIS.Domain.Abstractions;
+using MIS.Domain.PayerRegistration.RevenueOffice;
+using MIS.Domain.Users.UserAgencies;
+using MIS.Domain.Users.UserRevenueOffice;
 using MIS.Domain.Menu;
 using MIS.Domain.Notifications;
 using MIS.Domain.Users;
@@ -45,6 +48,7 @@ using MIS.Infrastructure.Data;
 using MIS.Infrastructure.Email;
 using MIS.Infrastructure.ExternalApiData;
 using MIS.Infrastructure.Helpers;
+using MIS.Infrastructure.Services;
 using MIS.Infrastructure.Localization;
 using MIS.Infrastructure.Menu;
 using MIS.Infrastructure.Outbox;
@@ -68,6 +72,12 @@ public static class DependencyInjection
         services.AddTransient<IDateTimeProvider, DateTimeProvider>();
 
         AddPersistence(services, configuration);
+
+        // User agency and revenue-office mapping
+        services.AddScoped<IUserAgencyRepository, UserAgencyRepository>();
+        services.AddScoped<IUserRevenueOfficeRepository, UserRevenueOfficeRepository>();
+        services.AddScoped<IRevenueOfficeRepository, RevenueOfficeRepository>();
+        services.AddScoped<IUserAgencyLocationMappingService, UserAgencyLocationMappingService>();
 
         // Tax returns, with the assessments and withholding they combine
         services.AddScoped<ITaxpayerPayerRegArchiveRepository, TaxpayerPayerRegArchiveRepository>();
@@ -102,7 +112,6 @@ public static class DependencyInjection
         // Collections and revenue budgets
         services.AddScoped<ICollectionReportRepository, CollectionReportRepository>();
         services.AddScoped<ICollectionsReportArchiveRepository, CollectionsReportArchiveRepository>();
-        services.AddScoped<IRevenueOfficeRepository, RevenueOfficeRepository>();
         services.AddScoped<IRevenueBudgetRepository, RevenueBudgetRepository>();
         services.AddScoped<IRevenueBudgetMonthlyRepository, RevenueBudgetMonthlyRepository>();
         services.AddScoped<IRevenueBudgetTaxOfficeMonthlyRepository, RevenueBudgetTaxOfficeMonthlyRepository>();
