@@ -43,6 +43,14 @@ using MIS.Domain.Users.UserRevenueOffice;
 using MIS.Domain.Menu;
 using MIS.Domain.Notifications;
 using MIS.Domain.Users;
+using MIS.Application.Collections;
+using MIS.Application.RevenueAndBudget;
+using MIS.Domain.Budgets.MonthlyBudget;
+using MIS.Domain.Budgets.RevenueBudget;
+using MIS.Domain.Budgets.TaxOffice;
+using MIS.Domain.Collections.Collection;
+using MIS.Domain.Collections.CollectionsReportArchive;
+using MIS.Domain.PayerRegistration.RevenueOffice;
 using MIS.Infrastructure.Authentication;
 using MIS.Infrastructure.Caching;
 using MIS.Infrastructure.Clock;
@@ -135,6 +143,16 @@ public static class DependencyInjection
             sp.GetRequiredService<ICacheService>()));
 
         AddUsers(services, configuration);
+
+        // Collections and revenue budgets
+        services.AddScoped<ICollectionReportRepository, CollectionReportRepository>();
+        services.AddScoped<ICollectionsReportArchiveRepository, CollectionsReportArchiveRepository>();
+        services.AddScoped<IRevenueBudgetRepository, RevenueBudgetRepository>();
+        services.AddScoped<IRevenueBudgetMonthlyRepository, RevenueBudgetMonthlyRepository>();
+        services.AddScoped<IRevenueBudgetTaxOfficeMonthlyRepository, RevenueBudgetTaxOfficeMonthlyRepository>();
+        services.AddScoped<ICollectionService, CollectionService>();
+        services.AddScoped<IRevenueBudgetService, RevenueBudgetService>();
+        services.AddScoped<IRevenueAndBudgetService, RevenueAndBudgetService>();
 
         return services;
     }

@@ -7,9 +7,7 @@ using Microsoft.Extensions.Logging;
 using MIS.Domain.Collections.Collection;
 using MIS.Domain.Collections.CollectionsReportArchive;
 using MIS.Domain.Shared;
-using MIS.Infrastructure.Repositories.Data;
 using MIS.Domain.Collections.Collection.DTOs;
-using MIS.Domain.Payers;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive.DTOs;
 using MIS.Infrastructure.Contexts;
 using MIS.Domain.CacheDBStrategy.Collections;
@@ -130,7 +128,7 @@ internal partial class CollectionReportRepository : Repository<CollectionsReport
             // mapped to the cache entity.
             if (e.cr.PayerID != null && revenueOffices.TryGetValue(e.cr.PayerID, out var office))
             {
-                e.cr.RevenueOfficeId = office.Id;
+                e.cr.RevenueOfficeId = office.Id?.ToString();
                 e.cr.RevenueOfficeName = office.Name;
                 e.cr.LgaId = office.LgaID;
                 e.cr.LgaName = office.LgaName;
