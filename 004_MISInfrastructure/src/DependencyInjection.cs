@@ -9,6 +9,7 @@ using MIS.Application.Abstractions.AppSettings;
 using MIS.Application.Abstractions.Authentication;
 using MIS.Application.Abstractions.Caching;
 using MIS.Application.Abstractions.Email;
+using MIS.Application.Abstractions.ExternalApiData;
 using MIS.Application.Abstractions.Localization;
 using MIS.Application.Users.UserAgencies;
 using MIS.Application.Abstractions.Clock;
@@ -67,6 +68,7 @@ using MIS.Infrastructure.Outbox;
 using MIS.Infrastructure.Repositories;
 using MIS.Infrastructure.Repositories.CacheStrategy;
 using Pomelo.EntityFrameworkCore.MySql.Infrastructure;
+using Quartz;
 
 namespace MIS.Infrastructure;
 
@@ -154,7 +156,40 @@ public static class DependencyInjection
         services.AddScoped<IRevenueBudgetService, RevenueBudgetService>();
         services.AddScoped<IRevenueAndBudgetService, RevenueAndBudgetService>();
 
+        AddBackgroundJobs(services, configuration);
+
         return services;
+    }
+
+    /// <summary>
+    /// Background imports: the three Quartz jobs and the cache fill, each first one
+    /// ExternalApiDataOptions.IntervalInMinutes after start and then every interval.
+    /// </summary>
+    private static void AddBackgroundJobs(IServiceCollection services, IConfiguration configuration)
+    {
+        services.AddHttpClient<ApiService>();
+        services.AddScoped<IExternalApiDataService, ExternalApiDataService>();
+
+        int intervalInMinutes = configuration.GetSection(nameof(ExternalApiDataOptions)).Get<ExternalApiDataOptions>()?.IntervalInMinutes ?? 0;
+        services.AddQuartz(quartz =>
+        {
+            void Schedule<TJob>() where TJob : IJob
+            {
+                var jobKey = new JobKey(typeof(TJob).Name);
+                quartz.AddJob<TJob>(jobKey);
+                quartz.AddTrigger(trigger => trigger
+                    .ForJob(jobKey)
+                    .WithIdentity(typeof(TJob).Name + "Trigger")
+                    .StartAt(DateBuilder.FutureDate(intervalInMinutes, IntervalUnit.Minute))
+                    .WithSimpleSchedule(schedule => schedule.WithIntervalInMinutes(intervalInMinutes).RepeatForever()));
+            }
+
+            Schedule<PayerRegistrationTaxAgentAPiDataJob>();
+            Schedule<PayerRegistrationTaxPayerAPiDataJob>();
+            Schedule<SetupTaxOfficeMonthlyBudgetJob>();
+            Schedule<CacheAllDataJob>();
+        });
+        services.AddQuartzHostedService();
     }
 
     /// <summary>

@@ -77,12 +77,12 @@ namespace MIS.Infrastructure.ExternalApiData
 
         public async Task ProcessTaxAgentFromExternalDBDataAsync()
         {
-            await _payerService.SaveTaxAgentRegsAsync();
+            await _payerService.SaveTaxAgentRegsAsync(CancellationToken.None);
         }
 
         public async Task ProcessTaxPayerFromExternalDBDataAsync()
         {
-            await _payerService.SaveTaxPayerRegsAsync();
+            await _payerService.SaveTaxPayerRegsAsync(CancellationToken.None);
         }
 
         public async Task SetupTaxOfficeMonthlyBudgetAsync()
@@ -93,7 +93,7 @@ namespace MIS.Infrastructure.ExternalApiData
 
         public async Task ProcessCollectionReportFromExternalDBDataAsync()
         {
-            await _collectionService.SaveCollectionReportsAsync();
+            await _collectionService.SaveCollectionReportsAsync(CancellationToken.None);
         }
 
         /// <summary>

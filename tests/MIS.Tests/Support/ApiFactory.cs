@@ -3,7 +3,10 @@ using System.Net.Http.Json;
 using System.Text.Json;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.AspNetCore.TestHost;
 using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Quartz;
 
 namespace MIS.Tests.Support;
 
@@ -28,6 +31,11 @@ public sealed class ApiFactory : WebApplicationFactory<Program>
     protected override void ConfigureWebHost(IWebHostBuilder builder)
     {
         builder.UseEnvironment("Development");
+        // No scheduled background run during the tests: Background/ triggers the jobs itself.
+        builder.UseSetting("ExternalApiDataOptions:IntervalInMinutes", "600");
+        // Quartz keeps its schedulers by name in one list per process: a name of its own keeps this host's scheduler
+        // apart from one that another test's host starts and stops.
+        builder.ConfigureTestServices(services => services.PostConfigure<QuartzOptions>(options => options["quartz.scheduler.instanceName"] = "MIS.Tests.Api"));
         string? database = Environment.GetEnvironmentVariable("MIS_DB");
         if (!string.IsNullOrEmpty(database))
         {

@@ -1,0 +1,131 @@
+using System.Net;
+using System.Text.Json;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+using MIS.Domain.Budgets.TaxOffice;
+using MIS.Domain.CacheDBStrategy.TaxCertificate;
+using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive;
+using MIS.Infrastructure.Contexts;
+using MIS.Tests.Support;
+using Quartz;
+
+namespace MIS.Tests.Background;
+
+/// <summary>
+/// The Quartz jobs of 004_MISInfrastructure/src/ExternalApiData, each triggered through the app's own scheduler
+/// (the scheduled triggers don't fire during the tests: ApiFactory sets a long interval).
+/// </summary>
+[Collection(ApiCollection.Name)]
+public sealed class BackgroundJobsTests(ApiFactory api)
+{
+    /// <summary>
+    /// Triggers the job as the scheduler does and waits (bounded) for it to finish; answers the exception it ended with.
+    /// </summary>
+    private async Task<JobExecutionException?> RunAsync(string jobName)
+    {
+        // Quartz logs through one process-wide logger factory, the one of the host that started a scheduler last: another
+        // test's host may have set its own and disposed it since.
+        Quartz.Logging.LogContext.SetCurrentLogProvider(api.Services.GetRequiredService<ILoggerFactory>());
+        var scheduler = await api.Services.GetRequiredService<ISchedulerFactory>().GetScheduler();
+        var jobKey = new JobKey(jobName);
+        var listener = new CompletionListener(jobName + Guid.NewGuid());
+        scheduler.ListenerManager.AddJobListener(listener, Quartz.Impl.Matchers.KeyMatcher<JobKey>.KeyEquals(jobKey));
+        try
+        {
+            await scheduler.TriggerJob(jobKey);
+            return await listener.Done.Task.WaitAsync(TimeSpan.FromMinutes(1));
+        }
+        finally
+        {
+            scheduler.ListenerManager.RemoveJobListener(listener.Name);
+        }
+    }
+
+    private async Task<int> CountAsync<TContext, TEntity>() where TContext : DbContext where TEntity : class
+    {
+        using var scope = api.Services.CreateScope();
+        return await scope.ServiceProvider.GetRequiredService<TContext>().Set<TEntity>().CountAsync();
+    }
+
+    private async Task<JsonElement> GetAsync(string route)
+    {
+        using var client = await api.CreateClientAsync();
+        var response = await client.GetAsync("api/v1/tax-certificates/" + route);
+        var body = await response.Content.ReadAsStringAsync();
+        Assert.True(response.StatusCode == HttpStatusCode.OK, $"{route}: {(int)response.StatusCode} {body}");
+        return JsonDocument.Parse(body).RootElement;
+    }
+
+    [Fact]
+    public async Task SetupTaxOfficeMonthlyBudgetJob_writes_the_monthly_office_budgets()
+    {
+        Assert.Null(await RunAsync("SetupTaxOfficeMonthlyBudgetJob"));
+
+        using var scope = api.Services.CreateScope();
+        var rows = await scope.ServiceProvider.GetRequiredService<DratetraBudgetDbContext>()
+            .Set<RevenueBudgetTaxOfficeMonthly>()
+            .Where(x => x.AgencyCode == "BIR" && x.RevenueCode == "REV-PAYE" && x.FiscalYear == "2025")
+            .ToListAsync();
+        Assert.Equal(36, rows.Count);
+        Assert.Equal(["1", "2", "3"], rows.Select(x => x.RevenueOfficeCode).Distinct().Order());
+    }
+
+    [Theory]
+    [InlineData("PayerRegistrationTaxAgentAPiDataJob")]
+    [InlineData("PayerRegistrationTaxPayerAPiDataJob")]
+    public async Task Registration_imports_fail_on_the_stand_in_with_the_error_logged_and_the_API_serving(string jobName)
+    {
+        int archived = await CountAsync<ApplicationDbContext, TaxpayerPayerRegArchive>();
+
+        // CreateAutoColumnsExistsAsync's T-SQL DDL (IF NOT EXISTS ... BEGIN ALTER TABLE [..] ... IDENTITY) needs SQL Server:
+        // the job ends with that error, which Quartz logs; TriggerJob itself doesn't throw.
+        var failure = await RunAsync(jobName);
+
+        Assert.NotNull(failure);
+        Assert.Contains("SQL syntax", failure.GetBaseException().Message);
+        Assert.Equal(archived, await CountAsync<ApplicationDbContext, TaxpayerPayerRegArchive>());
+        Assert.Equal(4, (await GetAsync("summary?StartDate=2025-01-01&EndDate=2025-12-31")).GetProperty("value").GetProperty("totalCertificatesIssued").GetInt32());
+    }
+
+    [Fact]
+    public async Task CacheAllDataJob_fills_the_certificate_cache_that_the_routes_then_read()
+    {
+        Assert.Equal(0, await CountAsync<ApplicationDbContext, TaxCertificateCache>());
+        try
+        {
+            // Development's CacheExecutionFlag 84: collection reports, assessments, certificates.
+            Assert.Null(await RunAsync("CacheAllDataJob"));
+
+            Assert.Equal(10, await CountAsync<ApplicationDbContext, TaxCertificateCache>());
+            Assert.Equal(4, (await GetAsync("summary?StartDate=2025-01-01&EndDate=2025-12-31")).GetProperty("value").GetProperty("totalCertificatesIssued").GetInt32());
+            var rows = (await GetAsync("by-date-range?StartDate=2025-01-01&EndDate=2026-12-01")).GetProperty("data");
+            // The cache rows carry the payers' offices (from the registration archive), which the live rows lack: same total.
+            Assert.Equal(["Ikeja:4", "Yaba:3", "Surulere:3"],
+                rows.EnumerateArray().Select(r => $"{r.GetProperty("officeName").GetString()}:{r.GetProperty("count").GetInt32()}"));
+        }
+        finally
+        {
+            // The other tests read the seed: Cache.TaxCertificateCache is empty there.
+            using var scope = api.Services.CreateScope();
+            await scope.ServiceProvider.GetRequiredService<ApplicationDbContext>().Set<TaxCertificateCache>().ExecuteDeleteAsync();
+        }
+    }
+
+    private sealed class CompletionListener(string name) : IJobListener
+    {
+        public TaskCompletionSource<JobExecutionException?> Done { get; } = new(TaskCreationOptions.RunContinuationsAsynchronously);
+
+        public string Name => name;
+
+        public Task JobToBeExecuted(IJobExecutionContext context, CancellationToken cancellationToken = default) => Task.CompletedTask;
+
+        public Task JobExecutionVetoed(IJobExecutionContext context, CancellationToken cancellationToken = default) => Task.CompletedTask;
+
+        public Task JobWasExecuted(IJobExecutionContext context, JobExecutionException? jobException, CancellationToken cancellationToken = default)
+        {
+            Done.TrySetResult(jobException);
+            return Task.CompletedTask;
+        }
+    }
+}
