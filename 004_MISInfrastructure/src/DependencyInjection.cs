@@ -18,6 +18,7 @@ using MIS.Application.Taxreturns;
 using MIS.Application.WithholdingsReturn;
 using MIS.Domain.Assessments.Assessment;
 using MIS.Domain.Collections.Collection;
+using MIS.Domain.Dashboard;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive;
 using MIS.Domain.TaxReturns;
 using MIS.Domain.WithholdingReturn;
@@ -153,6 +154,10 @@ public static class DependencyInjection
         services.AddScoped<ICollectionService, CollectionService>();
         services.AddScoped<IRevenueBudgetService, RevenueBudgetService>();
         services.AddScoped<IRevenueAndBudgetService, RevenueAndBudgetService>();
+
+        // Dashboard and metrics
+        services.AddHttpClient<ApiService>();
+        services.AddScoped<IMetricsRepository, MetricsRepository>();
 
         return services;
     }

@@ -1,5 +1,10 @@
 // Namespaces that TaxCertificateRepository and PayerService import but hold no type they use:
 // declared here so that the imports resolve.
+// Imported by MetricsRepository, holding no type it uses.
+namespace MIS.Domain.Modules.Identity.Entities { }
+namespace MIS.Application.Performance { }
+namespace MIS.Application.Receivables { }
+namespace MIS.Application.Reports { }
 namespace MIS.Domain.CacheDBStrategy.TaxCertificate.DTO { }
 namespace MIS.Domain.Exceptions { }
 namespace MIS.Domain.Exceptions.Errors { }

@@ -12,6 +12,7 @@ using MIS.Application.Taxreturns;
 using MIS.Application.WithholdingsReturn;
 using MIS.Domain.Assessments.Assessment.DTOs;
 using MIS.Domain.Budgets.RevenueBudget;
+using MIS.Domain.Collections.Collection.DTOs;
 using MIS.Domain.Dashboard;
 using MIS.Domain.Modules.Identity.Entities;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive.DTOs;
@@ -26,6 +27,7 @@ using System.Globalization;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
+using TrendData = MIS.Application.Dashboard.TrendData;
 
 
 namespace MIS.Infrastructure.Repositories
@@ -113,10 +115,10 @@ namespace MIS.Infrastructure.Repositories
 
                 // Query Registered Payers
 
-                var registeredPayersDataQuery = await _taxpayerPayerService.GetFilteredTaxPayerArchivesAsync(filterForHigherThanFromYear,forReporting: true);
+                var registeredPayersDataQuery = await _taxpayerPayerService.GetFilteredTaxPayerArchivesAsync(filterForHigherThanFromYear,otherPropsNeeded: true);
 
                 // The result of this query is not used in the returned metrics.
-                var registeredPayersQuery = await _taxpayerPayerService.GetFilteredTaxPayerArchivesAsync(payerFilter, forReporting: true);
+                var registeredPayersQuery = await _taxpayerPayerService.GetFilteredTaxPayerArchivesAsync(payerFilter, otherPropsNeeded: true);
                 
                 // This result is never used in the response below.
                 var dataByType = registeredPayersDataQuery.GroupBy(x => x.TaxPayerType)

@@ -1,6 +1,7 @@
 using MIS.Application.Dashboard;
 using MIS.Application.Dashboard.CombinedMetrics;
 using MIS.Application.DTOs;
+using MIS.Domain.Collections.Collection.DTOs;
 
 namespace MIS.Domain.Dashboard;
 
