@@ -33,8 +33,8 @@ internal class GetIndividualAssessmentsQueryHandler : IQueryHandler<GetIndividua
                     revenueOfficeId: query.RevenueOfficeId,
                     startDate: query.StartDate,
                     endDate: query.EndDate,
-                    userAgencies: userAgencies,
-                    userLocations: userLocations),
+                    agencyCodes: userAgencies,
+                    agencyLocations: userLocations),
                 true,
                 new Error(string.Empty, string.Empty));
         }

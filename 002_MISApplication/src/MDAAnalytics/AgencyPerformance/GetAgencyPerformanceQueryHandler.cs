@@ -38,8 +38,8 @@ internal class GetAgencyPerformanceQueryHandler
             // enumerates it, outside this try block.
             response = new Result<IQueryable<AgencyPerformanceDto>>(
                 value: await _revenuePerformanceService.GetAgencyPerformanceAsync(
-                    startDate: query.StartDate, endDate: query.EndDate, userAgencyCodes: userAgencyCode,
-                    locationCode: userLocationCodes
+                    startDate: query.StartDate, endDate: query.EndDate, agencyCodes: userAgencyCode,
+                    agencyLocations: userLocationCodes
                     ),
                 isSuccess: true,
                 error: new Error(string.Empty, string.Empty));

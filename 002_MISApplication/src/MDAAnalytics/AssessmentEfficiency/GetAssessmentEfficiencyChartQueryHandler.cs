@@ -35,8 +35,8 @@ internal class GetAssessmentEfficiencyChartQueryHandler
 
             response = new Result<ChartDataDto>(
                 value: await _revenuePerformanceService.GetAssessmentEfficiencyChartAsync(
-                    startDate: query.StartDate, endDate: query.EndDate, userAgencyCodes: userAgencyCode,
-                    locationCode: userLocationCodes
+                    startDate: query.StartDate, endDate: query.EndDate, agencyCodes: userAgencyCode,
+                    agencyLocations: userLocationCodes
                     ),
                 isSuccess: true,
                 error: new Error(string.Empty, string.Empty));

@@ -38,8 +38,8 @@ internal class GetMDAAssessmentsCollectionsQueryHandler
 
             response = new Result<MonthlyMDAAssessmentsCollectionCompare>(
                 value: await _revenuePerformanceService.GetMDAAssessmentsCollectionsAsync(
-                    startDate: query.StartDate, endDate: query.EndDate, userAgencyCodes: userAgencyCode,
-                    locationCode: userLocationCodes
+                    startDate: query.StartDate, endDate: query.EndDate, agencyCodes: userAgencyCode,
+                    agencyLocations: userLocationCodes
                     ),
                 isSuccess: true,
                 error: new Error(string.Empty, string.Empty));
