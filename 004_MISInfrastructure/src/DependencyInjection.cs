@@ -14,6 +14,8 @@ using MIS.Application.Users.UserAgencies;
 using MIS.Application.Abstractions.Clock;
 using MIS.Application.Abstractions.Data;
 using MIS.Application.Assessments;
+using MIS.Application.InternalRevenue;
+using MIS.Application.MDAAnalytics;
 using MIS.Application.Taxreturns;
 using MIS.Application.WithholdingsReturn;
 using MIS.Domain.Assessments.Assessment;
@@ -67,6 +69,11 @@ public static class DependencyInjection
         services.AddScoped<IWithholdingReturnService, WithholdingReturnService>();
         services.AddScoped<ITaxReturnRepository, TaxReturnRepository>();
         services.AddScoped<ITaxReturnService, TaxReturnService>();
+
+        // Assessments, internal revenue and MDA analytics
+        services.AddScoped<IInternalRevenueService, InternalRevenueService>();
+        services.AddScoped<IRevenuePerformanceService, RevenuePerformanceService>();
+
         AddUsers(services, configuration);
 
         return services;
