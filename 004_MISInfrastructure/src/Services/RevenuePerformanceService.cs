@@ -73,7 +73,7 @@ public class RevenuePerformanceService : IRevenuePerformanceService
 
         // Counts distinct non-null payer UTINs, so a payer with several collections in the range
         // counts once. This differs from the per-agency figure, which counts rows.
-        var taxpayerRegistrationCount = await queryableCollection.Where(c => c.PayerUtin != null).Select(t => t.PayerUtin).Distinct().CountAsync();
+        var taxpayerRegistrationCount = queryableCollection.Where(c => c.PayerUtin != null).Select(t => t.PayerUtin).Distinct().Count();
 
         return new RevenuePerformanceSummaryDto
         {
