@@ -23,16 +23,36 @@ using MIS.Domain.Collections.Collection;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive;
 using MIS.Domain.TaxReturns;
 using MIS.Domain.WithholdingReturn;
+using MIS.Application.LGARegion;
+using MIS.Domain.Abstractions;
+using MIS.Domain.Agency;
+using MIS.Domain.Apartments;
+using MIS.Domain.Bookings;
+using MIS.Domain.CacheDBStrategy;
+using MIS.Domain.Merchant;
+using MIS.Domain.PayerRegistration;
+using MIS.Domain.PayerRegistration.TaxAgent;
+using MIS.Domain.PayerRegistration.TaxOffice;
+using MIS.Domain.PayerRegistration.Taxpayer;
+using MIS.Domain.PayerRegistration.Telephone;
+using MIS.Domain.TaxReturns.DirectAssessments;
 using MIS.Application.PayerRegistration;
 using MIS.Application.TaxCertificateService;
 using MIS.Domain.TaxCertificates.TaxCertificate;
-using MIS.Domain.Abstractions;
 using MIS.Domain.PayerRegistration.RevenueOffice;
 using MIS.Domain.Users.UserAgencies;
 using MIS.Domain.Users.UserRevenueOffice;
 using MIS.Domain.Menu;
 using MIS.Domain.Notifications;
 using MIS.Domain.Users;
+using MIS.Application.Collections;
+using MIS.Application.RevenueAndBudget;
+using MIS.Domain.Budgets.MonthlyBudget;
+using MIS.Domain.Budgets.RevenueBudget;
+using MIS.Domain.Budgets.TaxOffice;
+using MIS.Domain.Collections.Collection;
+using MIS.Domain.Collections.CollectionsReportArchive;
+using MIS.Domain.PayerRegistration.RevenueOffice;
 using MIS.Infrastructure.Authentication;
 using MIS.Infrastructure.Caching;
 using MIS.Infrastructure.Clock;
@@ -47,7 +67,7 @@ using MIS.Infrastructure.Localization;
 using MIS.Infrastructure.Menu;
 using MIS.Infrastructure.Outbox;
 using MIS.Infrastructure.Repositories;
-using MIS.Infrastructure.Services;
+using MIS.Infrastructure.Repositories.CacheStrategy;
 using Pomelo.EntityFrameworkCore.MySql.Infrastructure;
 
 namespace MIS.Infrastructure;
@@ -66,6 +86,29 @@ public static class DependencyInjection
         services.AddTransient<IDateTimeProvider, DateTimeProvider>();
 
         AddPersistence(services, configuration);
+
+        // Agencies, locations, merchants and registration repositories
+        services.AddScoped<IAgencyRepository, AgencyRepository>();
+        services.AddScoped<IAgencyLocationRepository, AgencyLocationRepository>();
+        services.AddScoped<ILocationRepository, LocationRepository>();
+        services.AddScoped<IMerchantRepository, MerchantRepository>();
+        services.AddScoped<IBookingRepository, BookingRepository>();
+        services.AddScoped<IApartmentRepository, ApartmentRepository>();
+        services.AddScoped<IPaymentMethodRepository, PaymentMethodRepository>();
+        services.AddScoped<IRegionRepository, RegionRepository>();
+        services.AddScoped<ITaxAgentRepository, TaxAgentRepository>();
+        services.AddScoped<ITaxOfficeRepository, TaxOfficeRepository>();
+        services.AddScoped<ITaxpayerRepository, TaxpayerRepository>();
+        services.AddScoped<ITelephoneRepository, TelephoneRepository>();
+        services.AddScoped<IDirectAssessmentRepository, DirectAssessmentRepository>();
+        services.AddScoped<ICollectionProviderRepository, CollectionProviderRepository>();
+        services.AddScoped<ICollectionChannelRepository, CollectionChannelRepository>();
+        services.AddScoped<IAssessmentCacheRepository, AssessmentCacheRepository>();
+        services.AddScoped<ICollectionReportCacheRepository, CollectionReportCacheRepository>();
+        services.AddScoped<ITaxCertificateCacheRepository, TaxCertificateCacheRepository>();
+        services.AddScoped<ITaxReturnCacheRepository, TaxReturnCacheRepository>();
+        services.AddScoped<IWithholdingReturnCacheRepository, WithholdingReturnCacheRepository>();
+        services.AddScoped<ILgaRegionService, LgaRegionService>();
 
         // User agency and revenue-office mapping
         services.AddScoped<IUserAgencyRepository, UserAgencyRepository>();
@@ -107,6 +150,16 @@ public static class DependencyInjection
 
         AddUsers(services, configuration);
 
+        // Collections and revenue budgets
+        services.AddScoped<ICollectionReportRepository, CollectionReportRepository>();
+        services.AddScoped<ICollectionsReportArchiveRepository, CollectionsReportArchiveRepository>();
+        services.AddScoped<IRevenueBudgetRepository, RevenueBudgetRepository>();
+        services.AddScoped<IRevenueBudgetMonthlyRepository, RevenueBudgetMonthlyRepository>();
+        services.AddScoped<IRevenueBudgetTaxOfficeMonthlyRepository, RevenueBudgetTaxOfficeMonthlyRepository>();
+        services.AddScoped<ICollectionService, CollectionService>();
+        services.AddScoped<IRevenueBudgetService, RevenueBudgetService>();
+        services.AddScoped<IRevenueAndBudgetService, RevenueAndBudgetService>();
+
         return services;
     }
 
@@ -129,21 +182,7 @@ public static class DependencyInjection
 
         services.AddScoped<IJwtService, JwtService>();
         services.AddScoped<IUserContext, UserContext>();
-        // The agency/office mapping service comes with the mapping area; until it is registered,
-        // only GetAllUsersAsync (which reads it) fails.
-        services.AddScoped<IAuthenticationService>(sp => new AuthenticationService(
-            sp.GetService<IUserAgencyLocationMappingService>()!,
-            sp.GetRequiredService<IMenuPermissionRepository>(),
-            sp.GetRequiredService<IUserRepository>(),
-            sp.GetRequiredService<IRoleRepository>(),
-            sp.GetRequiredService<IUserRoleRepository>(),
-            sp.GetRequiredService<UserManager<IdentityUser>>(),
-            sp.GetRequiredService<SignInManager<IdentityUser>>(),
-            sp.GetRequiredService<INotificationRepository>(),
-            sp.GetRequiredService<ILogger<AuthenticationService>>(),
-            sp.GetRequiredService<ILocalizationService>(),
-            sp.GetRequiredService<IAppSettings>(),
-            sp.GetRequiredService<IJwtService>()));
+        services.AddScoped<IAuthenticationService, AuthenticationService>();
 
         services.AddDistributedMemoryCache();
         services.AddSingleton<ICacheService, CacheService>();

@@ -7,11 +7,8 @@ public class Result
 {
     public Result(bool isSuccess, Error error)
     {
-        if (isSuccess && error != Error.None && !string.IsNullOrEmpty(error.Code))
-        {
-            throw new InvalidOperationException("A successful result cannot carry an error.");
-        }
-
+        // A success may carry an error: handlers report "not found" as a success with a false or
+        // empty value and the reason in the error.
         IsSuccess = isSuccess;
         Error = error;
     }
@@ -48,9 +45,11 @@ public class Result<TValue> : Result
         _value = value;
     }
 
-    public TValue Value => IsSuccess
-        ? _value!
-        : throw new InvalidOperationException("The value of a failure result can not be accessed.");
+    /// <summary>
+    /// A failure's value is whatever it was built with (usually null), so a failed result still
+    /// serializes as the controllers return it.
+    /// </summary>
+    public TValue Value => _value!;
 
     public static new Result<TValue> Failure(Error error) => new(default, false, error);
 

@@ -1,12 +1,7 @@
 using MIS.Domain.Collections.Collection;
 using MIS.Domain.Collections.Collection.DTOs;
-using MIS.Domain.Collections.Collection.SpInput;
 using MIS.Domain.Collections.CollectionsReportArchive;
-using MIS.Domain.IdentityAndAccess.User;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive.DTOs;
-using MIS.Domain.Shared.Configuration;
-using MIS.Domain.Shared.Enum;
-using MIS.Infrastructure.DBContext.WriteDbContext;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Query;
 using Microsoft.Extensions.Options;
@@ -79,34 +74,6 @@ namespace MIS.Infrastructure.Repositories
                 })
                 .ToList()
                 .AsQueryable();
-            return contributions;
-        }
-
-        public async Task<IQueryable<CollectionTrendsDto>> GetCollectionTrends(DateTime startDate, DateTime endDate, string[] agencyCodes, string[] agencyLocations)
-        {
-            var filter = new CollectionFilter
-            {
-                StartDate = startDate,
-                EndDate = endDate,
-                AgencyCodes = agencyCodes,
-            };
-            var taxPayerfilter = new TaxPayerArchiveFilter { AgencyLocations = agencyLocations };
-            // Grouping is by both name and code, so one agency code with two spellings of its name
-            // yields two rows. The query is not materialised here and only runs when the caller
-            // enumerates the result.
-            var contributions = CollectionReportsLocal(filter, taxPayerfilter, x => new
-                {
-                    x.AgencyCode,
-                    x.AgencyName,
-                    x.Amount,
-                })
-                .GroupBy(g => new { g.AgencyName, g.AgencyCode })
-                .Select(group => new CollectionTrendsDto
-                {
-                    AgencyCode = group.Key.AgencyCode,
-                    AgencyName = group.Key.AgencyName,
-                    TotalAmount = (decimal?)group.Sum(x => x.Amount),
-                });
             return contributions;
         }
     }
