@@ -38,6 +38,8 @@ if [[ ! -f "$TLS/server.crt" ]]; then
     "$CRL_PORT" > "$TLS/server.ext"
   openssl x509 -req -in "$TLS/server.csr" -CA "$TLS/ca.crt" -CAkey "$TLS/ca.key" -CAcreateserial -days 3650 \
     -extfile "$TLS/server.ext" -out "$TLS/server.crt" 2>/dev/null
+  # .NET caches downloaded revocation lists by URL; one of an earlier CA would now fail the check.
+  rm -rf "$HOME/.dotnet/corefx/cryptography/crls"
 fi
 if ! cmp -s "$TLS/ca.crt" "$TRUSTED"; then
   cp "$TLS/ca.crt" "$TRUSTED"
