@@ -51,12 +51,11 @@ internal sealed class UserContext : IUserContext
     }
 
     /// <summary>
-    /// The revenue-office codes mapped to the user; empty while the mapping tables are not part of
-    /// the model.
+    /// The revenue-office codes mapped to the user.
     /// </summary>
     public string[] UserLocationCodes()
     {
-        if (UserId == Guid.Empty || _dbContext.Model.FindEntityType(typeof(UserRevenueOfficeEntity)) is null)
+        if (UserId == Guid.Empty)
         {
             return [];
         }
@@ -67,12 +66,11 @@ internal sealed class UserContext : IUserContext
     }
 
     /// <summary>
-    /// The collection-agency codes mapped to the user; empty while the mapping tables are not part
-    /// of the model.
+    /// The collection-agency codes mapped to the user.
     /// </summary>
     public string[] UserAgencyCodes()
     {
-        if (UserId == Guid.Empty || _dbContext.Model.FindEntityType(typeof(UserAgency)) is null)
+        if (UserId == Guid.Empty)
         {
             return [];
         }
@@ -81,4 +79,20 @@ internal sealed class UserContext : IUserContext
             .Select(agency => agency.AgencyCode)
             .ToArray();
     }
+
+    /// <summary>
+    /// A signed-in user holding a role reads every record within their agency and location
+    /// scope; others see only the records of their own agents.
+    /// </summary>
+    public bool CanReadAllRecord() => UserId != Guid.Empty && GetUserRoles().Any();
+
+    /// <summary>
+    /// The revenue office of a user mapped to exactly one office, else null.
+    /// </summary>
+    public string? RevenueOfficialCode => UserLocationCodes() is [var code] ? code : null;
+
+    /// <summary>
+    /// MIS staff accounts carry no taxpayer UTIN.
+    /// </summary>
+    public string? Utin => null;
 }

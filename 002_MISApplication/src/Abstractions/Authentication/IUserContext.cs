@@ -26,19 +26,10 @@ public interface IUserContext
     string[] UserAgencyCodes();
 
     /// <summary>
-    /// A signed-in user holding a role reads every record within their agency and location
-    /// scope; others see only the records of their own agents.
+    /// The members WithholdingReturnRepository scopes its reads by.
     /// </summary>
-    bool CanReadAllRecord() => UserId != Guid.Empty && GetUserRoles().Any();
-
-    /// <summary>
-    /// The revenue office of a user mapped to exactly one office, else null.
-    /// </summary>
-    string? RevenueOfficialCode => UserLocationCodes() is [var code] ? code : null;
-
-    /// <summary>
-    /// MIS staff accounts carry no taxpayer UTIN.
-    /// </summary>
-    string? Utin => null;
+    bool CanReadAllRecord();
+    string? RevenueOfficialCode { get; }
+    string? Utin { get; }
 
 }
