@@ -164,6 +164,7 @@ public static class DependencyInjection
         // Dashboard and metrics
         services.AddHttpClient<ApiService>();
         services.AddScoped<IMetricsRepository, MetricsRepository>();
+        services.AddScoped<MIS.Application.Dashboard.IMetricService, MetricService>();
 
         return services;
     }

@@ -39,4 +39,8 @@ public interface IAssessmentService
     /// Synchronous, unlike AssessmentsAsync, and its parameters come in the reverse order.
     /// </summary>
     IQueryable<AssessmentDetailDto> AssessmentsLocal(AssessmentFilter filter, TaxPayerArchiveFilter taxPayerArchiveFilter);
+    /// <summary>
+    /// Assessed and paid totals per currency for the range and agencies.
+    /// </summary>
+    Task<IEnumerable<AssessmentTotalPaidDto>> GetAssessmentTotalPaidAsync(DateTime startDate, DateTime endDate, string?[] agencyCodes);
 }

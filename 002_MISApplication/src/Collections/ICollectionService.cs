@@ -52,4 +52,13 @@ public interface ICollectionService
     List<RevenueByTypeDashV2Dto> GetRevenueByType(string[] agencyCodes, string[] locationCodes, DateTime? fromDate, DateTime? toDate);
     List<RevenueAgencyDashV2Dto> GetRevenueByAgency(string[] agencyCodes, string[] locationCodes, DateTime? fromDate, DateTime? toDate);
     FinancialSummaryDashV2Dto GetFinancialSummary(string[] agencyCodes, string[] locationCodes, DateTime? fromDate, DateTime? toDate);
+
+    /// <summary>
+    /// The collection reports as the revenue overview reads them: amount, date, LGA, revenue office, channel, revenue, agency.
+    /// </summary>
+    Task<List<RevenueCollectionDto>> RevenueCollectionAsync(CollectionFilter filter, Domain.PayerRegistration.TaxpayerPayerRegArchive.DTOs.TaxPayerArchiveFilter taxPayerArchiveFilter);
+    /// <summary>
+    /// A connection for the dashboard's own queries; the caller disposes it.
+    /// </summary>
+    System.Data.IDbConnection CreateConnection();
 }

@@ -1,3 +1,5 @@
+using MIS.Application.LGARegion;
+
 namespace MIS.Application.Collections;
 /// <summary>
 /// Each list starts empty, so an overview with no figures serializes as empty arrays rather than
@@ -9,6 +11,8 @@ public class RevenueOverviewDashV2Dto
     public List<GrowthTrendDashV2Dto> GrowthTrend { get; set; } = new();
     public List<PerformanceBudgetDashV2Dto> PerformanceBudget { get; set; } = new();
     public List<RevenueAgencyDashV2Dto> RevenueAgency { get; set; } = new();
+    public List<LgaRevenueDto> LgaRevenues { get; set; } = new();
+    public List<MdaLgaStationDto> MdaLgaStations { get; set; } = new();
 }
 
 public class RevenueByTypeDashV2Dto

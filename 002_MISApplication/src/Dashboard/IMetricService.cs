@@ -1,7 +1,6 @@
 using MIS.Application.Collections;
 using MIS.Application.Dashboard.DTOs;
 using MIS.Application.PayerRegistration;
-using MIS.Domain.Dashboards.DTOs;
 
 namespace MIS.Application.Dashboard;
 

@@ -8,4 +8,8 @@ namespace MIS.Application.LGARegion;
 public interface ILgaRegionService
 {
     Task<List<LgaRegionDto>> GetLgaRegionsWithNamesAsync();
+    /// <summary>
+    /// Every LGA with its stations (regions), for the revenue overview of the given agencies.
+    /// </summary>
+    Task<List<MdaLgaStationDto>> GetMdaLgaStations(string?[] agencyCodes);
 }

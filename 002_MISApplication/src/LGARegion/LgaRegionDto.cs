@@ -1,3 +1,5 @@
+using MIS.Application.Dashboard.DTOs;
+
 namespace MIS.Application.LGARegion;
 
 /// <summary>
@@ -11,4 +13,19 @@ public class LgaRegionDto
     public string RegionName { get; set; } = string.Empty;
 
     public string LgaName { get; set; } = string.Empty;
+
+    public string Code { get; set; }
+
+    public List<Region> Region { get; set; } = new();
+}
+
+/// <summary>
+/// An LGA with one of its stations.
+/// </summary>
+public class MdaLgaStationDto
+{
+    public string LgaCode { get; set; }
+    public string LgaName { get; set; }
+    public string StationCode { get; set; }
+    public string StationName { get; set; }
 }

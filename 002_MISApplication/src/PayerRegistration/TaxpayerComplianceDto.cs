@@ -10,6 +10,20 @@ namespace MIS.Application.PayerRegistration
         public List<IndustriesClassificationDto> IndustriesClassification { get; set; } = new();
         public List<RevenueLGADto> RevenueLGA { get; set; } = new();
         public List<TaxOfficesRevenueDto> TaxOfficesRevenue { get; set; } = new();
+        public int TotalTaxpayers { get; set; }
+        public int CompliantCount { get; set; }
+        public int OutstandingCount { get; set; }
+        public int NonCompliantCount { get; set; }
+        public int NewPayersCount { get; set; }
+        public decimal? CompliancePercentage { get; set; }
+        public decimal? OutstandingPercentage { get; set; }
+        public decimal? NewPayersPercentage { get; set; }
+        public int IndividualsCount { get; set; }
+        public decimal IndividualsRevenueShare { get; set; }
+        public List<IndividualComplianceDto> PayerCompliance { get; set; } = new();
+        public decimal NewPayersCompliance { get; set; }
+        public List<NewPayersCompliance> RevenueGeneratedRaNewPayers { get; set; } = new();
+        public List<PayerComplianceDto> RevenueGeneratedRaIndividuals { get; set; } = new();
     }
 
     /// <summary>
@@ -21,6 +35,23 @@ namespace MIS.Application.PayerRegistration
         public List<IndustriesClassificationDto> IndustriesClassification { get; set; } = new();
         public List<RevenueLGADto> RevenueLGA { get; set; } = new();
         public List<TaxOfficesRevenueDto> TaxOfficesRevenue { get; set; } = new();
+        public int TotalAgents { get; set; }
+        public int RequiredBeforeCount { get; set; }
+        public int MetRequiredBeforeCount { get; set; }
+        public decimal ComplianceRequiredBeforePercentage { get; set; }
+        public int RequiredAfterCount { get; set; }
+        public int MetRequiredAfterCount { get; set; }
+        public decimal ComplianceRequiredAfterPercentage { get; set; }
+        public int ManualCount { get; set; }
+        public List<AgentComplianceDto> AgentCompliances { get; set; } = new();
+        public decimal AverageComplianceScore { get; set; }
+        public decimal NewPayerComplianceAmount { get; set; }
+        public decimal NewPayerCompliancePercentage { get; set; }
+        public decimal IndividualAmountPaid { get; set; }
+        public List<NewPayersComplianceDto> Payers { get; set; } = new();
+        public List<PayerComplianceDto> RevenueGeneratedRaNewPayers { get; set; } = new();
+        public List<PayerComplianceDto> RevenueGeneratedRaIndividuals { get; set; } = new();
+        public List<AgentComplianceDto> negativeTaxAgents { get; set; } = new();
     }
 
     public class TopTaxpayerDto

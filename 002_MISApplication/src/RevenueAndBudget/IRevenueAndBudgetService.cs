@@ -50,4 +50,16 @@ public interface IRevenueAndBudgetService
     Task<IQueryable<RevenueBudgetTaxOfficeMonthly>?> GetFiltrableAllQAsync(BudgetFilter budgetFilter);
 
     Task SetupRevenueOfficeBudget();
+
+    // Dashboard figures
+    Task<TotalAccessedTaxpayersDto> GetTotalAccessedTaxpayersAsync(DateTime startDate, DateTime endDate, string?[] agencyCodes, string[] agencyLocations);
+    /// <summary>
+    /// From startDate up to now.
+    /// </summary>
+    Task<RevenueRemittanceSummary> GetRevenueSummary(DateTime startDate, string?[] agencyCodes, string[] agencyLocations);
+    Task<Dashboard.DTOs.RevenueSummaryDTO> GetRevenueSummaryAsync(DateTime startDate, DateTime endDate, string?[] agencyCodes, string[] agencyLocations);
+    /// <summary>
+    /// A connection for the dashboard's own queries; the caller disposes it.
+    /// </summary>
+    System.Data.IDbConnection CreateConnection();
 }

@@ -38,4 +38,8 @@ public interface ITaxCertificateService
     /// Returns the list of records tied to one certificate number.
     /// </summary>
     Task<List<TccInfo>> GetCertificateTccHistory(string tccNo);
+    /// <summary>
+    /// Certificates issued per type in the range: one row per certificate category.
+    /// </summary>
+    Task<IEnumerable<CertificateDetails>> GetTaxCertificateCountByTypeAsync(DateTime? dateFrom, DateTime? dateTo, string?[] agencyCodes);
 }

@@ -132,4 +132,18 @@ public class AssessmentService : IAssessmentService
          return _assessments.AssessmentsLocal(filter, taxPayerArchiveFilter);
      }
 
+
+    public async Task<IEnumerable<AssessmentTotalPaidDto>> GetAssessmentTotalPaidAsync(DateTime startDate, DateTime endDate, string?[] agencyCodes)
+    {
+        var assessments = await _assessments.AssessmentsAsync(new TaxPayerArchiveFilter(),
+            new AssessmentFilter { StartDate = startDate, EndDate = endDate, AgencyCodes = agencyCodes! });
+
+        // The assessment rows carry no currency: every assessment is raised in naira.
+        return [new AssessmentTotalPaidDto
+        {
+            CurrencyCode = "NGN",
+            TotalAmount = assessments.Sum(a => a.Amount ?? 0),
+            AmountPaid = assessments.Sum(a => a.AmountPaid ?? 0)
+        }];
+    }
 }

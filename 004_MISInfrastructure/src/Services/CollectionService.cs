@@ -14,8 +14,11 @@ public class CollectionService : ICollectionService
 {
     private readonly ICollectionReportRepository _collectionReports;
     private readonly Application.Assessments.IAssessmentService _assessmentService;
-    public CollectionService(ICollectionReportRepository collectionReports, Application.Assessments.IAssessmentService assessmentService)
+    private readonly Application.Abstractions.Data.ISqlConnectionFactory _sqlConnectionFactory;
+    public CollectionService(ICollectionReportRepository collectionReports, Application.Assessments.IAssessmentService assessmentService,
+        Application.Abstractions.Data.ISqlConnectionFactory sqlConnectionFactory)
     {
+        _sqlConnectionFactory = sqlConnectionFactory;
 
         _collectionReports = collectionReports;
         _assessmentService = assessmentService;
@@ -63,6 +66,29 @@ public class CollectionService : ICollectionService
     {
         return await _collectionReports.CollectionReportsAsync(filter, taxPayerArchiveFilter);
     }
+
+    public async Task<List<RevenueCollectionDto>> RevenueCollectionAsync(CollectionFilter filter, TaxPayerArchiveFilter taxPayerArchiveFilter)
+    {
+        // The revenue office stands for the region of the overview.
+        return (await _collectionReports.CollectionReportsAsync(filter, taxPayerArchiveFilter))
+            .Select(c => new RevenueCollectionDto
+            {
+                LgaCode = c.LgaId,
+                RegionCode = c.RevenueOfficeId,
+                RegionName = c.RevenueOfficeName,
+                ChannelCode = c.ChannelCode,
+                ChannelName = c.ChannelName,
+                RevenueCode = c.RevenueCode,
+                RevenueName = c.RevenueName,
+                AgencyCode = c.AgencyCode,
+                AgencyName = c.AgencyName,
+                AmountPaid = c.Amount,
+                CreatedAt = c.PaymentDate
+            })
+            .ToList();
+    }
+
+    public System.Data.IDbConnection CreateConnection() => _sqlConnectionFactory.CreateConnection();
 
     public async Task<RevenueContributionsResponse> GetRevenueContributionsByMDAsAsync(string[] agencyCodes, string[] locationCodes, DateTime? fromDate, DateTime? toDate)
     {

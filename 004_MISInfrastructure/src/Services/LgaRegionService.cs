@@ -58,5 +58,21 @@ namespace MIS.Infrastructure.Services
 
             return result;
         }
+
+        public async Task<List<MdaLgaStationDto>> GetMdaLgaStations(string?[] agencyCodes)
+        {
+            // The LGA links are the same for every agency. A payment names its LGA only, so each
+            // LGA keeps one station, its first region, and no payment is counted twice.
+            return (await GetLgaRegionsWithNamesAsync())
+                .DistinctBy(x => x.LgaId)
+                .Select(x => new MdaLgaStationDto
+                {
+                    LgaCode = x.LgaId.ToString(),
+                    LgaName = x.LgaName,
+                    StationCode = x.RegionName,
+                    StationName = x.RegionName
+                })
+                .ToList();
+        }
     }
 }

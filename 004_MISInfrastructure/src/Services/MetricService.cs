@@ -9,11 +9,9 @@ using MIS.Application.Assessments;
 using MIS.Application.Collections;
 using MIS.Application.Dashboard;
 using MIS.Application.Dashboard.DTOs;
-using MIS.Application.Helpers.Interface;
 using MIS.Application.LGARegion;
 using MIS.Application.PayerRegistration;
 using MIS.Application.RevenueAndBudget;
-using MIS.Application.RevenueDefinition;
 using MIS.Application.TaxCertificateService;
 using MIS.Domain.Assessments.Assessment;
 using MIS.Domain.Assessments.Assessment.DTOs;
@@ -127,7 +125,7 @@ public partial class MetricService : IMetricService
         // The connection is disposed when the method returns.
         using var connection = _revenueAndBudgetService.CreateConnection();
 
-        var resultV2 = await _collectionService.GetRevenueOverviewDashV2(agencyCodes, agencyLocations);
+        var resultV2 = await GetRevenueOverviewAsync(agencyCodes!, agencyLocations);
         var summary = await _revenueAndBudgetService.GetRevenueSummary(startDate, agencyCodes, agencyLocations);
 
         // The window runs from StartDate up to the database server's current time, not to a
@@ -191,11 +189,10 @@ public partial class MetricService : IMetricService
     {
         var importantFields = new List<RevenueOverviewDataImportantFields>();
 
-        // Both filters carry the same agency and location lists: the first narrows collections,
-        // the second is passed as the MDA filter.
+        // The first filter narrows collections by agency and date, the second by location.
         var revenueCollections = await _collectionService
-                                        .RevenueCollectionAsync(new() { AgencyCodes = agencyCodes, AgencyLocations = locationCodes, FromDate = fromDate, ToDate = toDate },
-                                                                new() { MDAs = agencyCodes, AgencyLocations = locationCodes });
+                                        .RevenueCollectionAsync(new() { AgencyCodes = agencyCodes, StartDate = fromDate, EndDate = toDate },
+                                                                new() { AgencyLocations = locationCodes });
 
         var latestRevenueStatus = new RevenueOverviewDashV2Dto();
 
@@ -299,8 +296,8 @@ public partial class MetricService : IMetricService
                             .ToList()
             }).ToList();
 
-        // The LGA total is filled after the tree exists, from each region's Total.
-        latestRevenueStatus.LgaRevenues.ForEach(lga => lga.Total = lga.Regions.Sum(r => r.Total));
+        // The LGA total is filled after the tree exists, from each region's RegionTotal.
+        latestRevenueStatus.LgaRevenues.ForEach(lga => lga.Total = lga.Regions.Sum(r => r.RegionTotal));
 
         return latestRevenueStatus;
     }

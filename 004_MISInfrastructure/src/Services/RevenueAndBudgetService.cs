@@ -13,6 +13,9 @@ using MIS.Domain.Collections.Collection.DTOs;
 using MIS.Domain.PayerRegistration.RevenueOffice;
 using MIS.Domain.PayerRegistration.RevenueOffice.DTOs;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive.DTOs;
+using MIS.Domain.Users;
+using MIS.Application.Abstractions.Data;
+using MIS.Application.Dashboard.DTOs;
 
 namespace MIS.Infrastructure.Services
 {
@@ -22,14 +25,20 @@ namespace MIS.Infrastructure.Services
         private readonly ICollectionService _collectionService;
         private readonly IPayerService _payerService;
         private readonly IRevenueOfficeRepository _revenueOfficeRepository;
+        private readonly IUserRepository _userRepository;
+        private readonly ISqlConnectionFactory _sqlConnectionFactory;
         private Dictionary<int, string> months;
 
         public RevenueAndBudgetService(
             IRevenueBudgetTaxOfficeMonthlyRepository revenueBudgetTaxOfficeMonthlyRepository,
             ICollectionService collectionService,
             IRevenueOfficeRepository revenueOfficeRepository,
-            IPayerService payerService)
+            IPayerService payerService,
+            IUserRepository userRepository,
+            ISqlConnectionFactory sqlConnectionFactory)
         {
+            _userRepository = userRepository;
+            _sqlConnectionFactory = sqlConnectionFactory;
             _revenueBudgetTaxOfficeMonthlyRepository = revenueBudgetTaxOfficeMonthlyRepository;
             _collectionService = collectionService;
             _revenueOfficeRepository = revenueOfficeRepository;
@@ -417,6 +426,58 @@ namespace MIS.Infrastructure.Services
             public string AgencyCode { get; set; }
             public string RevenueCode { get; set; }
             public string Year { get; set; }
+        }
+    
+        public async Task<TotalAccessedTaxpayersDto> GetTotalAccessedTaxpayersAsync(DateTime startDate, DateTime endDate, string?[] agencyCodes, string[] agencyLocations)
+        {
+            // Agencies and taxpayers that paid in the period; the staff are the program's users.
+            var collections = await _collectionService.GetCollectionsAsync(startDate, endDate, agencyCodes!, agencyLocations);
+            return new TotalAccessedTaxpayersDto
+            {
+                Agencies = collections.Select(c => c.AgencyCode).Distinct().Count(),
+                Taxpayers = collections.Select(c => c.PayerID).Distinct().Count(),
+                Staffs = (await _userRepository.GetUsersAsync()).Count()
+            };
+        }
+
+        public Task<RevenueRemittanceSummary> GetRevenueSummary(DateTime startDate, string?[] agencyCodes, string[] agencyLocations)
+            => GetRevenueRemittancesAsync(startDate, DateTime.Now, agencyCodes, agencyLocations);
+
+        public async Task<RevenueSummaryDTO> GetRevenueSummaryAsync(DateTime startDate, DateTime endDate, string?[] agencyCodes, string[] agencyLocations)
+        {
+            var summary = await GetRevenueRemittancesAsync(startDate, endDate, agencyCodes, agencyLocations);
+            return new RevenueSummaryDTO
+            {
+                TotalGenerated = summary.RevenueGenerated,
+                TotalOutstanding = summary.Outstanding,
+                TotalRemitted = summary.RevenueRemittedByCollectionAgent + summary.RevenueRemittedByIGR,
+                TotalRemittanceRejected = summary.RevenueRemittanceRejected,
+                TotalRemittancePending = summary.PendingRemittances
+            };
+        }
+
+        public System.Data.IDbConnection CreateConnection() => _sqlConnectionFactory.CreateConnection();
+
+        private async Task<RevenueRemittanceSummary> GetRevenueRemittancesAsync(DateTime startDate, DateTime endDate, string?[] agencyCodes, string[] agencyLocations)
+        {
+            var collections = await _collectionService.GetCollectionsAsync(startDate, endDate, agencyCodes!, agencyLocations);
+            var budget = await GetRevenueSummaryAsync(startDate.Year, startDate, endDate, agencyCodes!, agencyLocations);
+
+            // Reversed payments and returned cheques are rejected; a cheque whose value date is still
+            // ahead is pending. The rest is remitted: by the collecting bank (collection agent) where a
+            // bank is named, else straight into the IGR account.
+            var rejected = collections.Where(c => c.IsReversed || c.DateChequeReturned != null).ToList();
+            var pending = collections.Except(rejected).Where(c => c.ChequeValueDate > DateTime.Now).ToList();
+            var remitted = collections.Except(rejected).Except(pending).ToList();
+            return new RevenueRemittanceSummary
+            {
+                RevenueGenerated = collections.Sum(c => c.Amount),
+                Outstanding = Math.Max(0, budget.TotalBudgetedRevenue - budget.TotalActualRevenue),
+                RevenueRemittedByCollectionAgent = remitted.Where(c => !string.IsNullOrEmpty(c.BankCode)).Sum(c => c.Amount),
+                RevenueRemittedByIGR = remitted.Where(c => string.IsNullOrEmpty(c.BankCode)).Sum(c => c.Amount),
+                RevenueRemittanceRejected = rejected.Sum(c => c.Amount),
+                PendingRemittances = pending.Sum(c => c.Amount)
+            };
         }
     }
 }

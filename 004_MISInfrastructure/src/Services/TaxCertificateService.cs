@@ -33,6 +33,12 @@ public class TaxCertificateService(ITaxCertificateRepository repository) : ITaxC
         return await _repository.GetCertificateCategoriesAsync(dateFrom, dateTo, agencyCodes);
     }
 
+    public async Task<IEnumerable<CertificateDetails>> GetTaxCertificateCountByTypeAsync(DateTime? dateFrom, DateTime? dateTo, string?[] agencyCodes)
+    {
+        var categories = await _repository.GetCertificateCategoriesAsync(dateFrom, dateTo, agencyCodes!);
+        return categories.Labels.Zip(categories.Data, (type, count) => new CertificateDetails { CertificateType = type, Count = count });
+    }
+
     public async Task<CategoriesData> GetCertificateCategoriesByPayerTypeAsync(DateTime? dateFrom, DateTime? dateTo, string[] agencyCodes)
     {
         return await _repository.GetCertificateCategoriesByPayerTypeAsync(dateFrom, dateTo, agencyCodes);

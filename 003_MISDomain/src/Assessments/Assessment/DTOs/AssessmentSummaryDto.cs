@@ -10,6 +10,8 @@ public class AssessmentSummaryDto {
     public decimal TotalAssessmentPaidAmount { get; set; }
     public int TotalAssessmentsPaidCount { get; set; }
     public int NumberOfAssessmentTypes { get; set; }
+    public decimal AmountAssessed { get; set; }
+    public decimal TaxBilled { get; set; }
 }
 
 

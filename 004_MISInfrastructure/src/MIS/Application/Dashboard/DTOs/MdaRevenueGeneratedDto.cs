@@ -10,5 +10,9 @@ namespace MIS.Application.Dashboard.DTOs
         /// </summary>
         public required string MDA { get; set; }
         public decimal Revenue { get; set; }
+        public string AgencyCode { get; set; }
+        public string AgencyName { get; set; }
+        public int Month { get; set; }
+        public decimal TotalAmountPaid { get; set; }
     }
 }
