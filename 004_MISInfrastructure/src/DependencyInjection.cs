@@ -154,6 +154,9 @@ public static class DependencyInjection
         services.AddScoped<IRevenueBudgetService, RevenueBudgetService>();
         services.AddScoped<IRevenueAndBudgetService, RevenueAndBudgetService>();
 
+        // Menus and payer registration (IPayerService and IMenuPermissionRepository are registered above)
+        services.AddScoped<IMenuRepository, MenuRepository>();
+
         return services;
     }
 

@@ -4,8 +4,6 @@ using MIS.Application.Abstractions.Authentication;
 using MIS.Application.Abstractions.Messaging;
 using MIS.Application.PayerRegistration.TaxPayer.GetTaxOfficesRevenue;
 using MIS.Domain.Abstractions;
-using MIS.Domain.PayerRegistration.Services;
-using MIS.Domain.PayerRegistration.TaxPayer;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

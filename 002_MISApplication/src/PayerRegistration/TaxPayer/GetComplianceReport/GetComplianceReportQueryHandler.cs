@@ -3,8 +3,6 @@ using Microsoft.Extensions.DependencyInjection;
 using MIS.Application.Abstractions.Authentication;
 using MIS.Application.Abstractions.Messaging;
 using MIS.Domain.Abstractions;
-using MIS.Domain.PayerRegistration.Services;
-using MIS.Domain.PayerRegistration.TaxPayer;
 
 namespace MIS.Application.PayerRegistration.TaxPayer.GetComplianceReport
 {
