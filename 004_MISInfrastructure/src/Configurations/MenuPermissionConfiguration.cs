@@ -33,10 +33,12 @@ internal sealed class MenuPermissionConfiguration : IEntityTypeConfiguration<Men
             .WithMany()
             .HasForeignKey(mp => mp.RoleID);
 
-        // User relationship
+        // User relationship: optional, a permission may be for its role only (user_id is nullable in
+        // the migrations)
         builder.HasOne(mp => mp.User)
             .WithMany()
-            .HasForeignKey(mp => mp.UserID);
+            .HasForeignKey(mp => mp.UserID)
+            .IsRequired(false);
 
         // Foreign key conversions
         builder.Property(mp => mp.MenuID)

@@ -113,15 +113,6 @@ public partial class PayerService : IPayerService
                 },
                 new TaxPayerArchiveFilter { 
                     AgencyLocations = locationCodes
-                },
-                e => new
-                {
-                    e.RevenueName,
-                    e.Amount,
-                    e.PaymentDate,
-                    e.RevenueCode,
-                    e.LgaId,
-                    e.LgaName
                 }
             );
     }
