@@ -165,6 +165,9 @@ public static class DependencyInjection
         services.AddHttpClient<ApiService>();
         services.AddScoped<IMetricsRepository, MetricsRepository>();
 
+        // Menus and payer registration (IPayerService and IMenuPermissionRepository are registered above)
+        services.AddScoped<IMenuRepository, MenuRepository>();
+
         return services;
     }
 
