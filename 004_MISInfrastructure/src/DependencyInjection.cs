@@ -166,6 +166,9 @@ public static class DependencyInjection
         services.AddScoped<IMetricsRepository, MetricsRepository>();
         services.AddScoped<MIS.Application.Dashboard.IMetricService, MetricService>();
 
+        // Menus and payer registration (IPayerService and IMenuPermissionRepository are registered above)
+        services.AddScoped<IMenuRepository, MenuRepository>();
+
         return services;
     }
 
