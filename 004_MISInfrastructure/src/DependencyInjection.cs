@@ -15,10 +15,13 @@ using MIS.Application.Users.UserAgencies;
 using MIS.Application.Abstractions.Clock;
 using MIS.Application.Abstractions.Data;
 using MIS.Application.Assessments;
+using MIS.Application.InternalRevenue;
+using MIS.Application.MDAAnalytics;
 using MIS.Application.Taxreturns;
 using MIS.Application.WithholdingsReturn;
 using MIS.Domain.Assessments.Assessment;
 using MIS.Domain.Collections.Collection;
+using MIS.Domain.Dashboard;
 using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive;
 using MIS.Domain.TaxReturns;
 using MIS.Domain.WithholdingReturn;
@@ -144,6 +147,10 @@ public static class DependencyInjection
             sp.GetRequiredService<IOptions<AppSettings>>(),
             sp.GetRequiredService<ICacheService>()));
 
+        // Assessments, internal revenue and MDA analytics
+        services.AddScoped<IInternalRevenueService, InternalRevenueService>();
+        services.AddScoped<IRevenuePerformanceService, RevenuePerformanceService>();
+
         AddUsers(services, configuration);
 
         // Collections and revenue budgets
@@ -156,6 +163,14 @@ public static class DependencyInjection
         services.AddScoped<IRevenueBudgetService, RevenueBudgetService>();
         services.AddScoped<IRevenueAndBudgetService, RevenueAndBudgetService>();
 
+        // Dashboard and metrics
+        services.AddHttpClient<ApiService>();
+        services.AddScoped<IMetricsRepository, MetricsRepository>();
+        services.AddScoped<MIS.Application.Dashboard.IMetricService, MetricService>();
+
+        // Menus and payer registration (IPayerService and IMenuPermissionRepository are registered above)
+        services.AddScoped<IMenuRepository, MenuRepository>();
+
         AddBackgroundJobs(services, configuration);
 
         return services;
@@ -167,7 +182,7 @@ public static class DependencyInjection
     /// </summary>
     private static void AddBackgroundJobs(IServiceCollection services, IConfiguration configuration)
     {
-        services.AddHttpClient<ApiService>();
+        // ApiService's typed HttpClient is registered with the dashboard services.
         services.AddScoped<IExternalApiDataService, ExternalApiDataService>();
 
         int intervalInMinutes = configuration.GetSection(nameof(ExternalApiDataOptions)).Get<ExternalApiDataOptions>()?.IntervalInMinutes ?? 0;
