@@ -26,9 +26,7 @@ internal sealed class SqlConnectionFactory : ISqlConnectionFactory
 
     public DbConnection GetDbConnection(string? connectionString = null)
     {
-        DbConnection connection = _useMySql
-            ? new MySqlConnection(connectionString ?? _defaultConnectionString)
-            : new SqlConnection(connectionString ?? _defaultConnectionString);
+        var connection = NewConnection(connectionString);
         _openConnections.Add(connection);
         return connection;
     }
