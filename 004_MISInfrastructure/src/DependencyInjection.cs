@@ -28,16 +28,9 @@ using MIS.Domain.WithholdingReturn;
 using MIS.Application.LGARegion;
 using MIS.Domain.Abstractions;
 using MIS.Domain.Agency;
-using MIS.Domain.Apartments;
 using MIS.Domain.Bookings;
-using MIS.Domain.CacheDBStrategy;
 using MIS.Domain.Merchant;
 using MIS.Domain.PayerRegistration;
-using MIS.Domain.PayerRegistration.TaxAgent;
-using MIS.Domain.PayerRegistration.TaxOffice;
-using MIS.Domain.PayerRegistration.Taxpayer;
-using MIS.Domain.PayerRegistration.Telephone;
-using MIS.Domain.TaxReturns.DirectAssessments;
 using MIS.Application.PayerRegistration;
 using MIS.Application.TaxCertificateService;
 using MIS.Domain.TaxCertificates.TaxCertificate;
@@ -53,7 +46,6 @@ using MIS.Domain.Budgets.MonthlyBudget;
 using MIS.Domain.Budgets.RevenueBudget;
 using MIS.Domain.Budgets.TaxOffice;
 using MIS.Domain.Collections.Collection;
-using MIS.Domain.Collections.CollectionsReportArchive;
 using MIS.Domain.PayerRegistration.RevenueOffice;
 using MIS.Infrastructure.Authentication;
 using MIS.Infrastructure.Caching;
@@ -69,7 +61,6 @@ using MIS.Infrastructure.Localization;
 using MIS.Infrastructure.Menu;
 using MIS.Infrastructure.Outbox;
 using MIS.Infrastructure.Repositories;
-using MIS.Infrastructure.Repositories.CacheStrategy;
 using Pomelo.EntityFrameworkCore.MySql.Infrastructure;
 using Quartz;
 
@@ -96,21 +87,6 @@ public static class DependencyInjection
         services.AddScoped<ILocationRepository, LocationRepository>();
         services.AddScoped<IMerchantRepository, MerchantRepository>();
         services.AddScoped<IBookingRepository, BookingRepository>();
-        services.AddScoped<IApartmentRepository, ApartmentRepository>();
-        services.AddScoped<IPaymentMethodRepository, PaymentMethodRepository>();
-        services.AddScoped<IRegionRepository, RegionRepository>();
-        services.AddScoped<ITaxAgentRepository, TaxAgentRepository>();
-        services.AddScoped<ITaxOfficeRepository, TaxOfficeRepository>();
-        services.AddScoped<ITaxpayerRepository, TaxpayerRepository>();
-        services.AddScoped<ITelephoneRepository, TelephoneRepository>();
-        services.AddScoped<IDirectAssessmentRepository, DirectAssessmentRepository>();
-        services.AddScoped<ICollectionProviderRepository, CollectionProviderRepository>();
-        services.AddScoped<ICollectionChannelRepository, CollectionChannelRepository>();
-        services.AddScoped<IAssessmentCacheRepository, AssessmentCacheRepository>();
-        services.AddScoped<ICollectionReportCacheRepository, CollectionReportCacheRepository>();
-        services.AddScoped<ITaxCertificateCacheRepository, TaxCertificateCacheRepository>();
-        services.AddScoped<ITaxReturnCacheRepository, TaxReturnCacheRepository>();
-        services.AddScoped<IWithholdingReturnCacheRepository, WithholdingReturnCacheRepository>();
         services.AddScoped<ILgaRegionService, LgaRegionService>();
 
         // User agency and revenue-office mapping
@@ -132,20 +108,7 @@ public static class DependencyInjection
         /* Tax certificates */
         services.AddScoped<ITaxCertificateRepository, TaxCertificateRepository>();
         services.AddScoped<ITaxCertificateService, TaxCertificateService>();
-        // ICollectionReportRepository is read only by PayerService.2's collection reports, which the
-        // certificate routes don't call; it is taken with GetService until the collections area registers it.
-        services.AddScoped<IPayerService>(sp => new PayerService(
-            sp.GetRequiredService<ISqlConnectionFactory>(),
-            sp.GetRequiredService<ITaxReturnService>(),
-            sp.GetService<ICollectionReportRepository>()!,
-            configuration,
-            sp.GetRequiredService<ApplicationDbContext>(),
-            sp.GetRequiredService<RegistrationProviderDbContext>(),
-            sp.GetRequiredService<ITaxpayerPayerRegArchiveRepository>(),
-            sp.GetRequiredService<IUnitOfWork>(),
-            sp.GetRequiredService<ILogger<PayerService>>(),
-            sp.GetRequiredService<IOptions<AppSettings>>(),
-            sp.GetRequiredService<ICacheService>()));
+        services.AddScoped<IPayerService, PayerService>();
 
         // Assessments, internal revenue and MDA analytics
         services.AddScoped<IInternalRevenueService, InternalRevenueService>();
@@ -155,7 +118,6 @@ public static class DependencyInjection
 
         // Collections and revenue budgets
         services.AddScoped<ICollectionReportRepository, CollectionReportRepository>();
-        services.AddScoped<ICollectionsReportArchiveRepository, CollectionsReportArchiveRepository>();
         services.AddScoped<IRevenueBudgetRepository, RevenueBudgetRepository>();
         services.AddScoped<IRevenueBudgetMonthlyRepository, RevenueBudgetMonthlyRepository>();
         services.AddScoped<IRevenueBudgetTaxOfficeMonthlyRepository, RevenueBudgetTaxOfficeMonthlyRepository>();

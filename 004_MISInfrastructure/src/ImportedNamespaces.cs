@@ -1,6 +1,5 @@
-// Namespaces that TaxCertificateRepository and PayerService import but hold no type they use:
-// declared here so that the imports resolve.
-// Imported by MetricsRepository, holding no type it uses.
+// Namespaces that TaxCertificateRepository, PayerService, MetricsRepository and WithholdingReturnRepository.7
+// import but hold no type they use: declared here so that the imports resolve.
 namespace MIS.Domain.Modules.Identity.Entities { }
 namespace MIS.Application.Performance { }
 namespace MIS.Application.Receivables { }
@@ -24,3 +23,6 @@ namespace MIS.Domain.Common.Enum { }
 namespace MIS.Application.Common.Extentions { }
 namespace MIS.Application.DTOs.DSR.Request { }
 namespace MIS.Application.Abstractions.ExternalServices.Identity { }
+namespace MIS.Domain.Info { }
+namespace MIS.Domain.User { }
+namespace MIS.Domain.WithholdingReturnSourceSystem { }

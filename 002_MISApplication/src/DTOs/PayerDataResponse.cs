@@ -9,14 +9,14 @@ public class PayerDataResponse<T>
 }
 
 /// <summary>
-/// One payer record of the microservice's payers list; the import reads no field of it yet.
+/// One payer record of the microservice's payers list.
 /// </summary>
 public class TaxPayerDto
 {
 }
 
 /// <summary>
-/// One agent record of the microservice's agents list; the import reads no field of it yet.
+/// One agent record of the microservice's agents list.
 /// </summary>
 public class TaxAgentDataDto
 {

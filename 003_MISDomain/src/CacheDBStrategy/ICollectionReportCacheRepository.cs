@@ -1,7 +1,7 @@
 namespace MIS.Domain.CacheDBStrategy;
 
 /// <summary>
-/// The Cache.* table behind CollectionReportCacheRepository; no caller goes through this interface yet.
+/// The Cache.* table behind CollectionReportCacheRepository.
 /// </summary>
 public interface ICollectionReportCacheRepository
 {

@@ -1,7 +1,7 @@
 namespace MIS.Domain.CacheDBStrategy;
 
 /// <summary>
-/// The Cache.* table behind TaxReturnCacheRepository; no caller goes through this interface yet.
+/// The Cache.* table behind TaxReturnCacheRepository.
 /// </summary>
 public interface ITaxReturnCacheRepository
 {

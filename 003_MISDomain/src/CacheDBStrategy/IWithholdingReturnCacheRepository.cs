@@ -1,7 +1,7 @@
 namespace MIS.Domain.CacheDBStrategy;
 
 /// <summary>
-/// The Cache.* table behind WithholdingReturnCacheRepository; no caller goes through this interface yet.
+/// The Cache.* table behind WithholdingReturnCacheRepository.
 /// </summary>
 public interface IWithholdingReturnCacheRepository
 {

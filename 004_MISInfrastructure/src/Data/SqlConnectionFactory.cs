@@ -89,15 +89,6 @@ internal sealed class SqlConnectionFactory : ISqlConnectionFactory
 
     public async Task SqlBulkCopy(DataTable dataTable, string tableName, string? connectionString = null)
     {
-        if (_useMySql)
-        {
-            await using var connection = new MySqlConnection(connectionString ?? _defaultConnectionString);
-            await connection.OpenAsync();
-            var bulkCopy = new MySqlBulkCopy(connection) { DestinationTableName = tableName };
-            await bulkCopy.WriteToServerAsync(dataTable);
-            return;
-        }
-
         using var sqlBulkCopy = new Microsoft.Data.SqlClient.SqlBulkCopy(connectionString ?? _defaultConnectionString)
         {
             DestinationTableName = tableName

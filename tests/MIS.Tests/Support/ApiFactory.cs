@@ -41,7 +41,7 @@ public sealed class ApiFactory : WebApplicationFactory<Program>
         {
             builder.ConfigureAppConfiguration(config => config.AddInMemoryCollection(ConnectionNames.ToDictionary(
                 name => $"ConnectionStrings:{name}",
-                name => (string?)$"Server=127.0.0.1;Port=3306;Database={database};User=mis;Password=mis;AllowLoadLocalInfile=true")));
+                name => (string?)$"Server=127.0.0.1;Port=3306;Database={database};User=mis;Password=mis")));
         }
     }
 

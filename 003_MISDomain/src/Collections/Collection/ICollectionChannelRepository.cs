@@ -1,7 +1,7 @@
 namespace MIS.Domain.Collections.Collection;
 
 /// <summary>
-/// CollectionChannels of the collection provider; no caller goes through this interface yet.
+/// CollectionChannels of the collection provider.
 /// </summary>
 public interface ICollectionChannelRepository
 {

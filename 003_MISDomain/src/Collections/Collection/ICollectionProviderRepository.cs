@@ -1,7 +1,7 @@
 namespace MIS.Domain.Collections.Collection;
 
 /// <summary>
-/// CollectionProviders of the collection provider; no caller goes through this interface yet.
+/// CollectionProviders of the collection provider.
 /// </summary>
 public interface ICollectionProviderRepository
 {

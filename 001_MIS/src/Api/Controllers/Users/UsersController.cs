@@ -51,7 +51,12 @@ public class UsersController : ControllerBase
     public async Task<IActionResult> LogIn(LogInUserRequest request, CancellationToken cancellationToken)
     {
         var command = new LogInUserCommand(request.Email, request.Password, request.IsPersistent);
-        return ToActionResult(await _sender.Send(command, cancellationToken));
+        var result = await _sender.Send(command, cancellationToken);
+        if (result.IsFailure)
+        {
+            return BadRequest(result);
+        }
+        return Ok(result);
     }
 
     [HttpPost("log-out")]
@@ -59,7 +64,12 @@ public class UsersController : ControllerBase
     public async Task<IActionResult> LogOut(LogOutRequest request, CancellationToken cancellationToken)
     {
         var command = new LogOutCommand(request.Email);
-        return ToActionResult(await _sender.Send(command, cancellationToken));
+        var result = await _sender.Send(command, cancellationToken);
+        if (result.IsFailure)
+        {
+            return BadRequest(result);
+        }
+        return Ok(result);
     }
 
     [HttpPost("register")]
@@ -70,7 +80,12 @@ public class UsersController : ControllerBase
             request.PhoneNumber, request.BranchId, request.RoleId, request.AutoConfirmMail, request.IsSuperAdmin,
             request.IsMinistryAdmin, request.IsBranchAdmin);
         var result = await _sender.Send(command, cancellationToken);
-        return await ToActionResultClearingCache(result);
+        if (result.IsFailure)
+        {
+            return BadRequest(result);
+        }
+        await _dataService.RemoveCache(_keyTracker, string.Empty);
+        return Ok(result);
     }
 
     /// <summary>
@@ -80,7 +95,12 @@ public class UsersController : ControllerBase
     [AllowAnonymous]
     public async Task<IActionResult> VerifyEmail(VerifyEmailCommand command, CancellationToken cancellationToken)
     {
-        return ToActionResult(await _sender.Send(command, cancellationToken));
+        var result = await _sender.Send(command, cancellationToken);
+        if (result.IsFailure)
+        {
+            return BadRequest(result);
+        }
+        return Ok(result);
     }
 
     [HttpPost("forgot-password")]
@@ -88,7 +108,12 @@ public class UsersController : ControllerBase
     public async Task<IActionResult> ForgotPassword(ForgotPasswordRequest request, CancellationToken cancellationToken)
     {
         var command = new ForgotPasswordCommand(request.Email, request.UserResetPasswordUrl);
-        return ToActionResult(await _sender.Send(command, cancellationToken));
+        var result = await _sender.Send(command, cancellationToken);
+        if (result.IsFailure)
+        {
+            return BadRequest(result);
+        }
+        return Ok(result);
     }
 
     [HttpPost("reset-password")]
@@ -96,7 +121,12 @@ public class UsersController : ControllerBase
     public async Task<IActionResult> ResetPassword(ResetPasswordRequest request, CancellationToken cancellationToken)
     {
         var command = new ResetPasswordCommand(request.Email, request.Password, request.Token);
-        return ToActionResult(await _sender.Send(command, cancellationToken));
+        var result = await _sender.Send(command, cancellationToken);
+        if (result.IsFailure)
+        {
+            return BadRequest(result);
+        }
+        return Ok(result);
     }
 
     /// <summary>
@@ -108,7 +138,12 @@ public class UsersController : ControllerBase
     {
         var command = new ChangePasswordCommand(_userContext.IdentityId ?? string.Empty, request.CurrentPassword,
             request.NewPassword, request.ConfirmNewPassword);
-        return ToActionResult(await _sender.Send(command, cancellationToken));
+        var result = await _sender.Send(command, cancellationToken);
+        if (result.IsFailure)
+        {
+            return BadRequest(result);
+        }
+        return Ok(result);
     }
 
     [HttpPost("two-factors")]
@@ -116,21 +151,36 @@ public class UsersController : ControllerBase
     public async Task<IActionResult> TwoFactors(TwoFactorsRequest request, CancellationToken cancellationToken)
     {
         var command = new TwoFactorsCommand(request.Email, request.Token);
-        return ToActionResult(await _sender.Send(command, cancellationToken));
+        var result = await _sender.Send(command, cancellationToken);
+        if (result.IsFailure)
+        {
+            return BadRequest(result);
+        }
+        return Ok(result);
     }
 
     [HttpGet("get-user-by-id")]
     [Authorize(Roles = "Super Admin")]
     public async Task<IActionResult> GetUserById([FromQuery] GetUserByIdRequest request, CancellationToken cancellationToken)
     {
-        return ToActionResult(await _sender.Send(new GetUserByIdQuery(request.UserId), cancellationToken));
+        var result = await _sender.Send(new GetUserByIdQuery(request.UserId), cancellationToken);
+        if (result.IsFailure)
+        {
+            return BadRequest(result);
+        }
+        return Ok(result);
     }
 
     [HttpGet("get-user-by-name")]
     [Authorize(Roles = "Super Admin")]
     public async Task<IActionResult> GetUserByName([FromQuery] GetUserByNameRequest request, CancellationToken cancellationToken)
     {
-        return ToActionResult(await _sender.Send(new GetUserByNameQuery(request.Email), cancellationToken));
+        var result = await _sender.Send(new GetUserByNameQuery(request.Email), cancellationToken);
+        if (result.IsFailure)
+        {
+            return BadRequest(result);
+        }
+        return Ok(result);
     }
 
     [HttpGet("get-all-users")]
@@ -149,38 +199,46 @@ public class UsersController : ControllerBase
         var command = new UpdateUserCommand(request.UserIdentity, new FirstName(request.FirstName),
             new LastName(request.LastName), new Email(request.Email), request.phoneNumber,
             request.TwoFactorRequired, request.SuppressNotification);
-        return await ToActionResultClearingCache(await _sender.Send(command, cancellationToken));
+        var result = await _sender.Send(command, cancellationToken);
+        if (result.IsFailure)
+        {
+            return BadRequest(result);
+        }
+        await _dataService.RemoveCache(_keyTracker, string.Empty);
+        return Ok(result);
     }
 
     [HttpPost("enable-user")]
     [Authorize(Roles = "Super Admin")]
     public async Task<IActionResult> EnableUser(EnableUserRequest request, CancellationToken cancellationToken)
     {
-        return await ToActionResultClearingCache(await _sender.Send(new EnableUserCommand(request.UserId), cancellationToken));
+        var result = await _sender.Send(new EnableUserCommand(request.UserId), cancellationToken);
+        if (result.IsFailure)
+        {
+            return BadRequest(result);
+        }
+        await _dataService.RemoveCache(_keyTracker, string.Empty);
+        return Ok(result);
     }
 
     [HttpPost("disable-user")]
     [Authorize(Roles = "Super Admin")]
     public async Task<IActionResult> DisableUser(DisableUserRequest request, CancellationToken cancellationToken)
     {
-        return await ToActionResultClearingCache(await _sender.Send(new DisableUserCommand(request.UserId), cancellationToken));
+        var result = await _sender.Send(new DisableUserCommand(request.UserId), cancellationToken);
+        if (result.IsFailure)
+        {
+            return BadRequest(result);
+        }
+        await _dataService.RemoveCache(_keyTracker, string.Empty);
+        return Ok(result);
     }
 
     [HttpPost("delete-user")]
     [Authorize(Roles = "Super Admin")]
     public async Task<IActionResult> DeleteUser(DeleteUserRequest request, CancellationToken cancellationToken)
     {
-        return await ToActionResultClearingCache(await _sender.Send(new DeleteUserCommand(request.UserId), cancellationToken));
-    }
-
-    private IActionResult ToActionResult(Domain.Abstractions.Result result) =>
-        result.IsFailure ? BadRequest(result) : Ok(result);
-
-    /// <summary>
-    /// Clears the cached user lists only after a successful change.
-    /// </summary>
-    private async Task<IActionResult> ToActionResultClearingCache(Domain.Abstractions.Result result)
-    {
+        var result = await _sender.Send(new DeleteUserCommand(request.UserId), cancellationToken);
         if (result.IsFailure)
         {
             return BadRequest(result);
