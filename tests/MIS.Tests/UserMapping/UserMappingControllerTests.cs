@@ -51,6 +51,13 @@ public sealed class UserMappingControllerTests(ApiFactory api)
         return (userId, Assert.Single(offices).GetProperty("userRevenueOfficeId").GetInt32());
     }
 
+    /// <summary>A refused request answers 400 with the entity's message.</summary>
+    private static async Task AssertRefusedAsync(HttpResponseMessage response, string message)
+    {
+        Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
+        Assert.StartsWith(message, JsonDocument.Parse(await response.Content.ReadAsStringAsync()).RootElement.GetProperty("detail").GetString());
+    }
+
     [Fact]
     public async Task User_agencies_by_user_id_join_the_agency_names()
     {
@@ -116,25 +123,33 @@ public sealed class UserMappingControllerTests(ApiFactory api)
     }
 
     [Fact]
-    public async Task Adding_a_user_agency_shows_in_the_user_agencies_and_an_empty_body_is_refused()
+    public async Task Adding_a_user_agency_shows_at_once_in_the_user_agencies_and_a_blank_code_or_empty_body_is_refused()
     {
         using var client = await api.CreateClientAsync();
-        var (userId, _) = await AddAgencyAsync(client, "2");
+        var userId = Guid.NewGuid();
+        // Read once before the add: the add must not leave these answers cached.
+        Assert.Empty(await ListAsync(client, $"user-agencies-get-by-user-id?userId={userId}"));
+        Assert.DoesNotContain(await LoadAsync(client, "user-agencies-get-all"), a => a.GetProperty("userId").GetGuid() == userId);
+        await PostAsync(client, "user-agencies-add", new { userId, agencyCode = "2", isActive = true, createdBy = "test" });
         var agencies = await ListAsync(client, $"user-agencies-get-by-user-id?userId={userId}");
         Assert.Equal("MINISTRY OF HEALTH", Assert.Single(agencies).GetProperty("agencyName").GetString());
+        Assert.Contains(await LoadAsync(client, "user-agencies-get-all"), a => a.GetProperty("userId").GetGuid() == userId);
 
         var empty = await client.PostAsJsonAsync(Route + "user-agencies-add", new { });
         Assert.Equal(HttpStatusCode.BadRequest, empty.StatusCode);
+        await AssertRefusedAsync(await client.PostAsJsonAsync(Route + "user-agencies-add", new { userId, agencyCode = " ", isActive = true }),
+            "AgencyCode cannot be null or empty.");
     }
 
     [Fact]
-    public async Task Updating_a_user_agency_changes_its_code()
+    public async Task Updating_a_user_agency_changes_its_code_and_keeps_it_active()
     {
         using var client = await api.CreateClientAsync();
         var (userId, id) = await AddAgencyAsync(client, "3");
         await PostAsync(client, "user-agencies-update", new { id, userId, agencyCode = "4", isActive = true });
-        var agencies = await ListAsync(client, $"user-agencies-get-by-user-id?userId={userId}");
-        Assert.Equal("MINISTRY OF TRANSPORT", Assert.Single(agencies).GetProperty("agencyName").GetString());
+        var agency = Assert.Single(await ListAsync(client, $"user-agencies-get-by-user-id?userId={userId}"));
+        Assert.Equal("MINISTRY OF TRANSPORT", agency.GetProperty("agencyName").GetString());
+        Assert.True(agency.GetProperty("isActive").GetBoolean());
     }
 
     [Fact]
@@ -155,12 +170,15 @@ public sealed class UserMappingControllerTests(ApiFactory api)
     }
 
     [Fact]
-    public async Task Adding_a_user_office_shows_in_the_user_offices()
+    public async Task Adding_a_user_office_shows_in_the_user_offices_and_a_blank_code_is_refused()
     {
         using var client = await api.CreateClientAsync();
         var (userId, _) = await AddOfficeAsync(client, "3");
         var offices = await ListAsync(client, $"user-offices-get-by-user-id?userId={userId}");
         Assert.Equal("Surulere Tax Office", Assert.Single(offices).GetProperty("revenueOffice").GetString());
+
+        await AssertRefusedAsync(await client.PostAsJsonAsync(Route + "user-offices-add", new { userId, revenueOfficeCode = " ", isActive = true }),
+            "RevenueOfficeCode cannot be null or empty.");
     }
 
     [Fact]

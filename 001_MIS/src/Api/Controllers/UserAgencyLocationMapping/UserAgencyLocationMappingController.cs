@@ -256,6 +256,9 @@ public class UserAgencyLocationMappingController : ControllerBase
             return BadRequest(result);
         }
 
+        //remove cache
+        await _dataService.RemoveCache(_keyTracker, "");
+
         return Ok(result);
     }
 
@@ -272,7 +275,10 @@ public class UserAgencyLocationMappingController : ControllerBase
             new Domain.Users.UserAgencies.UserAgency(
                 new Domain.Users.UserAgencies.UserAgencyId(request.Id),
                 request.UserId,
-                request.AgencyCode));
+                request.AgencyCode)
+            {
+                IsActive = request.IsActive
+            });
 
         Result<bool> result = await _sender.Send(command, cancellationToken);
 
