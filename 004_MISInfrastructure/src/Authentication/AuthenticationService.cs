@@ -286,7 +286,7 @@ namespace MIS.Infrastructure.Authentication
         public async Task<Result<User>> UpdateUserAsync(User user)
         {
             string errors = string.Empty;
-            var identityUser = await _identityUserManager.FindByNameAsync(user.Email.Value);
+            var identityUser = await _identityUserManager.FindByIdAsync(user.IdentityId ?? string.Empty);
             if (identityUser != null)
             {
                 //the password needs update
@@ -313,9 +313,10 @@ namespace MIS.Infrastructure.Authentication
                 }
 
                 //check if the provided email has been updated, if so,
-                //update the models & send new confirmation email.
+                //update the models (the user name follows it) & send new confirmation email.
                 if (user.Email.Value != identityUser.Email)
                 {
+                    identityUser.UserName = user.Email.Value;
                     var updateEmailResult = await _identityUserManager.SetEmailAsync(identityUser, user.Email.Value);
                     if (!updateEmailResult.Succeeded)
                     {

@@ -95,8 +95,13 @@ internal sealed class JwtService : IJwtService
         var roleNames = _userRoles.GetUserRoles(userId)
             .Where(userRole => userRole.Role is not null)
             .Select(userRole => userRole.Role.Name)
-            .Distinct();
-        claims.AddRange(roleNames.Select(name => new Claim(ClaimTypes.Role, name)));
+            .ToList();
+        // A super user also holds the roles AuthenticationService.GetUserRoles gives it.
+        if (roleNames.Contains("Super User"))
+        {
+            roleNames.AddRange(["Super Admin", "Registered Users"]);
+        }
+        claims.AddRange(roleNames.Distinct().Select(name => new Claim(ClaimTypes.Role, name)));
         return claims;
     }
 

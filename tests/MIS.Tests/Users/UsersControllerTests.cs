@@ -28,12 +28,13 @@ public sealed class UsersControllerTests(ApiFactory api)
     /// <summary>
     /// Registers a user through the API, its e-mail confirmed at once, and returns its e-mail and id.
     /// </summary>
-    private async Task<(string Email, string Id)> RegisterAsync(HttpClient admin, bool autoConfirmMail = true)
+    private async Task<(string Email, string Id)> RegisterAsync(HttpClient admin, bool autoConfirmMail = true,
+        bool isSuperAdmin = false, bool isMinistryAdmin = false)
     {
         string email = $"test-{Guid.NewGuid():N}@mis.local";
         var response = await admin.PostAsJsonAsync("api/v1/users/register", new
         {
-            email, firstName = "Test", lastName = "User", password = Password, branchId = "HQ", autoConfirmMail
+            email, firstName = "Test", lastName = "User", password = Password, branchId = "HQ", autoConfirmMail, isSuperAdmin, isMinistryAdmin
         });
         var body = await ReadAsync(response);
         Assert.True(response.IsSuccessStatusCode, body.ToString());
@@ -106,10 +107,10 @@ public sealed class UsersControllerTests(ApiFactory api)
     }
 
     [Fact]
-    public async Task Register_creates_a_user_who_logs_in_once_the_email_is_verified()
+    public async Task Register_creates_a_user_who_logs_in_once_the_email_is_verified_with_the_roles_asked_for()
     {
         using var admin = await api.CreateClientAsync();
-        var (email, id) = await RegisterAsync(admin, autoConfirmMail: false);
+        var (email, id) = await RegisterAsync(admin, autoConfirmMail: false, isSuperAdmin: true, isMinistryAdmin: true);
         using var client = api.CreateClient();
 
         var before = await LogInAsync(client, email, Password);
@@ -122,7 +123,14 @@ public sealed class UsersControllerTests(ApiFactory api)
         var verify = await client.PostAsJsonAsync("api/v1/users/verify-email", new { email, token = Uri.EscapeDataString(token) });
         Assert.Equal(HttpStatusCode.OK, verify.StatusCode);
 
-        Assert.Equal(HttpStatusCode.OK, (await LogInAsync(client, email, Password)).StatusCode);
+        var logIn = await LogInAsync(client, email, Password);
+        Assert.Equal(HttpStatusCode.OK, logIn.StatusCode);
+        // The super user's token carries the Super Admin role it implies.
+        client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer",
+            (await ReadAsync(logIn)).GetProperty("value").GetProperty("access_token").GetString());
+        Assert.Equal(HttpStatusCode.OK, (await client.GetAsync("api/v1/roles/get-all-roles")).StatusCode);
+        var user = (await ReadAsync(await admin.GetAsync("api/v1/users/get-user-by-id?userId=" + id))).GetProperty("value");
+        Assert.Contains(user.GetProperty("roles").EnumerateArray(), role => role.GetProperty("name").GetString() == "Ministry Admin");
     }
 
     [Fact]
@@ -232,22 +240,32 @@ public sealed class UsersControllerTests(ApiFactory api)
     }
 
     [Fact]
-    public async Task Update_user_changes_the_name()
+    public async Task Update_user_changes_the_name_and_the_email_that_logs_in_once_verified()
     {
         using var admin = await api.CreateClientAsync();
         var (email, id) = await RegisterAsync(admin);
         string identityId = InScope(sp => sp.GetRequiredService<ApplicationDbContext>().Set<User>()
             .Single(u => u.Email == new Email(email)).IdentityId!);
+        string newEmail = "new-" + email;
 
         var response = await admin.PostAsJsonAsync("api/v1/users/update-user", new
         {
-            userIdentity = identityId, firstName = "Renamed", lastName = "Person", email, phoneNumber = "0800", twoFactorRequired = false, suppressNotification = true
+            userIdentity = identityId, firstName = "Renamed", lastName = "Person", email = newEmail, phoneNumber = "0800", twoFactorRequired = false, suppressNotification = true
         });
 
         Assert.Equal(HttpStatusCode.OK, response.StatusCode);
         var user = (await ReadAsync(await admin.GetAsync("api/v1/users/get-user-by-id?userId=" + id))).GetProperty("value");
         Assert.Equal("Renamed Person", user.GetProperty("displayName").GetString());
         Assert.Equal("0800", user.GetProperty("phoneNumber").GetString());
+        // The new address is confirmed with the token of the link mailed to it.
+        string body = InScope(sp => sp.GetRequiredService<ApplicationDbContext>().Set<Notification>()
+            .Single(n => n.ToUserId == Guid.Parse(id) && n.Body.Contains("/login?name=" + newEmail + "&token=")).Body);
+        string token = body.Split("&token=")[1].Split('\n')[0];
+        using var client = api.CreateClient();
+        var verify = await client.PostAsJsonAsync("api/v1/users/verify-email", new { email = newEmail, token });
+        Assert.Equal(HttpStatusCode.OK, verify.StatusCode);
+        Assert.Equal(HttpStatusCode.OK, (await LogInAsync(client, newEmail, Password)).StatusCode);
+        Assert.Equal(HttpStatusCode.BadRequest, (await LogInAsync(client, email, Password)).StatusCode);
     }
 
     [Fact]

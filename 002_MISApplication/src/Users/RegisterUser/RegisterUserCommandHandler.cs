@@ -81,7 +81,7 @@ internal sealed class RegisterUserCommandHandler : ICommandHandler<RegisterUserC
 
             if (command.IsMinistryAdmin)
             {
-                var roleFound2 = _roleRepository.GetRoleByRoleName("Ministry Branch Admin");
+                var roleFound2 = _roleRepository.GetRoleByRoleName("Ministry Admin");
                 _userRoleRepository.AddUserRole(new UserRole(user.Id, roleFound2.Id));
             }
 
