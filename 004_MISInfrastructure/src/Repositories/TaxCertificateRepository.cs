@@ -711,7 +711,7 @@ namespace MIS.Infrastructure.Repositories
             var allMonths = Enumerable.Range(start: 0, count: 1 + (dateTo.Value.Year - dateFrom.Value.Year))
                 .SelectMany(offset => Enumerable.Range(1, 12)
                 .Select(month => new DateTime(dateFrom.Value.Year + offset, month, 1)))
-                .Where(date => date >= dateFrom && date <= dateTo)
+                .Where(date => date >= new DateTime(dateFrom.Value.Year, dateFrom.Value.Month, 1) && date <= dateTo)
                 .ToList();
 
             // Step 2: Group data by month and year

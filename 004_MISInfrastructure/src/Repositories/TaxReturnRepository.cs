@@ -975,7 +975,7 @@ IsDeleted = 0
             }
 
             // Grouping on a constant gives one group, or none when there are no returns. With no
-            // returns, the fallback zeroes every field, including the withholding and assessment
+            // returns, the fallback zeroes the PAYE figures and keeps the withholding and assessment
             // figures fetched above.
             var summaryData = retRecord.GroupBy(x => 1)
                 .Select(g => new SummaryData()
@@ -993,13 +993,13 @@ IsDeleted = 0
                 })
                 .SingleOrDefault() ?? new SummaryData()
                 {
-                    DAReturnCount = 0,
-                    DAReturnAmount = decimal.Zero,
+                    DAReturnCount = assessments_stat.Count,
+                    DAReturnAmount = assessments_stat.TotalAmount,
                     FilingComplianceRate = decimal.Zero,
                     PAYETaxReturnAmount = decimal.Zero,
                     PAYETaxReturnCount = 0,
-                    WHTReturnAmount = decimal.Zero,
-                    WHTReturnCount = 0
+                    WHTReturnAmount = wthRecords.TotalWithholdingAmount,
+                    WHTReturnCount = wthRecords.TotalWithholdingCount
                 };
 
 
@@ -1056,7 +1056,7 @@ IsDeleted = 0
             .Select(g => new FilingRateDto
             {
                 TaxYear = g.Key.Value,
-                FilingRate = (decimal)g.Count() / retRecord.Count(t => t.IsDeleted == false && t.TaxYear == g.Key)
+                FilingRate = (decimal)g.Count() / retRecord.Count(t => t.IsDeleted == false)
             })
             .ToList();
     }
@@ -1075,8 +1075,7 @@ IsDeleted = 0
         var retRecord = await TaxReturnsAsync(filter, _regArgFilter);
 
         // CreatedOn.Value throws InvalidOperationException for a return without a creation date.
-        // Results are sorted by year only. Months within a year keep the order in which they first
-        // appear in the data. Month names follow the current culture.
+        // Results are sorted by year, then by month. Month names follow the current culture.
         var query = retRecord
         .Where(t => t.IsDeleted == false)
         .GroupBy(t => new { Year = t.CreatedOn.Value.Date.Year, Month = t.CreatedOn.Value.Date.Month })
@@ -1088,7 +1087,7 @@ IsDeleted = 0
             TotalTax = g.Sum(t => t.TotalTax) ?? 0,
             Count = g.Count()
         })
-        .OrderBy(x => x.Year).ToList();
+        .OrderBy(x => x.Year).ThenBy(x => x.Month).ToList();
 
         var data = new TaxTrendDto
         {

@@ -9,18 +9,18 @@ INSERT INTO TaxReturnCache (EmployerMonthlyReturnsId, EmployeeAnnualReturnsId, R
     LgaName, AgencyCode, AgencyName, TaxType, TaxPayerID, TaxPayerName, InstitutionID, TaxAgentUtin,
     TaxAgentReferenceNumber, TaxYear, PeriodId, CreatedOn, ReturnType, FiscalPeriodPeriodId, ClassOfEmployee, WorkedOn,
     IsDeleted, TotalTax, TotalTaxPayable) VALUES
-(1, NULL, 1, 'Ikeja Revenue Office', '10', 'Ikeja', '1', 'BOARD OF INTERNAL REVENUE', 'MonthlyPAYE', 'AG-1001', 'Acme Payroll Ltd', 11, 'AG-1001', 'REF-1001', 2024, 1, '2024-01-31 10:00:00', 1, 2024, 'Staff', 0, 0, 100000.00, 120000.00),
-(2, NULL, 1, 'Ikeja Revenue Office', '10', 'Ikeja', '1', 'BOARD OF INTERNAL REVENUE', 'MonthlyPAYE', 'AG-1001', 'Acme Payroll Ltd', 11, 'AG-1001', 'REF-1001', 2024, 2, '2024-02-29 10:00:00', 1, 2024, 'Staff', 0, 0, 110000.00, 110000.00),
-(3, NULL, 2, 'Apapa Revenue Office', '20', 'Apapa', '1', 'BOARD OF INTERNAL REVENUE', 'MonthlyPAYE', 'AG-2001', 'Coastal Foods Plc', 21, 'AG-2001', 'REF-2001', 2024, 3, '2024-03-31 10:00:00', 1, 2024, 'Staff', 0, 0, 50000.00, 60000.00),
-(4, NULL, 3, 'Epe Revenue Office', '30', 'Epe', '1', 'BOARD OF INTERNAL REVENUE', 'MonthlyPAYE', 'AG-3001', 'Delta Works Ltd', 31, 'AG-3001', 'REF-3001', 2024, 6, '2024-06-30 10:00:00', 1, 2024, 'Staff', 0, 0, 70000.00, 70000.00),
-(NULL, 1, 1, 'Ikeja Revenue Office', '10', 'Ikeja', '1', 'BOARD OF INTERNAL REVENUE', 'AnnualPAYE', 'AG-1001', 'Acme Payroll Ltd', 11, 'AG-1001', 'REF-1001', 2024, 12, '2024-12-15 10:00:00', 2, 2024, '', 0, 0, 1500000.00, NULL),
-(NULL, 2, 3, 'Epe Revenue Office', '30', 'Epe', '1', 'BOARD OF INTERNAL REVENUE', 'AnnualPAYE', 'AG-3001', 'Delta Works Ltd', 31, 'AG-3001', 'REF-3001', 2024, 12, '2024-12-20 10:00:00', 2, 2024, '', 0, 0, 800000.00, NULL),
-(5, NULL, 1, 'Ikeja Revenue Office', '10', 'Ikeja', '1', 'BOARD OF INTERNAL REVENUE', 'MonthlyPAYE', 'AG-1002', 'Bright Staffing', 12, 'AG-1002', 'REF-1002', 2025, 1, '2025-01-31 10:00:00', 1, 2025, 'Staff', 0, 0, 90000.00, 100000.00),
-(6, NULL, 2, 'Apapa Revenue Office', '20', 'Apapa', '1', 'BOARD OF INTERNAL REVENUE', 'MonthlyPAYE', 'AG-2001', 'Coastal Foods Plc', 21, 'AG-2001', 'REF-2001', 2025, 2, '2025-02-28 10:00:00', 1, 2025, 'Staff', 0, 0, 55000.00, 55000.00),
-(7, NULL, 2, 'Apapa Revenue Office', '20', 'Apapa', '1', 'BOARD OF INTERNAL REVENUE', 'MonthlyPAYE', 'AG-2001', 'Coastal Foods Plc', 21, 'AG-2001', 'REF-2001', 2025, 3, '2025-03-31 10:00:00', 1, 2025, 'Staff', 0, 0, 65000.00, 65000.00),
-(8, NULL, 3, 'Epe Revenue Office', '30', 'Epe', '1', 'BOARD OF INTERNAL REVENUE', 'MonthlyPAYE', 'AG-3001', 'Delta Works Ltd', 31, 'AG-3001', 'REF-3001', 2025, 5, '2025-05-31 10:00:00', 1, 2025, 'Staff', 0, 0, 40000.00, 50000.00),
-(NULL, 3, 2, 'Apapa Revenue Office', '20', 'Apapa', '1', 'BOARD OF INTERNAL REVENUE', 'AnnualPAYE', 'AG-2001', 'Coastal Foods Plc', 21, 'AG-2001', 'REF-2001', 2025, 12, '2025-12-10 10:00:00', 2, 2025, '', 0, 0, 1200000.00, NULL),
-(NULL, 4, 1, 'Ikeja Revenue Office', '10', 'Ikeja', '1', 'BOARD OF INTERNAL REVENUE', 'AnnualPAYE', 'AG-1002', 'Bright Staffing', 12, 'AG-1002', 'REF-1002', 2025, 12, '2025-11-30 10:00:00', 2, 2025, '', 0, 0, 950000.00, NULL);
+(1, NULL, 1, 'Ikeja Revenue Office', '10', 'Ikeja', 'BIR', 'BOARD OF INTERNAL REVENUE', 'MonthlyPAYE', 'AG-1001', 'Acme Payroll Ltd', 11, 'AG-1001', 'REF-1001', 2024, 1, '2024-01-31 10:00:00', 1, 2024, 'Staff', 0, 0, 100000.00, 120000.00),
+(2, NULL, 1, 'Ikeja Revenue Office', '10', 'Ikeja', 'BIR', 'BOARD OF INTERNAL REVENUE', 'MonthlyPAYE', 'AG-1001', 'Acme Payroll Ltd', 11, 'AG-1001', 'REF-1001', 2024, 2, '2024-02-29 10:00:00', 1, 2024, 'Staff', 0, 0, 110000.00, 110000.00),
+(3, NULL, 2, 'Apapa Revenue Office', '20', 'Apapa', 'BIR', 'BOARD OF INTERNAL REVENUE', 'MonthlyPAYE', 'AG-2001', 'Coastal Foods Plc', 21, 'AG-2001', 'REF-2001', 2024, 3, '2024-03-31 10:00:00', 1, 2024, 'Staff', 0, 0, 50000.00, 60000.00),
+(4, NULL, 3, 'Epe Revenue Office', '30', 'Epe', 'BIR', 'BOARD OF INTERNAL REVENUE', 'MonthlyPAYE', 'AG-3001', 'Delta Works Ltd', 31, 'AG-3001', 'REF-3001', 2024, 6, '2024-06-30 10:00:00', 1, 2024, 'Staff', 0, 0, 70000.00, 70000.00),
+(NULL, 1, 1, 'Ikeja Revenue Office', '10', 'Ikeja', 'BIR', 'BOARD OF INTERNAL REVENUE', 'AnnualPAYE', 'AG-1001', 'Acme Payroll Ltd', 11, 'AG-1001', 'REF-1001', 2024, 12, '2024-12-15 10:00:00', 2, 2024, '', 0, 0, 1500000.00, NULL),
+(NULL, 2, 3, 'Epe Revenue Office', '30', 'Epe', 'BIR', 'BOARD OF INTERNAL REVENUE', 'AnnualPAYE', 'AG-3001', 'Delta Works Ltd', 31, 'AG-3001', 'REF-3001', 2024, 12, '2024-12-20 10:00:00', 2, 2024, '', 0, 0, 800000.00, NULL),
+(5, NULL, 1, 'Ikeja Revenue Office', '10', 'Ikeja', 'BIR', 'BOARD OF INTERNAL REVENUE', 'MonthlyPAYE', 'AG-1002', 'Bright Staffing', 12, 'AG-1002', 'REF-1002', 2025, 1, '2025-01-31 10:00:00', 1, 2025, 'Staff', 0, 0, 90000.00, 100000.00),
+(6, NULL, 2, 'Apapa Revenue Office', '20', 'Apapa', 'BIR', 'BOARD OF INTERNAL REVENUE', 'MonthlyPAYE', 'AG-2001', 'Coastal Foods Plc', 21, 'AG-2001', 'REF-2001', 2025, 2, '2025-02-28 10:00:00', 1, 2025, 'Staff', 0, 0, 55000.00, 55000.00),
+(7, NULL, 2, 'Apapa Revenue Office', '20', 'Apapa', 'BIR', 'BOARD OF INTERNAL REVENUE', 'MonthlyPAYE', 'AG-2001', 'Coastal Foods Plc', 21, 'AG-2001', 'REF-2001', 2025, 3, '2025-03-31 10:00:00', 1, 2025, 'Staff', 0, 0, 65000.00, 65000.00),
+(8, NULL, 3, 'Epe Revenue Office', '30', 'Epe', 'BIR', 'BOARD OF INTERNAL REVENUE', 'MonthlyPAYE', 'AG-3001', 'Delta Works Ltd', 31, 'AG-3001', 'REF-3001', 2025, 5, '2025-05-31 10:00:00', 1, 2025, 'Staff', 0, 0, 40000.00, 50000.00),
+(NULL, 3, 2, 'Apapa Revenue Office', '20', 'Apapa', 'BIR', 'BOARD OF INTERNAL REVENUE', 'AnnualPAYE', 'AG-2001', 'Coastal Foods Plc', 21, 'AG-2001', 'REF-2001', 2025, 12, '2025-12-10 10:00:00', 2, 2025, '', 0, 0, 1200000.00, NULL),
+(NULL, 4, 1, 'Ikeja Revenue Office', '10', 'Ikeja', 'BIR', 'BOARD OF INTERNAL REVENUE', 'AnnualPAYE', 'AG-1002', 'Bright Staffing', 12, 'AG-1002', 'REF-1002', 2025, 12, '2025-11-30 10:00:00', 2, 2025, '', 0, 0, 950000.00, NULL);
 
 -- SelfService employer return lines, read directly by the employer routes.
 INSERT INTO EmployerMonthlyReturnDetails (MonthlyReturnsId, TaxAgentUtin, TaxAgentReferenceNumber, Surname, Othernames,
@@ -45,10 +45,10 @@ INSERT INTO EmployerAnnualReturns (EmployeeAnnualReturnsId, Surname, Othernames,
 -- Cache.AssessmentCache: direct assessments (revenue code 401-1) and one other assessment type.
 INSERT INTO AssessmentCache (AssessmentID, AssessmentRefNo, RevenueOfficeId, RevenueOfficeName, LgaId, LgaName, AgentUtin,
     PayerName, RevenueCode, RevenueName, AgencyCode, AgencyName, Amount, DateCreated, AmountPaid, AssessmentBalance) VALUES
-(1, 'DA-2024-001', 1, 'Ikeja Revenue Office', '10', 'Ikeja', 'P-0001', 'Chinedu Okafor', '401-1', 'Direct Assessment', '1', 'BOARD OF INTERNAL REVENUE', 250000.00, '2024-02-10 09:00:00', 250000.00, 0),
-(2, 'DA-2024-002', 2, 'Apapa Revenue Office', '20', 'Apapa', 'P-0007', 'Tunde Adeyemi', '401-1', 'Direct Assessment', '1', 'BOARD OF INTERNAL REVENUE', 180000.00, '2024-07-05 09:00:00', 100000.00, 80000.00),
-(3, 'DA-2025-001', 3, 'Epe Revenue Office', '30', 'Epe', 'P-0009', 'Ngozi Eze', '401-1', 'Direct Assessment', '1', 'BOARD OF INTERNAL REVENUE', 320000.00, '2025-03-12 09:00:00', 0.00, 320000.00),
-(4, 'LU-2025-001', 1, 'Ikeja Revenue Office', '10', 'Ikeja', 'P-0002', 'Aisha Bello', '401-5', 'Land Use Charge', '1', 'BOARD OF INTERNAL REVENUE', 75000.00, '2025-02-20 09:00:00', 75000.00, 0);
+(1, 'DA-2024-001', 1, 'Ikeja Revenue Office', '10', 'Ikeja', 'P-0001', 'Chinedu Okafor', '401-1', 'Direct Assessment', 'BIR', 'BOARD OF INTERNAL REVENUE', 250000.00, '2024-02-10 09:00:00', 250000.00, 0),
+(2, 'DA-2024-002', 2, 'Apapa Revenue Office', '20', 'Apapa', 'P-0007', 'Tunde Adeyemi', '401-1', 'Direct Assessment', 'BIR', 'BOARD OF INTERNAL REVENUE', 180000.00, '2024-07-05 09:00:00', 100000.00, 80000.00),
+(3, 'DA-2025-001', 3, 'Epe Revenue Office', '30', 'Epe', 'P-0009', 'Ngozi Eze', '401-1', 'Direct Assessment', 'BIR', 'BOARD OF INTERNAL REVENUE', 320000.00, '2025-03-12 09:00:00', 0.00, 320000.00),
+(4, 'LU-2025-001', 1, 'Ikeja Revenue Office', '10', 'Ikeja', 'P-0002', 'Aisha Bello', '401-5', 'Land Use Charge', 'BIR', 'BOARD OF INTERNAL REVENUE', 75000.00, '2025-02-20 09:00:00', 75000.00, 0);
 
 -- Withholding returns: the SelfService table the stored procedure reads, and the same rows in
 -- Cache.WithholdingReturnCache, which the withholding repository reads first.
@@ -65,7 +65,7 @@ INSERT INTO WithholdingReturnCache (WithholdingReturnId, RevenueOfficeId, Revenu
     AmountWithHeld, CreatedBy, CreatedOn, InstitutionId, IsDeleted, PeriodId, ReturnType, TaxAgentReferenceNumber,
     TaxAgentUtin, TaxYear, MonthId, MonthsMonthId, TypeOfReturn, WhtTransReferenceNumber, ReturnFileName, ReturnFilePath,
     ExpectedAmountWithHeld, AmountPaid, AmountPaidOn, WorkedOn)
-SELECT w.WithholdingReturnsId, o.Id, o.Name, NULL, NULL, '1', 'BOARD OF INTERNAL REVENUE',
+SELECT w.WithholdingReturnsId, o.Id, o.Name, NULL, NULL, 'BIR', 'BOARD OF INTERNAL REVENUE',
     w.NameOfContractor, w.AddressOfBusinessOutfit, w.NatureOfContract, w.ContractSum, w.PercentOfTaxWithHeld,
     w.AmountWithHeld, w.CreatedBy, w.CreatedOn, w.InstitutionId, w.IsDeleted, w.PeriodId, w.ReturnType,
     w.TaxAgentReferenceNumber, w.TaxAgentUtin, w.TaxYear, w.MonthId, w.MonthsMonthId, w.TypeOfReturn,
@@ -82,7 +82,7 @@ JOIN (SELECT 'AG-1001' AS Utin, 1 AS Id, 'Ikeja Revenue Office' AS Name
 DELIMITER //
 CREATE PROCEDURE spGetWithholdingTaxMasterRecordsForCache(IN ApplicationDb VARCHAR(128))
 BEGIN
-    SELECT '1' AS AgencyCode, 'BOARD OF INTERNAL REVENUE' AS AgencyName, c.RevenueOfficeId AS RevenueOfficeId,
+    SELECT 'BIR' AS AgencyCode, 'BOARD OF INTERNAL REVENUE' AS AgencyName, c.RevenueOfficeId AS RevenueOfficeId,
         w.WithholdingReturnsId AS Id, w.NameOfContractor, w.AddressOfBusinessOutfit, w.NatureOfContract, w.ContractSum,
         w.AmountWithHeld, w.ExpectedAmountWithHeld, w.CreatedBy, w.CreatedOn, w.InstitutionId, w.IsDeleted, w.PeriodId,
         w.ReturnType, w.TaxAgentReferenceNumber, w.TaxAgentUtin AS TaxAgentUTIN, w.TaxYear, w.MonthId, w.MonthsMonthId,

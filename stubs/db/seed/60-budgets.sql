@@ -10,9 +10,9 @@
 INSERT IGNORE INTO CollectionAgency (AgencyId, AgencyCode, AgencyName, MerchantCode, CreatedBy, CreatedDate, IsActive,
     ShortName, IsBIR, IsInternal, IsDepartmentEnabled)
 VALUES
-(1, 'BIR', 'Board of Internal Revenue', 'M001', 'System', '2023-01-10 08:00:00', 1, 'BIR', 1, 1, 0),
-(2, 'MOH', 'Ministry of Health', 'M001', 'System', '2023-02-14 08:00:00', 1, 'Health', 0, 0, 1),
-(3, 'MOE', 'Ministry of Education', 'M001', 'System', '2024-03-01 08:00:00', 1, 'Education', 0, 0, 1);
+(1, 'BIR', 'BOARD OF INTERNAL REVENUE', 'M001', 'System', '2023-01-10 08:00:00', 1, 'BIR', 1, 1, 0),
+(2, 'MOH', 'MINISTRY OF HEALTH', 'M001', 'System', '2023-02-14 08:00:00', 1, 'MOH', 0, 0, 1),
+(3, 'MOE', 'MINISTRY OF EDUCATION', 'M001', 'System', '2024-03-01 08:00:00', 1, 'MOE', 0, 0, 1);
 
 INSERT IGNORE INTO RevenueOffice (RevenueOfficeID, RevenueOfficeName, RevenueOfficeAddress, RevenueOfficeTelephone,
     RevenueOfficeEmailAddress, MerchantCode)

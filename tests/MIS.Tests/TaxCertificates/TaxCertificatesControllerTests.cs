@@ -1,5 +1,10 @@
 using System.Net;
 using System.Text.Json;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using MIS.Domain.CacheDBStrategy.TaxCertificate;
+using MIS.Domain.TaxCertificates.TaxCertificate;
+using MIS.Infrastructure.Contexts;
 using MIS.Tests.Support;
 
 namespace MIS.Tests.TaxCertificates;
@@ -59,7 +64,8 @@ public sealed class TaxCertificatesControllerTests(ApiFactory api)
     [Fact]
     public async Task Trends_count_certificates_per_month()
     {
-        var trends = (await GetAsync("trends?StartDate=2026-01-01&EndDate=2026-06-30")).GetProperty("value");
+        // A start in mid-January keeps January and its certificate of the 12th.
+        var trends = (await GetAsync("trends?StartDate=2026-01-05&EndDate=2026-06-30")).GetProperty("value");
         Assert.Equal(6, trends.GetProperty("labels").GetArrayLength());
         Assert.Equal([1, 2, 0, 1, 0, 0], Ints(trends.GetProperty("data")));
     }
@@ -86,12 +92,26 @@ public sealed class TaxCertificatesControllerTests(ApiFactory api)
     }
 
     [Fact]
-    public async Task Details_by_revenue_office_name_the_offices_certificates()
+    public async Task Details_by_revenue_office_name_the_offices_certificates_to_the_users_of_their_agency()
     {
-        var rows = (await GetAsync("details-by-revenue-office?id=2&" + Year2026)).GetProperty("data").EnumerateArray()
-            .Where(r => r.GetProperty("revenueOfficeId").GetInt32() == 2).ToArray();
-        Assert.Equal(["TCC/2026/0002", "TCC/2026/0003"], Strings(rows, "tccNo").Order());
-        Assert.All(rows, r => Assert.Equal("Yaba", r.GetProperty("revenueOfficeName").GetString()));
+        // The office filter applies to the copy that the cache step keeps (the live rows carry every office).
+        using var scope = api.Services.CreateScope();
+        await scope.ServiceProvider.GetRequiredService<ITaxCertificateRepository>().SaveCertificatesAsync(CancellationToken.None);
+        try
+        {
+            var rows = (await GetAsync("details-by-revenue-office?id=2&" + Year2026)).GetProperty("data");
+            Assert.Equal(["TCC/2026/0002", "TCC/2026/0003"], Strings(rows, "tccNo").Order());
+            Assert.All(rows.EnumerateArray(), r => Assert.Equal("Yaba", r.GetProperty("revenueOfficeName").GetString()));
+
+            // user@mis.local is mapped to the board of internal revenue, whose code (BIRCode) the certificates carry.
+            using var user = await api.CreateClientAsync(ApiFactory.UserEmail, ApiFactory.UserPassword);
+            var body = await user.GetStringAsync("api/v1/tax-certificates/details-by-revenue-office?id=2&" + Year2026);
+            Assert.Equal(["TCC/2026/0002", "TCC/2026/0003"], Strings(JsonDocument.Parse(body).RootElement.GetProperty("data"), "tccNo").Order());
+        }
+        finally
+        {
+            await scope.ServiceProvider.GetRequiredService<ApplicationDbContext>().Set<TaxCertificateCache>().ExecuteDeleteAsync();
+        }
     }
 
     [Fact]

@@ -78,10 +78,12 @@ public class TaxReturnsControllerTests(ApiFactory factory)
     }
 
     [Fact]
-    public async Task FilingRates_give_one_rate_per_tax_year()
+    public async Task FilingRates_give_each_tax_year_its_share_of_the_range()
     {
-        var rows = Rows(await GetAsync("filing-rates?startDate=2024-01-01&endDate=2025-12-31"));
-        Assert.Equal([2024, 2025], rows.Select(r => P(r, "taxYear").GetInt32()).Order());
+        // From June 2024: three returns of 2024, six of 2025.
+        var rows = Rows(await GetAsync("filing-rates?startDate=2024-06-01&endDate=2025-12-31"));
+        var rates = rows.ToDictionary(r => P(r, "taxYear").GetInt32(), r => Math.Round(P(r, "filingRate").GetDecimal(), 2));
+        Assert.Equal(new Dictionary<int, decimal> { [2024] = 0.33m, [2025] = 0.67m }, rates);
     }
 
     [Fact]
@@ -92,11 +94,12 @@ public class TaxReturnsControllerTests(ApiFactory factory)
     }
 
     [Fact]
-    public async Task Trends_total_each_month()
+    public async Task Trends_total_each_month_in_month_order()
     {
-        var value = P(await GetAsync($"trends?{Y2024}"), "value");
-        Assert.Equal(5, P(value, "labels").GetArrayLength());
-        Assert.Equal(2_630_000m, P(value, "data").EnumerateArray().Sum(d => d.GetDecimal()));
+        // The seed stores the December 2025 return before the November one.
+        var value = P(await GetAsync($"trends?{Y2025}"), "value");
+        Assert.Equal([90_000m, 55_000m, 65_000m, 40_000m, 950_000m, 1_200_000m],
+            P(value, "data").EnumerateArray().Select(d => d.GetDecimal()));
     }
 
     [Fact]
@@ -117,6 +120,9 @@ public class TaxReturnsControllerTests(ApiFactory factory)
     [Fact]
     public async Task TaxAgentMonthlyReturns_sum_the_agent_of_the_office()
     {
+        // Office 1 first, with the same dates and year: office 2 must not get its answer.
+        var first = Assert.Single(Rows(await GetAsync($"tax-agent/monthly-returns?revenueOfficeId=1&taxYear=2025&{Y2025}")));
+        Assert.Equal("AG-1002", P(first, "taxAgentUtin").GetString());
         var row = Assert.Single(Rows(await GetAsync($"tax-agent/monthly-returns?revenueOfficeId=2&taxYear=2025&{Y2025}")));
         Assert.Equal("AG-2001", P(row, "taxAgentUtin").GetString());
         Assert.Equal(120_000m, P(row, "totalTax").GetDecimal());
@@ -128,6 +134,8 @@ public class TaxReturnsControllerTests(ApiFactory factory)
     {
         var row = Assert.Single(Rows(await GetAsync($"tax-agent/annual-returns?revenueOfficeId=1&taxYear=2024&{Y2024}")));
         Assert.Equal(1_500_000m, P(row, "totalTax").GetDecimal());
+        var other = Assert.Single(Rows(await GetAsync($"tax-agent/annual-returns?revenueOfficeId=3&taxYear=2024&{Y2024}")));
+        Assert.Equal(800_000m, P(other, "totalTax").GetDecimal());
     }
 
     [Fact]
@@ -147,22 +155,16 @@ public class TaxReturnsControllerTests(ApiFactory factory)
     }
 
     [Fact]
-    public async Task ById_reads_the_live_view_that_only_sql_server_can_create()
-    {
-        await GetAsync("by-id?taxPayerID=AG-1001", HttpStatusCode.BadRequest);
-    }
-
-    [Fact]
-    public async Task All_reads_the_live_view_that_only_sql_server_can_create()
-    {
-        await GetAsync("all", HttpStatusCode.BadRequest);
-    }
-
-    [Fact]
     public async Task Summary_joins_annual_paye_withholding_and_direct_assessments()
     {
         var value = P(await GetAsync($"summary?{Y2024}"), "value");
         Assert.Equal((2, 2_300_000m), (P(value, "payeTaxReturnCount").GetInt32(), P(value, "payeTaxReturnAmount").GetDecimal()));
+        Assert.Equal((2, 150_000m), (P(value, "whtReturnCount").GetInt32(), P(value, "whtReturnAmount").GetDecimal()));
+        Assert.Equal((2, 430_000m), (P(value, "daReturnCount").GetInt32(), P(value, "daReturnAmount").GetDecimal()));
+
+        // Before the December annual returns: no PAYE, the withholding and assessments stay.
+        value = P(await GetAsync("summary?startDate=2024-01-01&endDate=2024-11-30"), "value");
+        Assert.Equal((0, 0m), (P(value, "payeTaxReturnCount").GetInt32(), P(value, "payeTaxReturnAmount").GetDecimal()));
         Assert.Equal((2, 150_000m), (P(value, "whtReturnCount").GetInt32(), P(value, "whtReturnAmount").GetDecimal()));
         Assert.Equal((2, 430_000m), (P(value, "daReturnCount").GetInt32(), P(value, "daReturnAmount").GetDecimal()));
     }

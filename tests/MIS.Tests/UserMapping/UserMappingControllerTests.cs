@@ -63,7 +63,7 @@ public sealed class UserMappingControllerTests(ApiFactory api)
     public async Task User_agency_by_id_returns_the_mapping_and_null_for_a_missing_id()
     {
         using var client = await api.CreateClientAsync();
-        var (userId, id) = await AddAgencyAsync(client, "3");
+        var (userId, id) = await AddAgencyAsync(client, "MOE");
 
         var agency = (await ReadAsync(await client.GetAsync(Route + $"user-agency-get-by-id?id={id}"))).GetProperty("value");
         Assert.Equal(userId, agency.GetProperty("userId").GetGuid());
@@ -77,7 +77,7 @@ public sealed class UserMappingControllerTests(ApiFactory api)
     {
         using var client = await api.CreateClientAsync();
         var agencies = await LoadAsync(client, "user-agencies-get-all");
-        Assert.Contains(agencies, a => a.GetProperty("agencyCode").GetString() == "3"
+        Assert.Contains(agencies, a => a.GetProperty("agencyCode").GetString() == "MOE"
             && a.GetProperty("userId").GetString() == SeededUser);
     }
 
@@ -103,7 +103,7 @@ public sealed class UserMappingControllerTests(ApiFactory api)
     {
         using var client = await api.CreateClientAsync();
         var agencies = await LoadAsync(client, "collection-agency-get-all");
-        Assert.Equal(["1", "2", "3", "4"], Values(agencies, "agencyCode"));
+        Assert.Equal(["BIR", "MOE", "MOH", "MOT"], Values(agencies, "agencyCode"));
     }
 
     [Fact]
@@ -119,7 +119,7 @@ public sealed class UserMappingControllerTests(ApiFactory api)
     public async Task Adding_a_user_agency_shows_in_the_user_agencies_and_an_empty_body_is_refused()
     {
         using var client = await api.CreateClientAsync();
-        var (userId, _) = await AddAgencyAsync(client, "2");
+        var (userId, _) = await AddAgencyAsync(client, "MOH");
         var agencies = await ListAsync(client, $"user-agencies-get-by-user-id?userId={userId}");
         Assert.Equal("MINISTRY OF HEALTH", Assert.Single(agencies).GetProperty("agencyName").GetString());
 
@@ -131,8 +131,8 @@ public sealed class UserMappingControllerTests(ApiFactory api)
     public async Task Updating_a_user_agency_changes_its_code()
     {
         using var client = await api.CreateClientAsync();
-        var (userId, id) = await AddAgencyAsync(client, "3");
-        await PostAsync(client, "user-agencies-update", new { id, userId, agencyCode = "4", isActive = true });
+        var (userId, id) = await AddAgencyAsync(client, "MOE");
+        await PostAsync(client, "user-agencies-update", new { id, userId, agencyCode = "MOT", isActive = true });
         var agencies = await ListAsync(client, $"user-agencies-get-by-user-id?userId={userId}");
         Assert.Equal("MINISTRY OF TRANSPORT", Assert.Single(agencies).GetProperty("agencyName").GetString());
     }
@@ -141,7 +141,7 @@ public sealed class UserMappingControllerTests(ApiFactory api)
     public async Task Deleting_a_user_agency_removes_it()
     {
         using var client = await api.CreateClientAsync();
-        var (userId, id) = await AddAgencyAsync(client, "1");
+        var (userId, id) = await AddAgencyAsync(client, "BIR");
         await PostAsync(client, $"user-agencies-delete?id={id}");
         Assert.Empty(await ListAsync(client, $"user-agencies-get-by-user-id?userId={userId}"));
     }
@@ -195,16 +195,16 @@ public sealed class UserMappingControllerTests(ApiFactory api)
         var userId = Guid.NewGuid();
         await PostAsync(client, "user-agencies-revenue-offices-add-or-update", new
         {
-            userId, agencyCode = "1", userRevenueOffices = new[] { new { revenueOfficeCode = "1" }, new { revenueOfficeCode = "2" } }
+            userId, agencyCode = "BIR", userRevenueOffices = new[] { new { revenueOfficeCode = "1" }, new { revenueOfficeCode = "2" } }
         });
         // Same agency again and an overlapping set of offices: the old office 1 goes, 2 stays, 3 comes.
         await PostAsync(client, "user-agencies-revenue-offices-add-or-update", new
         {
-            userId, agencyCode = "1", userRevenueOffices = new[] { new { revenueOfficeCode = "2" }, new { revenueOfficeCode = "3" } }
+            userId, agencyCode = "BIR", userRevenueOffices = new[] { new { revenueOfficeCode = "2" }, new { revenueOfficeCode = "3" } }
         });
 
         var agencies = await ListAsync(client, $"user-agencies-get-by-user-id?userId={userId}");
-        Assert.Equal("1", Assert.Single(agencies).GetProperty("agencyCode").GetString());
+        Assert.Equal("BIR", Assert.Single(agencies).GetProperty("agencyCode").GetString());
         var offices = await ListAsync(client, $"user-offices-get-by-user-id?userId={userId}");
         Assert.Equal(["2", "3"], Values(offices, "revenueOfficeCode"));
     }

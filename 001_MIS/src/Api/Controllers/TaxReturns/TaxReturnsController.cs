@@ -278,7 +278,7 @@ public class TaxReturnsController : ControllerBase
         loadOptions.PrimaryKey = new[] { "TaxAgentUtin" };
         // The tax year is joined with "-" rather than "_". Any code that builds or clears these
         // keys must use the same separator.
-        var cacheKey = $"TaxAgentMonthlyReturns_{startDate}_{endDate}-{taxYear}";
+        var cacheKey = $"TaxAgentMonthlyReturns_{revenueOfficeId}_{startDate}_{endDate}-{taxYear}";
         var result = await _dataService.HandleQueryAsync<
             GetTaxAgentReturnsByMonthlyPayeeAndDateRangeQuery,
             MIS.Domain.TaxReturns.TaxAgentSummaryDto>(
@@ -301,7 +301,7 @@ public class TaxReturnsController : ControllerBase
         CancellationToken cancellationToken)
     {
         loadOptions.PrimaryKey = new[] { "TaxAgentUtin" };
-        var cacheKey = $"TaxAgentAnnualReturns_{startDate}_{endDate}-{taxYear}";
+        var cacheKey = $"TaxAgentAnnualReturns_{revenueOfficeId}_{startDate}_{endDate}-{taxYear}";
         var result = await _dataService.HandleQueryAsync<
             GetTaxAgentReturnsByAnnualPayeeAndDateRangeQuery,
             MIS.Domain.TaxReturns.TaxAgentSummaryDto>(
