@@ -59,6 +59,10 @@ internal partial class AssessmentRepository : IAssessmentRepository
             }
         );
 
+        // Each row takes the office and LGA of its payer's archived registration; a payer without
+        // one takes the archive's "~" entry, the headquarters.
+        MyOffice OfficeOf(string? agentUtin) => revenueOffices.GetValueOrDefault(agentUtin ?? "~") ?? revenueOffices["~"];
+
         // Rows are inserted in creation-date order within the batch. The resume point still
         // depends only on Id.
         var assessmentCaches = assessments.OrderBy(x => x.DateCreated)
@@ -66,10 +70,10 @@ internal partial class AssessmentRepository : IAssessmentRepository
                 new AssessmentCache
                 {
                     Id = new AssessmentID(e.AssessmentID.Value),
-                    RevenueOfficeId = e.RevenueOfficeId,
-                    RevenueOfficeName = e.RevenueOfficeName,
-                    LgaId = e.LgaId,
-                    LgaName = e.LgaName,
+                    RevenueOfficeId = OfficeOf(e.AgentUtin).Id,
+                    RevenueOfficeName = OfficeOf(e.AgentUtin).Name,
+                    LgaId = OfficeOf(e.AgentUtin).LgaID,
+                    LgaName = OfficeOf(e.AgentUtin).LgaName,
                     AgentUtin = e.AgentUtin,
                     PayerName = e.PayerName,
                     Amount = e.Amount,

@@ -23,7 +23,7 @@ internal partial class AssessmentRepository
             .Where(x => filter.NotRevenueCode == null || x.RevenueCode != filter.NotRevenueCode)
             .Where(x => filter.AssessmentId == null || x.Id == new AssessmentID(filter.AssessmentId.Value))
             .Where(x => filter.LastDate == null || x.DateCreated >= filter.LastDate)
-            .Where(x => !filter.LastId.HasValue || x.Id >= new AssessmentID(filter.LastId.Value))
+            .Where(x => !filter.LastId.HasValue || x.Id > new AssessmentID(filter.LastId.Value))
             .Where(x => !filter.FromYear.HasValue || x.DateCreated.Value.Year >= filter.FromYear.Value)
             .Where(x => !filter.ToYear.HasValue || x.DateCreated.Value.Year <= filter.ToYear.Value);
         return Task.FromResult(query);

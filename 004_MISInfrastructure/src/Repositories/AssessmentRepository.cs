@@ -78,12 +78,13 @@ namespace MIS.Infrastructure.Repositories
 
         public async Task SaveAssessmentsAsync(CancellationToken cancellationToken)
         {
-            
+            await UpdateAssessmentCache();
         }
 
         private async Task AddRangeAsync(IEnumerable<AssessmentCache> newData)
         {
-            
+            await _assessmentCacheRepository.AddRangeAsync(newData);
+            await _unitOfWork.SaveChangesAsync();
         }
 
         public async Task<bool> DoesRecordExistAsync(long id)

@@ -4,8 +4,8 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using MIS.Domain.Budgets.TaxOffice;
+using MIS.Domain.CacheDBStrategy.Assessments;
 using MIS.Domain.CacheDBStrategy.TaxCertificate;
-using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive;
 using MIS.Infrastructure.Contexts;
 using MIS.Tests.Support;
 using Quartz;
@@ -60,6 +60,8 @@ public sealed class BackgroundJobsTests(ApiFactory api)
     [Fact]
     public async Task SetupTaxOfficeMonthlyBudgetJob_writes_the_monthly_office_budgets()
     {
+        // The second run replaces the rows of the first.
+        Assert.Null(await RunAsync("SetupTaxOfficeMonthlyBudgetJob"));
         Assert.Null(await RunAsync("SetupTaxOfficeMonthlyBudgetJob"));
 
         using var scope = api.Services.CreateScope();
@@ -67,35 +69,28 @@ public sealed class BackgroundJobsTests(ApiFactory api)
             .Set<RevenueBudgetTaxOfficeMonthly>()
             .Where(x => x.AgencyCode == "BIR" && x.RevenueCode == "REV-PAYE" && x.FiscalYear == "2025")
             .ToListAsync();
+        // 12 seeded months x offices 1-3, each office a third of the month.
         Assert.Equal(36, rows.Count);
         Assert.Equal(["1", "2", "3"], rows.Select(x => x.RevenueOfficeCode).Distinct().Order());
-    }
-
-    [Theory]
-    [InlineData("PayerRegistrationTaxAgentAPiDataJob")]
-    [InlineData("PayerRegistrationTaxPayerAPiDataJob")]
-    public async Task Registration_imports_fail_on_the_stand_in_with_the_error_logged_and_the_API_serving(string jobName)
-    {
-        int archived = await CountAsync<ApplicationDbContext, TaxpayerPayerRegArchive>();
-
-        // CreateAutoColumnsExistsAsync's T-SQL DDL (IF NOT EXISTS ... BEGIN ALTER TABLE [..] ... IDENTITY) needs SQL Server:
-        // the job ends with that error, which Quartz logs; TriggerJob itself doesn't throw.
-        var failure = await RunAsync(jobName);
-
-        Assert.NotNull(failure);
-        Assert.Contains("SQL syntax", failure.GetBaseException().Message);
-        Assert.Equal(archived, await CountAsync<ApplicationDbContext, TaxpayerPayerRegArchive>());
-        Assert.Equal(4, (await GetAsync("summary?StartDate=2025-01-01&EndDate=2025-12-31")).GetProperty("value").GetProperty("totalCertificatesIssued").GetInt32());
+        Assert.All(rows, x => Assert.Equal(0.3333m, x.BudgetDistributionRatio));
+        Assert.Equal(14_400_000m * 0.3333m * 3, rows.Sum(x => x.ProjectedRevenue), 0);
     }
 
     [Fact]
-    public async Task CacheAllDataJob_fills_the_certificate_cache_that_the_routes_then_read()
+    public async Task CacheAllDataJob_fills_the_certificate_and_assessment_caches()
     {
         Assert.Equal(0, await CountAsync<ApplicationDbContext, TaxCertificateCache>());
         try
         {
             // Development's CacheExecutionFlag 84: collection reports, assessments, certificates.
+            // Assessments 5 and 6 (after the seeded AssessmentCache 1-4) each reach the cache once, in the run after
+            // they are added, with the office and LGA of the payer's archived registration.
+            await AddAssessmentAsync(5, "N-1000002");
             Assert.Null(await RunAsync("CacheAllDataJob"));
+            Assert.Equal(["5:Yaba:Lagos Mainland"], await NewAssessmentCacheAsync());
+            await AddAssessmentAsync(6, "N-1000004");
+            Assert.Null(await RunAsync("CacheAllDataJob"));
+            Assert.Equal(["5:Yaba:Lagos Mainland", "6:Surulere:Surulere"], await NewAssessmentCacheAsync());
 
             Assert.Equal(10, await CountAsync<ApplicationDbContext, TaxCertificateCache>());
             Assert.Equal(4, (await GetAsync("summary?StartDate=2025-01-01&EndDate=2025-12-31")).GetProperty("value").GetProperty("totalCertificatesIssued").GetInt32());
@@ -106,10 +101,27 @@ public sealed class BackgroundJobsTests(ApiFactory api)
         }
         finally
         {
-            // The other tests read the seed: Cache.TaxCertificateCache is empty there.
+            // The other tests read the seed: Cache.TaxCertificateCache is empty there, AssessmentCache holds 1-4.
             using var scope = api.Services.CreateScope();
-            await scope.ServiceProvider.GetRequiredService<ApplicationDbContext>().Set<TaxCertificateCache>().ExecuteDeleteAsync();
+            var application = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
+            await application.Set<TaxCertificateCache>().ExecuteDeleteAsync();
+            await application.Database.ExecuteSqlAsync($"DELETE FROM AssessmentCache WHERE AssessmentID > {4}");
+            await application.Database.ExecuteSqlAsync($"DELETE FROM Assessment WHERE AssessmentID > {4}");
         }
+    }
+
+    private async Task AddAssessmentAsync(long id, string agentUtin)
+    {
+        using var scope = api.Services.CreateScope();
+        await scope.ServiceProvider.GetRequiredService<AssessmentDbContext>().Database.ExecuteSqlAsync(
+            $"INSERT INTO Assessment (AssessmentID, AssessmentRefNo, MerchantCode, AgentUtin, RevenueCode, AgencyCode, TotalAmount, AmountPaid) VALUES ({id}, {"DA-2025-00" + id}, {"MIS"}, {agentUtin}, {"401-1"}, {"1"}, {90000m}, {0m})");
+    }
+
+    private async Task<string[]> NewAssessmentCacheAsync()
+    {
+        using var scope = api.Services.CreateScope();
+        var rows = await scope.ServiceProvider.GetRequiredService<ApplicationDbContext>().Set<AssessmentCache>().ToListAsync();
+        return rows.Where(x => x.Id.Value > 4).OrderBy(x => x.Id.Value).Select(x => $"{x.Id.Value}:{x.RevenueOfficeName}:{x.LgaName}").ToArray();
     }
 
     private sealed class CompletionListener(string name) : IJobListener

@@ -8,4 +8,8 @@ public sealed record AssessmentID(long Value)
     public static bool operator >=(AssessmentID left, AssessmentID right) => left.Value >= right.Value;
 
     public static bool operator <=(AssessmentID left, AssessmentID right) => left.Value <= right.Value;
+
+    public static bool operator >(AssessmentID left, AssessmentID right) => left.Value > right.Value;
+
+    public static bool operator <(AssessmentID left, AssessmentID right) => left.Value < right.Value;
 }
