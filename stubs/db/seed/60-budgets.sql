@@ -4,22 +4,7 @@
 -- and MOE over 2024 and 2025, provider collections (Collection.CollectionReport) and their reporting copy
 -- (Cache.CollectionReportCache, which the collection repository reads first) in both years, offices 1-3, with
 -- withholding-tax payments under AppSettings.WithHoldRevenueCode (401-2(III)). Budgets and payments carry the
--- merchant code of AppSettings.MerchantCode (MIS). The offices and agencies repeat 30-mapping.sql's rows
--- (INSERT IGNORE), so this file also loads on its own.
-
-INSERT IGNORE INTO CollectionAgency (AgencyId, AgencyCode, AgencyName, MerchantCode, CreatedBy, CreatedDate, IsActive,
-    ShortName, IsBIR, IsInternal, IsDepartmentEnabled)
-VALUES
-(1, 'BIR', 'BOARD OF INTERNAL REVENUE', 'M001', 'System', '2023-01-10 08:00:00', 1, 'BIR', 1, 1, 0),
-(2, 'MOH', 'MINISTRY OF HEALTH', 'M001', 'System', '2023-02-14 08:00:00', 1, 'MOH', 0, 0, 1),
-(3, 'MOE', 'MINISTRY OF EDUCATION', 'M001', 'System', '2024-03-01 08:00:00', 1, 'MOE', 0, 0, 1);
-
-INSERT IGNORE INTO RevenueOffice (RevenueOfficeID, RevenueOfficeName, RevenueOfficeAddress, RevenueOfficeTelephone,
-    RevenueOfficeEmailAddress, MerchantCode)
-VALUES
-(1, 'Ikeja Tax Office', '1 Revenue House, Alausa, Ikeja', '08010000001', 'ikeja@revenue.example.test', 'M001'),
-(2, 'Yaba Tax Office', '20 Herbert Macaulay Way, Yaba', '08010000002', 'yaba@revenue.example.test', 'M001'),
-(3, 'Surulere Tax Office', '5 Adeniran Ogunsanya Street, Surulere', '08010000003', 'surulere@revenue.example.test', 'M001');
+-- merchant code of AppSettings.MerchantCode (MIS). The offices and agencies are 30-mapping.sql's.
 
 INSERT INTO Revenue_Budgets (Revenue_Budget_ID, MerchantCode, Agency_Code, RevenueCode, RevenueName, Fiscal_Year,
     Projected_Revenue, Actual_Revenue, Date_Approved)

@@ -114,7 +114,7 @@ public sealed class BackgroundJobsTests(ApiFactory api)
     {
         using var scope = api.Services.CreateScope();
         await scope.ServiceProvider.GetRequiredService<AssessmentDbContext>().Database.ExecuteSqlAsync(
-            $"INSERT INTO Assessment (AssessmentID, AssessmentRefNo, MerchantCode, AgentUtin, RevenueCode, AgencyCode, TotalAmount, AmountPaid) VALUES ({id}, {"DA-2025-00" + id}, {"MIS"}, {agentUtin}, {"401-1"}, {"1"}, {90000m}, {0m})");
+            $"INSERT INTO Assessment (AssessmentID, AssessmentRefNo, MerchantCode, AgentUtin, RevenueCode, AgencyCode, TotalAmount, AmountPaid) VALUES ({id}, {"DA-2025-00" + id}, {"MIS"}, {agentUtin}, {"401-1"}, {"BIR"}, {90000m}, {0m})");
     }
 
     private async Task<string[]> NewAssessmentCacheAsync()
