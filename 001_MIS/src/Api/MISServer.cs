@@ -94,7 +94,7 @@ namespace MIS.API
             bool b = DateTime.TryParse(str, out dt);
             if (b)
             {
-                return dt.ToString("s") + "'";
+                return "'" + dt.ToString("s") + "'";
             }
             else
             {
