@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Reflection;
 
 namespace MIS.Application.Helpers;
@@ -61,12 +62,14 @@ public static class ObjectExtensions
                         {
                             // A null target collection is created with the target type's
                             // parameterless constructor and assigned before items are added.
-                            targetCollection = Activator.CreateInstance(targetGenericType);
+                            targetCollection = Activator.CreateInstance(targetGenericType.IsInterface
+                                ? typeof(List<>).MakeGenericType(targetGenericType.GetGenericArguments()[0])
+                                : targetGenericType);
                             targetProperty.SetValue(target, targetCollection);
                         }
 
                         // Get the Add method for the target collection
-                        MethodInfo addMethod = targetGenericType.GetMethod("Add");
+                        MethodInfo addMethod = targetCollection.GetType().GetMethod("Add");
 
                         // Determine the generic type for the target list
                         Type targetElementType = targetGenericType.GetGenericArguments()[0];
