@@ -13,6 +13,7 @@ public static class MenuBuilder
         // ToDictionary throws on duplicate Ids, so the input must hold each menu once.
         var menuDict = menus.ToDictionary(m => m.Id, m => m);
         var rootMenus = new List<MenuResponse>();
+        var responseDict = new Dictionary<object, MenuResponse>();
 
         foreach (var menu in menus)
         {
@@ -40,6 +41,12 @@ public static class MenuBuilder
                 HasBeenPublished = menu.HasBeenPublished,
             };
 
+            if (responseDict.TryGetValue(menu.Id, out var placeholder))
+            {
+                current.Children = placeholder.Children;
+            }
+            responseDict[menu.Id] = current;
+
             // Menus without a ParentId are the only entries added to the returned list.
             if (menu.ParentId is null)
             {
@@ -51,7 +58,8 @@ public static class MenuBuilder
                 // error.
                 if (menuDict.TryGetValue(menu.ParentId, out var parent))
                 {
-                    var parentMenu = new MenuResponse
+                    // A parent already built (as an entry or for an earlier child) takes the child.
+                    var parentMenu = responseDict.TryGetValue(parent.Id, out var builtParent) ? builtParent : new MenuResponse
                     {
                         MenuClientID = menu.MenuClientID,
                         ParentMenuClientID = menu.ParentMenuClientID,
@@ -72,6 +80,7 @@ public static class MenuBuilder
                         Level = parent.Level,
                         HasBeenPublished = parent.HasBeenPublished,
                     };
+                    responseDict[parent.Id] = parentMenu;
 
                     parentMenu.Children ??= new List<MenuResponse>();
                     parentMenu.Children.Add(current);
