@@ -35,13 +35,13 @@ internal sealed class DisableUserCommandHandler : ICommandHandler<DisableUserCom
                 if(user is not null)
                 {
                     Result<bool> disableResult = await _authenticationService.DisableUserAsync(user);
-                    if(disableResult is not null)
+                    if(disableResult is not null && disableResult.IsSuccess)
                     {
                         disableResult.SetMessage("User Disabled Successfully");
                         await _unitOfWork.SaveChangesAsync(cancellationToken);
                         return disableResult;
                     }
-                    return result;
+                    return disableResult ?? result;
                 }
 
                 return result;
