@@ -302,6 +302,7 @@ namespace MIS.Infrastructure.Authentication
                         {
                             errors = "Unable to update user password. " + string.Join(", ", updateResult.Errors.Select(e => e.Description));
                             _logger.LogError(GetEventId(LogFunction.Update), "Unable to update user password for {Username}. Errors: {Errors}", user.Email.Value, errors);
+                            return Result.Failure<User?>(new Error("User.UpdateUser", errors));
                         }
                     }
                     else
