@@ -53,9 +53,9 @@ internal sealed class RoleConfiguration : IEntityTypeConfiguration<Role>
            .HasForeignKey(ur => ur.RoleId)
            .IsRequired();
 
-        // Seed timestamps come from the local clock each time the model is built, so every new
-        // migration sees the seed rows as changed and emits updates for all eight roles.
-        var createdOnById = DateTime.Now;
+        // Seed timestamps are the fixed value of the last migration's model, so new migrations do
+        // not see the seed rows as changed.
+        var createdOnById = new DateTime(2024, 8, 14, 16, 25, 6, 783, DateTimeKind.Local).AddTicks(1841);
 
         // Seed rows are matched by Id, so these ids must stay fixed; changing one makes a
         // migration delete and reinsert that role, which the required foreign keys from user roles
