@@ -23,7 +23,7 @@ internal class MenuRepository : Repository<Domain.Menu.Menu, MenuId>, IMenuRepos
     {
         var menu = await _menus.Include(m => m.ChildMenus).Include(m => m.MenuPermissions).SingleOrDefaultAsync(m => m.Id == menuId);
         // A missing id yields a new, empty Menu rather than null. Callers' null checks therefore
-        // never fire, and an unsaved Menu can reach Remove or supply a blank client key.
+        // never fire, and an unsaved Menu can supply a blank client key.
         return menu ?? new Domain.Menu.Menu();
     }
 
@@ -95,7 +95,7 @@ internal class MenuRepository : Repository<Domain.Menu.Menu, MenuId>, IMenuRepos
 
     public async Task DeleteAsync(MenuId menuId)
     {
-        var existingMenu = await GetByIdAsync(menuId);
+        var existingMenu = await _menus.Include(m => m.ChildMenus).Include(m => m.MenuPermissions).SingleOrDefaultAsync(m => m.Id == menuId);
         if (existingMenu is not null)
         {
             _menus.Remove(existingMenu);
