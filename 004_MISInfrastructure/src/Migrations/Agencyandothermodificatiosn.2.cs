@@ -95,8 +95,8 @@ namespace MIS.Infrastructure.Migrations
                 oldMaxLength: 1000,
                 oldNullable: true);
 
-            // Added as non-nullable with an empty-string default so existing rows can take it; no
-            // value is carried over from the id column renamed at 74.
+            // Added as non-nullable with an empty-string default so existing rows can take it; the
+            // values are then copied over from the id column renamed at 74.
             migrationBuilder.AddColumn<string>(
                 name: "code",
                 table: "Agency",
@@ -105,9 +105,9 @@ namespace MIS.Infrastructure.Migrations
                 nullable: false,
                 defaultValue: "");
 
-            // The new key is on the freshly added code column, so every existing Agency row has
-            // the default empty string here; with more than one row the key is not unique and this
-            // step fails.
+            migrationBuilder.Sql("UPDATE [Agency] SET [code] = [id]");
+
+            // The new key is on the code column, which now holds each row's former id value.
             migrationBuilder.AddPrimaryKey(
                 name: "pk_agency",
                 table: "Agency",
