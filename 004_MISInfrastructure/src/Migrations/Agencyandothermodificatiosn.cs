@@ -160,7 +160,7 @@ namespace MIS.Infrastructure.Migrations
                     StoreName = table.Column<string>(type: "nvarchar(max)", nullable: false),
                     ColceCode = table.Column<string>(type: "nvarchar(max)", nullable: false),
                     TaxStampCode = table.Column<string>(type: "nvarchar(150)", maxLength: 150, nullable: false),
-                    PaymentRefNumber = table.Column<string>(type: "nvarchar(max)", nullable: false),
+                    PaymentRefNumber = table.Column<string>(type: "nvarchar(450)", nullable: false),
                     CrBankName = table.Column<string>(type: "nvarchar(40)", maxLength: 40, nullable: false),
                     OldCrBankName = table.Column<string>(type: "nvarchar(40)", maxLength: 40, nullable: false),
                     CrChequeNumber = table.Column<string>(type: "nvarchar(40)", maxLength: 40, nullable: false),
