@@ -89,7 +89,7 @@ internal partial class AssessmentRepository : IAssessmentRepository
         {
             Month = $"{CultureInfo.CurrentCulture.DateTimeFormat.GetAbbreviatedMonthName(month.Month)} {month.Year}",
             TotalAmount = groupedData.FirstOrDefault(g => g.Year == month.Year && g.Month == month.Month)?.TotalAmount ?? 0
-        }).OrderBy(x => DateTime.ParseExact(x.Month, "MMM yyyy", CultureInfo.InvariantCulture)).ToList();
+        }).OrderBy(x => DateTime.ParseExact(x.Month, "MMM yyyy", CultureInfo.CurrentCulture)).ToList();
 
         // This uses the same month axis as the assessed trend, so both series have the same length
         // and line up month by month.
@@ -97,7 +97,7 @@ internal partial class AssessmentRepository : IAssessmentRepository
         {
             Month = $"{CultureInfo.CurrentCulture.DateTimeFormat.GetAbbreviatedMonthName(month.Month)} {month.Year}",
             TotalAmount = groupedData.FirstOrDefault(g => g.Year == month.Year && g.Month == month.Month)?.AmountPaid ?? 0,
-        }).OrderBy(x => DateTime.ParseExact(x.Month, "MMM yyyy", CultureInfo.InvariantCulture)).ToList();
+        }).OrderBy(x => DateTime.ParseExact(x.Month, "MMM yyyy", CultureInfo.CurrentCulture)).ToList();
 
         return new AssessmentMonthTrendsCompare
         {
