@@ -79,8 +79,8 @@ namespace MIS.Infrastructure.Repositories
 
             // The reference number and payer name filters match substrings. The other text filters
             // need an exact match.
-            if (!string.IsNullOrWhiteSpace(filter.AssessmentRefNo))
-                query = query.Where(a => a.AssessmentRefNo.Contains(filter.AssessmentRefNo));
+            if (!string.IsNullOrWhiteSpace(filter.ReferenceNumber))
+                query = query.Where(a => a.AssessmentRefNo.Contains(filter.ReferenceNumber));
 
             // Only the stored column is trimmed, not the filter value. A filter value with
             // surrounding spaces matches no row.
@@ -131,6 +131,7 @@ namespace MIS.Infrastructure.Repositories
             // The page offset is (PageNumber - 1) * PageSize. For example, page 3 with size 20
             // skips 40 rows and takes rows 41 to 60.
             var items = query
+                .OrderByDescending(x => x.DateCreated)
                 .Skip((filter.PageNumber - 1) * filter.PageSize)
                 .Take(filter.PageSize)
                 .ToList();
@@ -161,7 +162,7 @@ namespace MIS.Infrastructure.Repositories
 
             // Only registrations with a revenue office name go into the map, and each is keyed by
             // its Id value. ToDictionary throws on a duplicate Id.
-            var revenueOffices = !taxOffice.Items.Any() ? null : taxOffice.Items.Where(x => !string.IsNullOrEmpty(x.RevenueOfficeName)).ToDictionary(k => k.Id.Value, v => new MyOffice()
+            var revenueOffices = !taxOffice.Items.Any() ? new Dictionary<string, MyOffice>() : taxOffice.Items.Where(x => !string.IsNullOrEmpty(x.RevenueOfficeName)).ToDictionary(k => k.Id.Value, v => new MyOffice()
             {
                 Id = v.RevenueOfficeId,
                 Name = v.RevenueOfficeName?.Trim()
@@ -236,8 +237,8 @@ namespace MIS.Infrastructure.Repositories
             if (filter.EndDate.HasValue)
                 query = query.Where(a => a.DateCreated <= filter.EndDate.Value);
 
-            if (!string.IsNullOrWhiteSpace(filter.AssessmentRefNo))
-                query = query.Where(a => a.AssessmentRefNo.Contains(filter.AssessmentRefNo));
+            if (!string.IsNullOrWhiteSpace(filter.ReferenceNumber))
+                query = query.Where(a => a.AssessmentRefNo.Contains(filter.ReferenceNumber));
 
             if (!string.IsNullOrWhiteSpace(filter.BIRCode))
                 query = query.Where(a => a.AgencyCode.Trim() == filter.BIRCode);
@@ -343,8 +344,8 @@ namespace MIS.Infrastructure.Repositories
             if (filter.EndDate.HasValue)
                 query = query.Where(a => a.DateCreated <= filter.EndDate.Value);
 
-            if (!string.IsNullOrWhiteSpace(filter.AssessmentRefNo))
-                query = query.Where(a => a.AssessmentRefNo.Contains(filter.AssessmentRefNo));
+            if (!string.IsNullOrWhiteSpace(filter.ReferenceNumber))
+                query = query.Where(a => a.AssessmentRefNo.Contains(filter.ReferenceNumber));
 
             if (!string.IsNullOrWhiteSpace(filter.BIRCode))
                 query = query.Where(a => a.AgencyCode.Trim() == filter.BIRCode);
@@ -433,7 +434,7 @@ namespace MIS.Infrastructure.Repositories
             var taxOffice = await _taxpayerPayerRegArchiveRepo.GetPagedAsync(taxOfficeFilter);
 
             // Unlike the map in GetCachedPagedAsync, this one also carries the LGA id and name.
-            var revenueOffices = !taxOffice.Items.Any() ? null : taxOffice.Items.Where(x => !string.IsNullOrEmpty(x.RevenueOfficeName)).ToDictionary(x => x.Id.Value, v => new MyOffice()
+            var revenueOffices = !taxOffice.Items.Any() ? new Dictionary<string, MyOffice>() : taxOffice.Items.Where(x => !string.IsNullOrEmpty(x.RevenueOfficeName)).ToDictionary(x => x.Id.Value, v => new MyOffice()
             {
                 Id = v.RevenueOfficeId,
                 Name = v.RevenueOfficeName?.Trim(),
@@ -540,9 +541,9 @@ namespace MIS.Infrastructure.Repositories
                 // later batch fails, the batches already saved stay in the cache.
                 var indexReset = 150000;
 
-                // The first batch reads the first 150000 archive rows of all pay statuses, with no
-                // ordering applied.
-                var result = (from a in await _context.InflowAssessmentArchives(CacheTablePayStatus.AllStatus).Take(indexReset).ToListAsync()
+                // The first batch reads the first 150000 archive rows of all pay statuses, ordered
+                // by id.
+                var result = (from a in await _context.InflowAssessmentArchives(CacheTablePayStatus.AllStatus).OrderBy(x => x.Id).Take(indexReset).ToListAsync()
 
                               select _mapper.Map<AssessmentDetailDto>(a)).ToList();
 
@@ -597,8 +598,8 @@ namespace MIS.Infrastructure.Repositories
 
                 indexReset = 250000;
 
-                // The second batch skips 150000 rows and takes up to 250000.
-                result = (from a in await _context.InflowAssessmentArchives(CacheTablePayStatus.AllStatus).Skip(150000).Take(indexReset).ToListAsync()
+                // The second batch skips 150000 rows and takes rows up to offset 250000.
+                result = (from a in await _context.InflowAssessmentArchives(CacheTablePayStatus.AllStatus).OrderBy(x => x.Id).Skip(150000).Take(indexReset - 150000).ToListAsync()
 
                           select _mapper.Map<AssessmentDetailDto>(a)).ToList();
 
@@ -644,8 +645,8 @@ namespace MIS.Infrastructure.Repositories
 
                 indexReset = 350000;
 
-                // The third batch skips 250000 rows and takes up to 350000.
-                result = (from a in await _context.InflowAssessmentArchives(CacheTablePayStatus.AllStatus).Skip(250000).Take(indexReset).ToListAsync()
+                // The third batch skips 250000 rows and takes rows up to offset 350000.
+                result = (from a in await _context.InflowAssessmentArchives(CacheTablePayStatus.AllStatus).OrderBy(x => x.Id).Skip(250000).Take(indexReset - 250000).ToListAsync()
 
                           select _mapper.Map<AssessmentDetailDto>(a)).ToList();
 
@@ -692,9 +693,8 @@ namespace MIS.Infrastructure.Repositories
 
                 indexReset = 500000;
 
-                // The fourth batch skips 350000 rows and takes up to 500000. Archive rows past
-                // offset 850000 are not copied.
-                result = (from a in await _context.InflowAssessmentArchives(CacheTablePayStatus.AllStatus).Skip(350000).Take(indexReset).ToListAsync()
+                // The fourth batch skips 350000 rows and takes every remaining archive row.
+                result = (from a in await _context.InflowAssessmentArchives(CacheTablePayStatus.AllStatus).OrderBy(x => x.Id).Skip(350000).ToListAsync()
 
                           select _mapper.Map<AssessmentDetailDto>(a)).ToList();
 
