@@ -145,12 +145,12 @@ namespace MIS.Infrastructure.Repositories
                                        where
                                            !filter.AgencyLocations.Any() ||
                                            (
-                                               filter.AgencyLocations.Contains(ar2 != null ? ar2.RevenueOfficeId.ToString() : ar1.RevenueOfficeId.ToString())
+                                               filter.AgencyLocations.Contains(ar2 != null ? ar2.RevenueOfficeId.ToString() : ar1?.RevenueOfficeId.ToString())
                                            )
                                        select new
                                        {
                                            Assessment = A,
-                                           Regs = ar2 == null ? new TaxPayerArchiveResult[] { ar1 } : new TaxPayerArchiveResult[] { ar1, ar2 }
+                                           Regs = new TaxPayerArchiveResult[] { ar1, ar2 }.Where(r => r != null).ToArray()
                                        };
 
                 // A missing TaxpayerTypeId keeps every row; otherwise any attached registration
@@ -193,7 +193,7 @@ namespace MIS.Infrastructure.Repositories
 
             // Paging defaults: a null Offset is 0 and a null Limit is 1000, and any larger Limit
             // is capped, so Limit 5000 still yields at most 1000 rows.
-            var ___list = response.Where(x => string.IsNullOrWhiteSpace(x.RevenueCode) || _revenueCode.Contains(x.RevenueCode)).Where(x => x.AgentUtin == null || filter.PayerUtin.Contains(x.AgentUtin)).Where(x => x.RevenueCode == null || filter.RevenueCode == null || x.RevenueCode == filter.RevenueCode).Where(x => x.RevenueCode == null || filter.NotRevenueCode == null || x.RevenueCode != filter.NotRevenueCode).Where(x => x.DateCreated == null || filter.StartDate == null || x.DateCreated >= filter.StartDate)
+            var ___list = response.Where(x => string.IsNullOrWhiteSpace(x.RevenueCode) || _revenueCode.Contains(x.RevenueCode)).Where(x => x.AgentUtin == null || filter.PayerUtin == null || filter.PayerUtin.Contains(x.AgentUtin)).Where(x => x.RevenueCode == null || filter.RevenueCode == null || x.RevenueCode == filter.RevenueCode).Where(x => x.RevenueCode == null || filter.NotRevenueCode == null || x.RevenueCode != filter.NotRevenueCode).Where(x => x.DateCreated == null || filter.StartDate == null || x.DateCreated >= filter.StartDate)
                 .Where(x => x.DateCreated == null || filter.EndDate == null || x.DateCreated <= filter.EndDate).Where(x => x.DateCreated == null || x.DateCreated == default || x.DateCreated.Value.Year >= filter.FromYear).Where(x => x.DateCreated == null || x.DateCreated == default || x.DateCreated.Value.Year <= filter.ToYear).Skip(filter.Offset ?? 0).Take(Math.Min(filter.Limit ?? 1000, 1000)).ToArray();
 
             // Left joins keep assessments that have no matching revenue code, agency or payer;
@@ -228,6 +228,27 @@ namespace MIS.Infrastructure.Repositories
             {
                 query = query.Where(x => filter.AgencyCodes.Contains(x.Assessment.AgencyCode));
             }
+
+            if (filter.NotAgencyCodes != null && filter.NotAgencyCodes.Length > 0)
+                query = query.Where(x => !filter.NotAgencyCodes.Contains(x.Assessment.AgencyCode));
+
+            if (filter.AssessmentId != null)
+                query = query.Where(x => x.Assessment.Id == new AssessmentID(filter.AssessmentId.Value));
+
+            if (filter.StartDate.HasValue)
+                query = query.Where(x => x.Assessment.DateCreated >= filter.StartDate.Value);
+
+            if (filter.EndDate.HasValue)
+                query = query.Where(x => x.Assessment.DateCreated <= filter.EndDate.Value);
+
+            if (taxPayerArchiveFilter.AgencyLocations != null && taxPayerArchiveFilter.AgencyLocations.Length > 0)
+                query = query.Where(x => taxPayerArchiveFilter.AgencyLocations.Contains(x.Assessment.RevenueOfficeId.ToString()));
+
+            if (taxPayerArchiveFilter.AgentUtins != null && taxPayerArchiveFilter.AgentUtins.Count > 0)
+                query = query.Where(x => taxPayerArchiveFilter.AgentUtins.Contains(x.Assessment.AgentUtin ?? "~"));
+
+            if (!string.IsNullOrWhiteSpace(taxPayerArchiveFilter.AgentUtin))
+                query = query.Where(x => x.Assessment.AgentUtin == taxPayerArchiveFilter.AgentUtin);
 
 
             // Once a year bound is set, assessments with no DateCreated are excluded.
