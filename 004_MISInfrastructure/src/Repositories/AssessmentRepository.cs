@@ -116,8 +116,8 @@ namespace MIS.Infrastructure.Repositories
                     filter.StartDate.Value))
                 .Where(x => !filter.EndDate.HasValue || (x.DateCreated.HasValue && x.DateCreated <=
                     filter.EndDate.Value))
-                .Where(x => !filter.FromYear.HasValue || x.DateCreated!.Value.Year >= filter.FromYear.Value)
-                .Where(x => !filter.ToYear.HasValue || x.DateCreated!.Value.Year <= filter.ToYear.Value);
+                .Where(x => !filter.FromYear.HasValue || (x.DateCreated.HasValue && x.DateCreated.Value.Year >= filter.FromYear.Value))
+                .Where(x => !filter.ToYear.HasValue || (x.DateCreated.HasValue && x.DateCreated.Value.Year <= filter.ToYear.Value));
 
 
             if (taxPayerArchiveFilter.RevenueOfficeId.HasValue)
@@ -170,6 +170,8 @@ namespace MIS.Infrastructure.Repositories
             if (filter.StartDate.HasValue)
                 filterParts.Add("StartDate=" + filter.StartDate.Value.ToString("yyyy-MM-dd"));
             if (filter.EndDate.HasValue) filterParts.Add("EndDate=" + filter.EndDate.Value.ToString("yyyy-MM-dd"));
+            if (filter.FromYear.HasValue) filterParts.Add("FromYear=" + filter.FromYear.Value.ToString());
+            if (filter.ToYear.HasValue) filterParts.Add("ToYear=" + filter.ToYear.Value.ToString());
 
             if (taxPayerArchiveFilter.RevenueOfficeId.HasValue)
                 filterParts.Add("RevenueOfficeId=" + taxPayerArchiveFilter.RevenueOfficeId.Value.ToString());
@@ -197,7 +199,7 @@ namespace MIS.Infrastructure.Repositories
             {
                 // Each Where below adds a predicate to one database query. Nothing is read until
                 // ToListAsync.
-                var data = _assessmentCacheRepository.AsQueryable();
+                var data = __assessmentCacheRepository.AsQueryable();
 
                 if (filter.NotAgencyCodes is not null && filter.NotAgencyCodes.Length > 0)
                 {
