@@ -46,7 +46,7 @@ internal class TaxCertificateCacheRepository : Repository<TaxCertificateCache, M
     public new async Task DeleteAsync(long id)
     {
         // When no record matches, nothing is removed and no error is raised.
-        var certificate = await _dbSet.FindAsync(id);
+        var certificate = await _dbSet.FindAsync(new MIS.Domain.CacheDBStrategy.TaxCertificate.TaxCertificateId(id.ToString()));
         if (certificate != null)
         {
             _dbSet.Remove(certificate);
