@@ -58,9 +58,9 @@ namespace MIS.Infrastructure.Repositories
                         });
                     // Payers with no matching office entry, including a null PayerID (looked up as
                     // "~"), fall back to the headquarters office id and name, LGA id "0" and an
-                    // unclassified LGA name. For example, a payment whose payer is missing from
-                    // the filtered archive is reported under headquarters.
-                    return _query.Result.Select(cr => new CollectionReportDto
+                    // unclassified LGA name. The projected rows then pass through the same filter
+                    // as shared-cache results, so payers outside the archive filter are excluded.
+                    return FilterCacheResult(_query.Result.Select(cr => new CollectionReportDto
                     {
                         RevenueOfficeId = revenueOffices.ContainsKey(cr.PayerID ?? "~") ? 
                         revenueOffices[cr.PayerID ?? "~"].Id.ToString() : headquarterRevenuneOfficeId.ToString(),
@@ -112,11 +112,10 @@ namespace MIS.Infrastructure.Repositories
                         ChannelCode = cr.ChannelCode,
                         PayerUtin = cr.PayerUtin,
                         DratetraReceipt = cr.DratetraReceipt,
-                    }).ToList();
+                    }).ToList().AsQueryable(), filter, taxPayerArchiveFilter).ToList();
                 }
                 // Shared-cache results are filtered in memory by both filters here. Fresh results
-                // return earlier and do not pass through this filter, so their scope is set only
-                // by the query built from the filter and by which payers get an office.
+                // return earlier after passing through the same filter.
                 return FilterCacheResult(results.AsQueryable(), filter, taxPayerArchiveFilter).ToList();
             }
             var result = await FilterTableCacheResult(filter, taxPayerArchiveFilter);
