@@ -342,7 +342,7 @@ internal partial class CollectionReportRepository : Repository<CollectionsReport
         // This shares the prefix with the other methods. The "all" segment separates this cache
         // from the grouped report's.
         const string cacheType = nameof(CollectionsReportArchive);
-        var key = $"{cacheType}:all:{filter.RevenueOfficeId}:{filter.PayerId}" +
+        var key = $"{cacheType}:all:{filter.RevenueOfficeId}:{filter.PayerId}:{filter.RevenueCode}" +
                   $":{filter.RevenueName}:{filter.PaymentStatus}:{filter.BankCode}:{filter.BranchCode}" +
                   $":{filter.RevenueOfficeId}:{filter.StartDate}-{filter.EndDate}";
         // A null result means a miss. A cached empty list is returned as-is.
