@@ -36,10 +36,11 @@ internal partial class CollectionReportRepository : Repository<CollectionsReport
             if (!dbParameters.Any())
                 return _database.SqlQuery<CollectionReportDto>(CommandType.Text, "SELECT CAST(NULL AS nvarchar(50)) AS PersonId, CAST(NULL AS nvarchar(50)) AS PersonType, CAST(NULL AS nvarchar(100)) AS PhoneNumber, CAST(NULL AS nvarchar(100)) AS EmailAddress, CAST(NULL AS forte_money_type) AS Amount, CAST(NULL AS int) AS Year, CAST(NULL AS int) AS Month, CAST(NULL AS datetime2) AS FiledOnDate, CAST(NULL AS nvarchar(50)) AS MerchantCode, CAST(NULL AS nvarchar(50)) AS MerchantName, CAST(NULL AS nvarchar(50)) AS SubmissionStatus, CAST(NULL AS int) AS InstitutionId, CAST(NULL AS nvarchar(50)) AS InstitutionName, CAST(NULL AS nvarchar(50)) AS CustomerName WHERE 1 = 0");
 
-            if (!yearFilter.HasValue)
+            int? financialYear = filter.Year ?? yearFilter;
+            if (!financialYear.HasValue)
                 return FetchCollectionsFromArchivesAsync(dbParameters);
 
-            return FetchCollectionsFromArchivesAsync(dbParameters).Where(x => x.Year == yearFilter);
+            return FetchCollectionsFromArchivesAsync(dbParameters).Where(x => x.Year == financialYear);
         };
 
         // On a cache miss the database query is built with the same merchant scope and year rules
@@ -59,7 +60,7 @@ internal partial class CollectionReportRepository : Repository<CollectionsReport
         // Rows that agree on customer, period, amount, merchant, status, institution and filing
         // day collapse into one entry whose FiledOnDate is the latest time on that day. Two
         // filings for the same customer and amount on one day therefore appear once.
-        return await collectionsList
+        return collectionsList
             .AsQueryable()
             .GroupBy(a => new { a.CustomerName, a.Year, a.Month, a.Amount, a.MerchantCode, a.MerchantName, a.SubmissionStatus, a.InstitutionName, a.FiledOnDate.Date })
             .Select(a => new CollectionReportCache
@@ -73,7 +74,7 @@ internal partial class CollectionReportRepository : Repository<CollectionsReport
                 Amount = a.Key.Amount,
                 Year = a.Key.Year,
                 Month = a.Key.Month
-            }).ToListAsync();
+            }).ToList();
     }
 
     /// <summary>
