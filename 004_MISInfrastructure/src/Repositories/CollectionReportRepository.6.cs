@@ -211,10 +211,11 @@ internal partial class CollectionReportRepository : Repository<MIS.Domain.Collec
 
     public async Task<List<CollectionTrendsDto>> GetCollectionTrends(CollectionTrendsFilter filter)
     {
-        // Unlike the yearly summary, rates are not narrowed to one year, so First() takes
-        // whichever rate comes first across the whole range. Every year in the range is then
-        // divided by that same rate.
-        IEnumerable<decimal> exchangeRates = (await GetExchangeRateMonthlySum(new FilterExchangeRate() { YearFrom = filter.FromYear, YearTo = filter.ToYear }))
+        // Each year in the range is divided by the first rate found for that year. A year with
+        // no rate falls back to the first rate available.
+        var rangeRates = await GetExchangeRateMonthlySum(new FilterExchangeRate() { YearFrom = filter.FromYear, YearTo = filter.ToYear });
+        var ratesByYear = rangeRates.GroupBy(t => t.Year).ToDictionary(g => g.Key, g => g.First().CurrencyExchangeRate);
+        IEnumerable<decimal> exchangeRates = rangeRates
             .Select(t => t.CurrencyExchangeRate);
 
         if (!exchangeRates.Any())
@@ -246,7 +247,7 @@ internal partial class CollectionReportRepository : Repository<MIS.Domain.Collec
                Year = g.Key.Year.ToString(),
                Month = new DateTime(g.Key.Year, g.Key.Month, 1).ToString("MMM"),
                NumericMonth = g.Key.Month,
-               CollectionAmount = g.Sum(c => c.TotalPrependedRealValue / (from t in exchangeRates select t).First())
+               CollectionAmount = g.Sum(c => c.TotalPrependedRealValue / (ratesByYear.TryGetValue(g.Key.Year, out var rate) ? rate : exchangeRates.First()))
            })
            .Distinct()
            .GroupBy(t => t.Year)
@@ -275,7 +276,7 @@ internal partial class CollectionReportRepository : Repository<MIS.Domain.Collec
                Month = new DateTime(g.Key.Year, g.Key.Month, 1).ToString("MMM"),
 
                NumericMonth = g.Key.Month,
-               CollectionAmount = g.Sum(c => c.PrependedRealValue / (from t in exchangeRates select t).First())
+               CollectionAmount = g.Sum(c => c.PrependedRealValue / (ratesByYear.TryGetValue(g.Key.Year, out var rate) ? rate : exchangeRates.First()))
            })
            .Distinct()
            .GroupBy(t => t.Year)
@@ -304,7 +305,7 @@ internal partial class CollectionReportRepository : Repository<MIS.Domain.Collec
                Month = new DateTime(g.Key.Year, g.Key.Month, 1).ToString("MMM"),
 
                NumericMonth = g.Key.Month,
-               CollectionAmount = g.Sum(c => (c.PrependedRealValue + c.ParafiskalPrependedRealValue) / (from t in exchangeRates select t).First())
+               CollectionAmount = g.Sum(c => (c.PrependedRealValue + c.ParafiskalPrependedRealValue) / (ratesByYear.TryGetValue(g.Key.Year, out var rate) ? rate : exchangeRates.First()))
            })
            .Distinct()
            .GroupBy(t => t.Year)
