@@ -275,7 +275,7 @@ namespace MIS.Infrastructure.Repositories
             };
             // Query assessments grouped by year and month
             var assessmentTrends = (await _assessmentService.AssessmentsAsync(locationfilter, filter))
-                .Where(x => x.DateCreated >= fromDate && x.DateCreated <= toDate)
+                .Where(x => x.DateCreated.HasValue && (fromDate == null || x.DateCreated >= fromDate) && (toDate == null || x.DateCreated <= toDate))
                 .GroupBy(x => new { x.DateCreated.Value.Year, x.DateCreated.Value.Month })
                 .Select(g => new
                 {
@@ -293,17 +293,16 @@ namespace MIS.Infrastructure.Repositories
         var years = Enumerable.Range(fromYear, toYear - fromYear + 1).ToList();
         var allMonths = Enumerable.Range(1, 12).ToList();
 
-        // Months come from the current culture's abbreviated names, but the sort parses them with
-        // the invariant culture. Under a culture whose short month names differ from the invariant
-        // ones, ParseExact throws a FormatException. Each year expands to twelve entries, so
-        // months without assessments still appear with an amount of 0.
+        // Months come from the current culture's abbreviated names, and the sort parses them with
+        // the same culture. Each year expands to twelve entries, so months without assessments
+        // still appear with an amount of 0.
         var trends = years
             .SelectMany(year => allMonths.Select(month => new TrendData
             {
                 Date = $"{CultureInfo.CurrentCulture.DateTimeFormat.GetAbbreviatedMonthName(month)} {year}",
                 Amount = assessmentTrends.FirstOrDefault(x => x.Year == year && x.Month == month)?.Amount ?? 0
             }))
-            .OrderBy(x => DateTime.ParseExact(x.Date, "MMM yyyy", CultureInfo.InvariantCulture))
+            .OrderBy(x => DateTime.ParseExact(x.Date, "MMM yyyy", CultureInfo.CurrentCulture))
             .ToList();
 
             return new AssessmentTrendsResponse
@@ -364,7 +363,7 @@ namespace MIS.Infrastructure.Repositories
             // Query collection trends grouped by year and month
 
             var collectionTrends = collectionsQuery
-            .Where(x => x.PaymentDate >= fromDate && x.PaymentDate <= toDate)
+            .Where(x => (fromDate == null || x.PaymentDate >= fromDate) && (toDate == null || x.PaymentDate <= toDate))
             .GroupBy(x => new { Year = x.PaymentDate.Year, Month = x.PaymentDate.Month })
             .Select(g => new
             {
@@ -382,8 +381,8 @@ namespace MIS.Infrastructure.Repositories
         var years = Enumerable.Range(fromYear, toYear - fromYear + 1).ToList();
         var allMonths = Enumerable.Range(1, 12).ToList();
 
-        // Labels are built with the current culture's month abbreviations but parsed back with the
-        // invariant culture. The two must agree or ParseExact throws. Every month of every year in
+        // Labels are built with the current culture's month abbreviations and parsed back with the
+        // current culture. The two must agree or ParseExact throws. Every month of every year in
         // the range is emitted, so the series has no gaps, and months with no payments show 0.
         var trends = years
             .SelectMany(year => allMonths.Select(month => new TrendData
@@ -391,7 +390,7 @@ namespace MIS.Infrastructure.Repositories
                 Date = $"{CultureInfo.CurrentCulture.DateTimeFormat.GetAbbreviatedMonthName(month)} {year}",
                 Amount = collectionTrends.FirstOrDefault(x => x.Year == year && x.Month == month)?.Amount ?? 0
             }))
-            .OrderBy(x => DateTime.ParseExact(x.Date, "MMM yyyy", CultureInfo.InvariantCulture))
+            .OrderBy(x => DateTime.ParseExact(x.Date, "MMM yyyy", CultureInfo.CurrentCulture))
             .ToList();
 
             return new CollectionTrendsResponse
