@@ -743,7 +743,7 @@ namespace MIS.Infrastructure.Repositories
                     Label = $"{CultureInfo.CurrentCulture.DateTimeFormat.GetAbbreviatedMonthName(date.Month)} {date.Year}",
                     Count = dataDict.GetValueOrDefault((date.Year, date.Month), 0)
                 })
-                .OrderBy(x => DateTime.ParseExact(x.Label, "MMM yyyy", CultureInfo.InvariantCulture))
+                .OrderBy(x => new DateTime(x.Year, x.Month, 1))
                 .ToList();
 
             return new TrendsData
@@ -915,10 +915,9 @@ namespace MIS.Infrastructure.Repositories
                     var revenueOffices =  _regArchive.Where(x=> string.IsNullOrEmpty(x.RevenueOfficeName)==false)
                         .ToDictionary(k=> k.Id.Value,v => new MyOffice { Id = v.RevenueOfficeId, Name = v.RevenueOfficeName.Trim(), LgaID = v.LgaId, LgaName = v.LgaName } );
 
-                    // Live results apply only the certificate filter. The caller's office and UTIN
-                    // filters are not applied to these rows. Because of this, office-filtered
-                    // requests return unfiltered data until a copy of the data exists.
-                    return query.Select(a => new TaxCertificateDTO
+                    // Live results are filtered in memory with the same rules as the cache copy,
+                    // including the caller's office, UTIN and agency-code filters.
+                    return FilterCacheResult(query.Select(a => new TaxCertificateDTO
                     {
                         RevenueOfficeId = revenueOffices.ContainsKey(a.Utin ?? "~") ? revenueOffices[a.Utin ?? "~"].Id : 0,
                         
@@ -951,7 +950,7 @@ namespace MIS.Infrastructure.Repositories
                         AssessmentYear = a.AssessmentYear,
                         TaxCertificateId = a.TaxCertificateId,
                         PayerType=a.PayerType
-                    }).ToList();
+                    }).ToList(), filter, taxPayerArchiveFilter).ToList();
                 }
                 else
                 {
