@@ -92,6 +92,7 @@ namespace MIS.Infrastructure.Repositories
             }
             if (filter.AgencyLocations is not null && filter.AgencyLocations.Length > 0)
             {
+                fields += $"_{String.Join("-", filter.AgencyLocations)}";
                 // AgencyLocations holds strings, so the office id is converted to text before
                 // Contains. For example, office 12 matches the entry "12".
                 resultQuery = resultQuery.Where(t => t.RevenueOfficeId.HasValue && filter.AgencyLocations.Contains(t.RevenueOfficeId.Value.ToString()));
@@ -108,8 +109,8 @@ namespace MIS.Infrastructure.Repositories
             }
             if (filter.FromYear != null)
             {
-                fields += $"_Les{filter.FromYear}";
-                resultQuery = resultQuery.Where(t => t.DateCreated.HasValue && t.DateCreated.Value.Year <= filter.FromYear);
+                fields += $"_Frm{filter.FromYear}";
+                resultQuery = resultQuery.Where(t => t.DateCreated.HasValue && t.DateCreated.Value.Year >= filter.FromYear);
             }
             if (filter.LessThanOrEqualYear != null)
             {
@@ -190,6 +191,7 @@ namespace MIS.Infrastructure.Repositories
             }
             if (filter.AgencyLocations is not null && filter.AgencyLocations.Length > 0)
             {
+                fields += $"_{String.Join("-", filter.AgencyLocations)}";
                 resultQuery = resultQuery.Where(t => t.RevenueOfficeId.HasValue && filter.AgencyLocations.Contains(t.RevenueOfficeId.Value.ToString()));
             }
             if (filter.Year != null)
@@ -204,8 +206,8 @@ namespace MIS.Infrastructure.Repositories
             }
             if (filter.FromYear != null)
             {
-                fields += $"_Les{filter.FromYear}";
-                resultQuery = resultQuery.Where(t => t.DateCreated.HasValue && t.DateCreated.Value.Year <= filter.FromYear);
+                fields += $"_Frm{filter.FromYear}";
+                resultQuery = resultQuery.Where(t => t.DateCreated.HasValue && t.DateCreated.Value.Year >= filter.FromYear);
             }
             if (filter.LessThanOrEqualYear != null)
             {
@@ -270,7 +272,7 @@ namespace MIS.Infrastructure.Repositories
             if (filter.FromYear != null)
             {
                 filterText += $"_Les{filter.FromYear}";
-                resultQuery = resultQuery.Where(t => t.DateCreated.HasValue && t.DateCreated.Value.Year <= filter.FromYear);
+                resultQuery = resultQuery.Where(t => t.DateCreated.HasValue && t.DateCreated.Value.Year >= filter.FromYear);
             }
             if (filter.LessThanOrEqualYear != null)
             {
