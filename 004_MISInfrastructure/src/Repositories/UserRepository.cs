@@ -176,7 +176,7 @@ internal sealed class UserRepository : Repository<User, UserId>, IUserRepository
 
     public async Task<IEnumerable<User>> GetUsersAsync()
     {
-        var users = await _users.Include(u => u.UserRoles).ToListAsync();
+        var users = await _users.Include(u => u.UserRoles).ThenInclude(ur => ur.Role).ToListAsync();
 
         foreach (var user in users)
         {
