@@ -60,7 +60,7 @@ namespace MIS.Infrastructure.Repositories
                          if (r.ExpectedAmountWithHeld > 0)
                          {
                              finalResult = (r.AmountWithHeld * decimalPlaced) / r.ExpectedAmountWithHeld;
-                             return finalResult == 0 ? r.AmountWithHeld : 0;
+                             return finalResult;
 
                          }
                          return 0;
@@ -90,7 +90,7 @@ namespace MIS.Infrastructure.Repositories
                         if (r.ExpectedAmountWithHeld > 0)
                         {
                             finalResult = (r.AmountWithHeld * decimalPlaced) / r.ExpectedAmountWithHeld;
-                            return finalResult == 0 ? r.AmountWithHeld : 0;
+                            return finalResult;
 
                         }
                         return 0;
@@ -120,7 +120,7 @@ namespace MIS.Infrastructure.Repositories
                 if (r.ExpectedAmountWithHeld > 0)
                 {
                     finalResult = (r.AmountWithHeld * decimalPlaced) / r.ExpectedAmountWithHeld;
-                    return finalResult == 0 ? r.AmountWithHeld : 0;
+                    return finalResult;
 
                 }
                 return 0;
