@@ -21,7 +21,7 @@ public partial class WithholdingReturnRepository : IWithholdingReturnRepository
             if (gCached == null)
             {
                 var _regArchive = (await _taxpayerPayerRegArchives.GetFilteredTaxPayerArchivesAsync(taxPayerArchiveFilter, false)).ToList();
-                var query = AllWithHoldinRecords(filter);
+                var query = AllWithHoldinRecords(filter, taxPayerArchiveFilter);
                 // Result blocks until AllWithHoldinRecords has finished. The agent UTINs go into a
                 // set, so each agent is looked up only once.
                 var agentUtins = query.Result.Select(x => x.TaxAgentUtin).ToHashSet();
