@@ -44,9 +44,10 @@ namespace MIS.Infrastructure.Repositories
                     try
                     {
                         // This opens the repository's shared connection, not conn.
-                        // BeginTransaction on the next line is called on conn, which this attempt
-                        // never opens.
+                        // BeginTransaction on the next line is called on conn, which is opened
+                        // just before it.
                         OpenConnection();
+                        conn.Open();
 
                         using var trans = conn.BeginTransaction(IsolationLevel.ReadCommitted);
                         // Passing false lets each loader fill in revenue offices when any cached
@@ -118,10 +119,10 @@ namespace MIS.Infrastructure.Repositories
 
                         // Categories are grouped by TaxAgentUtin. TaxYear is the earliest year for
                         // that payer; it is left null when the data comes from the cache. The
-                        // last-payment dates are taken over every deduplicated row, not just the
-                        // group's own rows. With agency code "34" split out, local payments use
+                        // last-payment dates are taken over the group's own deduplicated rows.
+                        // With agency code "34" split out, local payments use
                         // every other code and foreign payments use "34" only. In cache mode,
-                        // local payments cover all rows and the foreign date is left null.
+                        // local payments cover all of the group's rows and the foreign date is left null.
                         var withholdingCategories = withholdingReturnsGrouped.GroupBy(c => c.TaxAgentUtin)
                             .AsQueryable()
                             .Select(g => new WithholdingCategoryDto
@@ -135,14 +136,14 @@ namespace MIS.Infrastructure.Repositories
                                 TotalAmountWithness = g.Sum(s => s.AmountPaid),
                                 TotalDebtAmount = (g.Sum(s => s.ExpectedAmountWithHeld) - g.Sum(s => s.AmountPaid)),
                                 LastLocalPaymentDate = isFromCacheDB ?
-                                                    withholdingReturnsGrouped
-                                                    .OrderByDescending(p => p.AmountPaidOn).FirstOrDefault().AmountPaidOn :
-                                                    withholdingReturnsGrouped
+                                                    g
+                                                    .OrderByDescending(p => p.AmountPaidOn).Select(p => p.AmountPaidOn).FirstOrDefault() :
+                                                    g
                                                     .Where(x => x.AgencyCode != "34")
-                                                    .OrderByDescending(p => p.AmountPaidOn).FirstOrDefault().AmountPaidOn,
-                                LastForeignPaymentDate = isFromCacheDB ? null : withholdingReturnsGrouped
+                                                    .OrderByDescending(p => p.AmountPaidOn).Select(p => p.AmountPaidOn).FirstOrDefault(),
+                                LastForeignPaymentDate = isFromCacheDB ? null : g
                                                         .Where(x => x.AgencyCode == "34")
-                                                        .OrderByDescending(p => p.AmountPaidOn).FirstOrDefault().AmountPaidOn,
+                                                        .OrderByDescending(p => p.AmountPaidOn).Select(p => p.AmountPaidOn).FirstOrDefault(),
                             })
                             .OrderBy(a => a.TaxYear)
                             .ThenBy(a => a.TaxAgentUtin)
@@ -150,11 +151,12 @@ namespace MIS.Infrastructure.Repositories
                             .ToList();
 
                         // Groups payments by payer and the full AmountPaidOn value. The totals
-                        // compare rows by date only, and .Value throws when AmountPaidOn is null.
+                        // compare rows by date only, and rows with no AmountPaidOn are left out.
                         // Distinct counts unique WithholdingReturnIds in the raw rows for that
                         // payer and day, and duplicates are raw rows minus that. This sequence
                         // stays deferred until BulkInsertAsync enumerates it.
                         var dateOfPayments = withholdingReturnsGrouped
+                            .Where(q => q.AmountPaidOn.HasValue)
                             .GroupBy(q => new { q.TaxAgentUtin, q.AmountPaidOn })
                             .AsQueryable()
                             .Select(g => new PaymentHistoryDto
@@ -163,17 +165,17 @@ namespace MIS.Infrastructure.Repositories
                                 AmountPaidOn = g.Key.AmountPaidOn.Value.Date,
 
                                 TotalDistinctRecords = withholdingReturns.AsQueryable()
-                                                        .Where(x => x.AmountPaidOn.Value.Date == g.Key.AmountPaidOn.Value.Date &&
+                                                        .Where(x => x.AmountPaidOn.HasValue && x.AmountPaidOn.Value.Date == g.Key.AmountPaidOn.Value.Date &&
                                                        x.TaxAgentUtin == g.Key.TaxAgentUtin)
                                                        .GroupBy(j => j.WithholdingReturnId)
                                                        .Select(s => s.Key)
                                                        .ToList().Count(),
 
                                 TotalDuplicateRecords = (withholdingReturns.AsQueryable()
-                                                        .Where(x => x.AmountPaidOn.Value.Date == g.Key.AmountPaidOn.Value.Date &&
+                                                        .Where(x => x.AmountPaidOn.HasValue && x.AmountPaidOn.Value.Date == g.Key.AmountPaidOn.Value.Date &&
                                                        x.TaxAgentUtin == g.Key.TaxAgentUtin).Count()) -
                                                                     (withholdingReturns.AsQueryable()
-                                                        .Where(x => x.AmountPaidOn.Value.Date == g.Key.AmountPaidOn.Value.Date &&
+                                                        .Where(x => x.AmountPaidOn.HasValue && x.AmountPaidOn.Value.Date == g.Key.AmountPaidOn.Value.Date &&
                                                        x.TaxAgentUtin == g.Key.TaxAgentUtin)
                                                        .GroupBy(j => j.WithholdingReturnId)
                                                        .Select(s => s.Key)
@@ -229,11 +231,11 @@ namespace MIS.Infrastructure.Repositories
                             //Retag record to ensure the revenue offices corresponding with their taxpayers or use the office, tax payer was registered with. More logically, this might not be important
                             withholdingReturns = withholdingReturns.Select(w => new WithholdingReturnDto
                             {
-                                RevenueOfficeId = revenueOffices.ContainsKey(string.IsNullOrWhiteSpace(w.TaxAgentUtin) ? "~" : w.TaxAgentUtin) ? revenueOffices[string.IsNullOrWhiteSpace(w.TaxAgentUtin) ? "~" : w.TaxAgentUtin].Id : revenueOffices["~"].Id,
-                                RevenueOfficeName = revenueOffices.ContainsKey(string.IsNullOrWhiteSpace(w.TaxAgentUtin) ? "~" : w.TaxAgentUtin) ? revenueOffices[string.IsNullOrWhiteSpace(w.TaxAgentUtin) ? "~" : w.TaxAgentUtin].Name : revenueOffices["~"].Name,
+                                RevenueOfficeId = revenueOffices.ContainsKey(string.IsNullOrWhiteSpace(w.TaxAgentUtin) ? "~" : w.TaxAgentUtin) ? revenueOffices[string.IsNullOrWhiteSpace(w.TaxAgentUtin) ? "~" : w.TaxAgentUtin].Id : w.RevenueOfficeId,
+                                RevenueOfficeName = revenueOffices.ContainsKey(string.IsNullOrWhiteSpace(w.TaxAgentUtin) ? "~" : w.TaxAgentUtin) ? revenueOffices[string.IsNullOrWhiteSpace(w.TaxAgentUtin) ? "~" : w.TaxAgentUtin].Name : w.RevenueOfficeName,
 
-                                LgaId = revenueOffices.ContainsKey(string.IsNullOrWhiteSpace(w.TaxAgentUtin) ? "~" : w.TaxAgentUtin) ? revenueOffices[string.IsNullOrWhiteSpace(w.TaxAgentUtin) ? "~" : w.TaxAgentUtin].LgaID : revenueOffices["~"].LgaID,
-                                LgaName = revenueOffices.ContainsKey(string.IsNullOrWhiteSpace(w.TaxAgentUtin) ? "~" : w.TaxAgentUtin) ? revenueOffices[string.IsNullOrWhiteSpace(w.TaxAgentUtin) ? "~" : w.TaxAgentUtin].LgaName : revenueOffices["~"].LgaName,
+                                LgaId = revenueOffices.ContainsKey(string.IsNullOrWhiteSpace(w.TaxAgentUtin) ? "~" : w.TaxAgentUtin) ? revenueOffices[string.IsNullOrWhiteSpace(w.TaxAgentUtin) ? "~" : w.TaxAgentUtin].LgaID : w.LgaId,
+                                LgaName = revenueOffices.ContainsKey(string.IsNullOrWhiteSpace(w.TaxAgentUtin) ? "~" : w.TaxAgentUtin) ? revenueOffices[string.IsNullOrWhiteSpace(w.TaxAgentUtin) ? "~" : w.TaxAgentUtin].LgaName : w.LgaName,
 
                                 AgencyCode = w.AgencyCode,
                                 AgencyName = w.AgencyName,
