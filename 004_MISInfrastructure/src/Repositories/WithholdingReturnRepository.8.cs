@@ -48,7 +48,7 @@ public partial class WithholdingReturnRepository : IWithholdingReturnRepository
 					LEFT JOIN [dbo].[PayerLocations] p ON p.id = payer.locationId
 					LEFT JOIN [egov-adhr-vwls].[gap.SyncBranch3] b ON p.mofBranchid = b.branchNo";
         List<string> whereClauses = [];
-        List<string> orderBy = [];
+        List<string> orderBy = ["wt.payerId", "wt.taxpayerRegistrationNo", "wt.startDateFormatted"];
         var parameters = new DynamicParameters();
         // CitizenId is mandatory. A missing or non-GUID value throws, so every query is limited to
         // a single citizen's payers.
@@ -176,6 +176,7 @@ public partial class WithholdingReturnRepository : IWithholdingReturnRepository
                 var entityToUpdate = _withholdingReturnCaches.Local.FirstOrDefault(e => e.Id == entity.Id);
                 if (entityToUpdate != null)
                 {
+                    _withholdingReturnCaches.Entry(entityToUpdate).CurrentValues.SetValues(entity);
                     _withholdingReturnCaches.Update(entityToUpdate);
                 }
                 else
