@@ -66,7 +66,7 @@ namespace MIS.Infrastructure.Repositories
             });
 
             // Each filter that is set appends "_" plus its value, in the fixed order start, end,
-            // UTIN, tax type. With start and UTIN set, the key ends "_{start}_{utin}". With no
+            // UTIN, tax type, agency codes. With start and UTIN set, the key ends "_{start}_{utin}". With no
             // filters it is empty, and all unfiltered calls for a user share one entry.
             var cacheKey = $"";
 
@@ -94,7 +94,8 @@ namespace MIS.Infrastructure.Repositories
             // A null or empty AgencyCodes array adds no filter, so every agency code passes.
             if (filter.AgencyCodes != null && filter.AgencyCodes.Length != 0)
             {
-                // Agency codes do not go into the cache key.
+                // Agency codes go into the cache key, joined by commas.
+                cacheKey += $"_{string.Join(",", filter.AgencyCodes)}";
                 withHoldingsQuery = withHoldingsQuery.Where(x => filter.AgencyCodes.Contains(x.AgencyCode));
             }
             // The user id, not an institution id, scopes the key, so each user gets separate cache
@@ -147,7 +148,7 @@ namespace MIS.Infrastructure.Repositories
         /// </summary>
         public async Task<WithholdingReturnDto> GetWithholdingReturns(WithholdingReturnsId id)
         {
-            var query = _withHoldingReturns.Select(x => new WithholdingReturnDto(
+            var query = _withHoldingReturns.Where(x => x.Id == id).Select(x => new WithholdingReturnDto(
                          _appSettings.Value.BIRCode,
                          "BOARD OF INTERNAL REVENUE",
                          x.NameOfContractor,
@@ -175,7 +176,7 @@ namespace MIS.Infrastructure.Repositories
                          x.AmountPaid,
                          x.AmountPaidOn,
                          x.WorkedOn,
-                         x.Id)).Where(x => x.Id == id);
+                         x.Id));
             // Yields null when no return has this id. Rows marked IsDeleted are not excluded here.
             return await query.FirstOrDefaultAsync();
         }
