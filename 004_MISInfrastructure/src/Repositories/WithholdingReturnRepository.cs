@@ -265,6 +265,7 @@ namespace MIS.Infrastructure.Repositories
                 AgencyCode = w.AgencyCode,
                 AgencyName = w.AgencyName,
                 WithholdingReturnId = w.Id.Value,
+                RevenueOfficeId = w.RevenueOfficeId,
                 NameOfContractor = w.NameOfContractor,
                 AddressOfBusinessOutfit = w.AddressOfBusinessOutfit,
                 NatureOfContract = w.NatureOfContract,
@@ -309,7 +310,7 @@ namespace MIS.Infrastructure.Repositories
         {
             // Runs the stored procedure that saves the master records, passing the application
             // database name as @applicationDb. It returns no data to this method.
-            await _dbContext.Database.ExecuteSqlRawAsync("SaveWithholdingTaxMasterRecords",
+            await _dbContext.Database.ExecuteSqlRawAsync("EXEC SaveWithholdingTaxMasterRecords @applicationDb",
                                                  new SqlParameter("@applicationDb", _appSettings.Value.ApplicationDb));
 
             _logger.LogInformation(GetEventId(LogFunction.CosolidateTCC), "Withholding Tax Return master record were completely uploaded");
@@ -410,7 +411,7 @@ namespace MIS.Infrastructure.Repositories
             // This appends the office to the locations that came in on the filter.
             if (taxPayerArchiveFilter.RevenueOfficeId.HasValue)
             {
-                taxPayerArchiveFilter.AgencyLocations = taxPayerArchiveFilter.AgencyLocations.Append($"{taxPayerArchiveFilter.RevenueOfficeId.Value}").ToArray();
+                taxPayerArchiveFilter.AgencyLocations = (taxPayerArchiveFilter.AgencyLocations ?? new List<string>().ToArray()).Append($"{taxPayerArchiveFilter.RevenueOfficeId.Value}").ToArray();
             }
 
 
@@ -525,7 +526,7 @@ namespace MIS.Infrastructure.Repositories
 
             if (taxPayerArchiveFilter.RevenueOfficeId.HasValue)
             {
-                taxPayerArchiveFilter.AgencyLocations = taxPayerArchiveFilter.AgencyLocations.Append($"{taxPayerArchiveFilter.RevenueOfficeId.Value}").ToArray();
+                taxPayerArchiveFilter.AgencyLocations = (taxPayerArchiveFilter.AgencyLocations ?? new List<string>().ToArray()).Append($"{taxPayerArchiveFilter.RevenueOfficeId.Value}").ToArray();
             }
 
 
