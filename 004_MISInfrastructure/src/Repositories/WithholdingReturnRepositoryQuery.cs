@@ -55,8 +55,8 @@ namespace MIS.Infrastructure.Repositories
                                             FullName = k.TaxpayerName +" "+ k.LastName +" "+ k.MiddleName
                                         }).ToList();
 
-            // The dictionary has no "~" entry unless a taxpayer has that Id. So retagging a row
-            // whose UTIN is unknown or blank throws.
+            // The dictionary has no "~" entry unless a taxpayer has that Id. So a row whose UTIN
+            // is unknown or blank keeps its existing office.
             var revenueOffices = taxpayer.Where(x => !string.IsNullOrEmpty(x.RevenueOfficeName)).ToDictionary(k => k.Id.Value, v => new MyOffice
             {
                 Id = v.RevenueOfficeId,
@@ -198,6 +198,8 @@ var finalResult = from a in withHoldings
                                   AmountPaid = a.AmountPaid,
                                   AmountPaidOn = a.AmountPaidOn,
                                   WorkedOn = a.WorkedOn,
+                                  PercentOfTaxWithHeld = a.PercentOfTaxWithHeld,
+                                  FiscalPeriodId = a.FiscalPeriodId,
 
                                   RevenueOfficeId = t != null ? t.RevenueOfficeId : headquarterRevenuneOfficeId,
                                   RevenueOfficeName = t!= null ? t.RevenueOfficeName : headquaterName,
@@ -315,8 +317,8 @@ var results = finalResult.ToList();
             //Retag record to ensure the revenue offices corresponding with their taxpayers or use the office, tax payer was registered with. More logically, this might not be important
             return withholdingReturns.Select(w => new WithholdingReturnDto
             {
-                RevenueOfficeId = revenueOffices.ContainsKey(string.IsNullOrWhiteSpace(w.TaxAgentUtin) ? "~" : w.TaxAgentUtin) ? revenueOffices[string.IsNullOrWhiteSpace(w.TaxAgentUtin) ? "~" : w.TaxAgentUtin].Id : revenueOffices["~"].Id,
-                RevenueOfficeName = revenueOffices.ContainsKey(string.IsNullOrWhiteSpace(w.TaxAgentUtin) ? "~" : w.TaxAgentUtin) ? revenueOffices[string.IsNullOrWhiteSpace(w.TaxAgentUtin) ? "~" : w.TaxAgentUtin].Name : revenueOffices["~"].Name,
+                RevenueOfficeId = revenueOffices.ContainsKey(string.IsNullOrWhiteSpace(w.TaxAgentUtin) ? "~" : w.TaxAgentUtin) ? revenueOffices[string.IsNullOrWhiteSpace(w.TaxAgentUtin) ? "~" : w.TaxAgentUtin].Id : w.RevenueOfficeId,
+                RevenueOfficeName = revenueOffices.ContainsKey(string.IsNullOrWhiteSpace(w.TaxAgentUtin) ? "~" : w.TaxAgentUtin) ? revenueOffices[string.IsNullOrWhiteSpace(w.TaxAgentUtin) ? "~" : w.TaxAgentUtin].Name : w.RevenueOfficeName,
 
                 AgencyCode = w.AgencyCode,
                 AgencyName = w.AgencyName,
