@@ -41,16 +41,19 @@ namespace MIS.Infrastructure.Services
         }
 
         /// <summary>
-        /// Changes the default headers of the shared client, so the token applies to every later
-        /// request on this client, whatever service it targets.
+        /// Changes the default headers of the shared client, so the token applies to later requests
+        /// on this client until the next call replaces or clears it.
         /// </summary>
         private void SetAuthorizationHeader(string serviceName)
         {
-            // Leaves any existing Authorization header in place when no token is stored for this
-            // service.
+            // Clears any existing Authorization header when no token is stored for this service.
             if (_bearerTokens.TryGetValue(serviceName, out var token) && !string.IsNullOrEmpty(token))
             {
                 _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+            }
+            else
+            {
+                _httpClient.DefaultRequestHeaders.Authorization = null;
             }
         }
 
@@ -161,8 +164,8 @@ namespace MIS.Infrastructure.Services
                if (settings.LogginToAccess)
                {
                     await LoginAsync(serviceName, settings);
-                    SetAuthorizationHeader(serviceName);
                }
+               SetAuthorizationHeader(serviceName);
                SetHttpHeader();
 
                var response = await _httpClient.GetAsync(endpoint);
@@ -200,8 +203,8 @@ namespace MIS.Infrastructure.Services
                if (settings.LogginToAccess)
                {
                     await LoginAsync(serviceName, settings);
-                    SetAuthorizationHeader(serviceName);
                }
+               SetAuthorizationHeader(serviceName);
                SetHttpHeader();
 
                var response = await _httpClient.PostAsync(endpoint, content);
