@@ -153,7 +153,7 @@ public class CollectionService : ICollectionService
                 PercentageGrowth = previousYear.HasValue && collectionReports.Where(r => r.RevenueCode == g.Key && r.PaymentDate.Value.Year == previousYear.Value).Sum(r => r.Amount.Value) > 0
                     ? CalculateGrowth(
                           collectionReports.Where(r => r.RevenueCode == g.Key && r.PaymentDate.Value.Year == previousYear.Value).Sum(r => r.Amount.Value),
-                        g.Sum(r => r.Amount.Value))
+                        g.Where(r => r.PaymentDate.Value.Year == currentYear.Value).Sum(r => r.Amount.Value))
                     : 0,
                 
             })
@@ -187,7 +187,7 @@ public class CollectionService : ICollectionService
                                  PercentageGrowth = previousYear.HasValue && collectionReports.Where(r => r.AgencyCode == g.Key && r.PaymentDate.Value.Year == previousYear.Value).Sum(r => r.Amount.Value) > 0
                                      ? CalculateGrowth(
                                            collectionReports.Where(r => r.AgencyCode == g.Key && r.PaymentDate.Value.Year == previousYear.Value).Sum(r => r.Amount.Value),
-                                         g.Sum(r => r.Amount.Value))
+                                         g.Where(r => r.PaymentDate.Value.Year == currentYear.Value).Sum(r => r.Amount.Value))
                                      : 0,
 
 
@@ -249,6 +249,9 @@ public class CollectionService : ICollectionService
 
         var (currentYear, previousYear) = GetCurrentAndPreviousYears(collectionReports);
         var currentYearCollection = collectionReports.Sum(r => r.Amount.Value);
+        var latestYearCollection = currentYear.HasValue
+            ? collectionReports.Where(r => r.PaymentDate.Value.Year == currentYear.Value).Sum(r => r.Amount.Value)
+            : 0;
 
         // The previous-year total covers only rows paid in the second most recent year, and is 0
         // when that year has no value.
@@ -260,7 +263,7 @@ public class CollectionService : ICollectionService
         // against 200 gives (250 - 200) / 200 * 100 = 25.
         var yearOnYearGrowth = previousYearCollection == 0
             ? 0
-            : ((currentYearCollection - previousYearCollection) / previousYearCollection) * 100;
+            : ((latestYearCollection - previousYearCollection) / previousYearCollection) * 100;
 
         return new FinancialSummaryDashV2Dto
         {
