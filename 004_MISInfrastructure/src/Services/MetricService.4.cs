@@ -86,7 +86,7 @@ namespace MIS.Infrastructure.Services
             // Unknown statuses and payers whose type mentions "agency" (any case) are left out of
             // this set. A null or empty PayerType is kept.
             var DirectAssessmentPayment= ListvalidatedPaymentQuery.Where(e =>
-          e.PaymentStatus != null && e.PaymentStatus != "Unknown" && e.PaymentStatus != "Unknown (Payer had no TIN)".ToUpper() 
+          e.PaymentStatus != null && e.PaymentStatus != "Unknown" && !String.Equals(e.PaymentStatus, "Unknown (Payer had no TIN)", StringComparison.OrdinalIgnoreCase) 
           &&( (String.IsNullOrEmpty(e.PayerType) || (!e.PayerType.Contains("agency", StringComparison.OrdinalIgnoreCase)) ))).ToList();
 
             var totalReturnDeclared= DirectAssessmentReturn.Count();
@@ -196,7 +196,7 @@ namespace MIS.Infrastructure.Services
                 TaxpayerCompliance = new TaxpayerComplianceDto
                 {
                     ReturnsCompliance = taxpayerReturnCompliance,
-                    PaymentsCompliance = taxpayerReturnCompliance,
+                    PaymentsCompliance = taxpayerPaymentCompliance,
                     EnforcementBoj = enforcementBoj + " Cases"
                 },
                 TaxAgentCompliance = new TaxAgentComplianceDto()
