@@ -51,8 +51,8 @@ public partial class MetricService : IMetricService
                 g => g.Sum(x => x.Amount)
             );
 
-        // A group whose first LgaName is null becomes a null entry rather than being dropped, so
-        // the sort and projection below run over it too.
+        // A group whose first LgaName is null becomes a null entry, which is dropped before the
+        // sort and projection below.
         var lgaRevenuesRaw = lgaRevenues
             .GroupBy(x => x.LgaId)
             .Select(r => r.Select(a => a.LgaName).FirstOrDefault() is not null
@@ -70,7 +70,7 @@ public partial class MetricService : IMetricService
                 }
                 : null);
 
-        var lgaRevenuesResult = lgaRevenuesRaw.OrderByDescending(x => x.Amount).ToList();
+        var lgaRevenuesResult = lgaRevenuesRaw.Where(x => x is not null).OrderByDescending(x => x!.Amount).ToList();
 
         // Tax offices follow the same rules as LGAs, using RevenueOfficeId and RevenueOfficeName.
         var taxOfficesRevenues = collections.Where(x => !string.IsNullOrEmpty(x.RevenueOfficeId)).ToList();
@@ -98,7 +98,7 @@ public partial class MetricService : IMetricService
                 }
                 : null);
 
-        var taxOfficesRevenuesResult = taxOfficesRevenuesRaw.OrderByDescending(x => x.RevenueGenerated).ToList();
+        var taxOfficesRevenuesResult = taxOfficesRevenuesRaw.Where(x => x is not null).OrderByDescending(x => x!.RevenueGenerated).ToList();
 
         var regions = await _lgaRegionService.GetLgaRegionsWithNamesAsync();
 
