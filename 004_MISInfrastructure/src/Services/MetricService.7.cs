@@ -52,8 +52,8 @@ public partial class MetricService : IMetricService
         int? currentYear = years.FirstOrDefault();
         int? previousYear = years.Skip(1).FirstOrDefault();
 
-        // The growth compares this code's previous-year total with the group's total across every
-        // year in the range, rounded to two decimals. The display name comes from the group's
+        // The growth compares this code's previous-year total with the group's current-year total,
+        // rounded to two decimals. The display name comes from the group's
         // first row, so rows sharing a code are taken to share a name.
         var revenueByType = collectionReports
             .GroupBy(r => r.RevenueCode)
@@ -63,7 +63,7 @@ public partial class MetricService : IMetricService
                 Amount = g.Sum(r => r.Amount),
                 PercentageGrowth = Math.Round(CalculateGrowth(
                     previousYear.HasValue ? collectionReports.Where(r => r.RevenueCode == g.Key && r.PaymentDate.Year == previousYear.Value).Sum(r => r.Amount) : 0,
-                    currentYear.HasValue ? g.Sum(r => r.Amount) : 0), 2)
+                    currentYear.HasValue ? g.Where(r => r.PaymentDate.Year == currentYear.Value).Sum(r => r.Amount) : 0), 2)
             })
             .ToList();
 
@@ -77,7 +77,7 @@ public partial class MetricService : IMetricService
                 Amount = g.Sum(r => r.Amount),
                 PercentageGrowth = Math.Round(CalculateGrowth(
                     previousYear.HasValue ? collectionReports.Where(r => r.AgencyCode == g.Key && r.PaymentDate.Year == previousYear.Value).Sum(r => r.Amount) : 0,
-                    currentYear.HasValue ? g.Sum(r => r.Amount) : 0), 2)
+                    currentYear.HasValue ? g.Where(r => r.PaymentDate.Year == currentYear.Value).Sum(r => r.Amount) : 0), 2)
             })
             .ToList();
 
