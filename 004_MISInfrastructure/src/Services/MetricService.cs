@@ -144,12 +144,14 @@ public partial class MetricService : IMetricService
         var channelRevenueSummary = await connection.QueryAsync<ChannelRevenueSummaryDTO>(channelRevenueSummaryQuery, new { StartDate = startDate });
 
         var topTenLGARevenueQuery = @"
-                SELECT 
+                SELECT TOP 10
                     Lga.Name, Lga.Code,
                     SUM(p.AmountPaid) AmountPaid
                 FROM dbo.Remittances p
                 JOIN Lga ON Lga.Code = p.LgaCode 
                 WHERE p.CreatedAt BETWEEN @StartDate AND GETDATE()
+                    AND (@AgencyCodeCount = 0 OR p.AgencyCode IN @AgencyCodes)
+                    AND (@AgencyLocationCount = 0 OR p.LocationCode IN @AgencyLocations)
                 GROUP BY p.LgaCode, Lga.Name, Lga.Code
                 ORDER BY AmountPaid DESC";
 
@@ -157,6 +159,10 @@ public partial class MetricService : IMetricService
                 new
                 {
                     StartDate = startDate,
+                    AgencyCodes = agencyCodes ?? Array.Empty<string?>(),
+                    AgencyCodeCount = agencyCodes?.Length ?? 0,
+                    AgencyLocations = agencyLocations ?? Array.Empty<string>(),
+                    AgencyLocationCount = agencyLocations?.Length ?? 0,
                 })).ToList();
 
         var result = new RevenueSummaryDTO
@@ -341,7 +347,7 @@ public partial class MetricService : IMetricService
                 TaxpayerId
             FROM Taxpayers WITH (NOLOCK)
             WHERE YEAR(CreatedAt) <= YEAR(@EndDate)
-              AND (@AgencyCodes IS NULL OR Mda IN @AgencyCodes)
+              AND (@AgencyCodeCount = 0 OR Mda IN @AgencyCodes)
         ),
         FilteredArchived AS
         (
@@ -350,16 +356,18 @@ public partial class MetricService : IMetricService
                 TaxpayerId
             FROM TaxpayerArchives WITH (NOLOCK)
             WHERE YEAR(CreatedAt) <= YEAR(@EndDate)
-              AND (@AgencyLocations IS NULL OR LocationCode IN @AgencyLocations)
+              AND (@AgencyLocationCount = 0 OR LocationCode IN @AgencyLocations)
         )
 
         SELECT 
             ta.IndividualId,
             ta.Name,
             ta.CreatedAt
-        FROM Taxpayers AS tax
+        FROM FilteredTaxpayers AS tax
         JOIN TaxpayerArchives AS ta WITH (NOLOCK)
             ON tax.TaxpayerId = ta.Id
+        JOIN FilteredArchived AS fa
+            ON fa.Id = ta.Id
         WHERE ta.IndividualId IS NOT NULL
           AND YEAR(ta.CreatedAt) <= YEAR(@EndDate);
     ";
@@ -369,7 +377,9 @@ public partial class MetricService : IMetricService
             StartDate = startDate,
             EndDate = endDate,
             AgencyCodes = agencyCodes,
-            AgencyLocations = agencyLocations
+            AgencyCodeCount = agencyCodes?.Length ?? 0,
+            AgencyLocations = agencyLocations,
+            AgencyLocationCount = agencyLocations?.Length ?? 0
         });
 
         var resultNewPayers = (await connection.QueryAsync<NewPayersComplianceDto>(@"
@@ -381,14 +391,16 @@ public partial class MetricService : IMetricService
                 FROM Taxpayers as tp WITH (NOLOCK)
             JOIN TaxpayerArchives as ta WITH (NOLOCK) ON ta.Id = tp.TaxpayerId
             WHERE tp.CreatedAt BETWEEN @StartDate AND @EndDate
-                AND (@AgencyCodes IS NULL OR Mda IN @AgencyCodes)
-                AND (@AgencyLocations IS NULL OR LocationCode IN @AgencyLocations)",
+                AND (@AgencyCodeCount = 0 OR Mda IN @AgencyCodes)
+                AND (@AgencyLocationCount = 0 OR LocationCode IN @AgencyLocations)",
             new
             {
                 StartDate = startDate,
                 EndDate = endDate,
                 AgencyCodes = agencyCodes,
-                AgencyLocations = agencyLocations
+                AgencyCodeCount = agencyCodes?.Length ?? 0,
+                AgencyLocations = agencyLocations,
+                AgencyLocationCount = agencyLocations?.Length ?? 0
             })).ToList();
 
         var payerNames = resultNewPayers.Select(x => x.PayerName).ToArray();
@@ -494,8 +506,8 @@ public partial class MetricService : IMetricService
 
         int newPayerTotal = newPayers.Count();
         // Outstanding minus the total of new payers, which counts duplicate names. The result is
-        // negative whenever the new payers outnumber the outstanding count.
-        var nonCompliantCount = outstandingCount - newPayerTotal;
+        // floored at zero when the new payers outnumber the outstanding count.
+        var nonCompliantCount = Math.Max(outstandingCount - newPayerTotal, 0);
         return new TaxpayerComplianceDto
         {
             TotalTaxpayers = totalTaxpayers,
@@ -532,9 +544,9 @@ public partial class MetricService : IMetricService
                     JOIN TaxpayerArchives as ta WITH (NOLOCK) ON ta.Id = tp.TaxpayerId
                     WHERE ta.IndividualId IS NOT NULL 
                         AND YEAR(ta.CreatedAt) <= year(@EndDate)
-                        AND (@MDA IS NULL OR Mda IN @MDA) 
-                        AND (@LocationCode IS NULL OR LocationCode IN @LocationCode)",
-            new { StartDate = startDate, EndDate = endDate, MDA = agencyCodes, LocationCode = agencyLocations })).ToList();
+                        AND (@MDACount = 0 OR Mda IN @MDA) 
+                        AND (@LocationCodeCount = 0 OR LocationCode IN @LocationCode)",
+            new { StartDate = startDate, EndDate = endDate, MDA = agencyCodes, MDACount = agencyCodes?.Length ?? 0, LocationCode = agencyLocations, LocationCodeCount = agencyLocations?.Length ?? 0 })).ToList();
 
         var result = (await connection.QueryAsync<NewPayersComplianceDto>(
             @"SELECT 
@@ -545,14 +557,16 @@ public partial class MetricService : IMetricService
                     FROM Taxpayers as tp WITH (NOLOCK)
                     JOIN TaxpayerArchives as ta WITH (NOLOCK) ON ta.Id = tp.TaxpayerId
                     WHERE tp.CreatedAt BETWEEN @StartDate AND @EndDate 
-                    AND (@MDA IS NULL OR Mda IN @MDA) 
-                    AND (@LocationCode IS NULL OR LocationCode IN @LocationCode)",
+                    AND (@MDACount = 0 OR Mda IN @MDA) 
+                    AND (@LocationCodeCount = 0 OR LocationCode IN @LocationCode)",
             new
             {
                 StartDate = startDate,
                 EndDate = endDate,
                 MDA = agencyCodes,
-                LocationCode = agencyLocations
+                MDACount = agencyCodes?.Length ?? 0,
+                LocationCode = agencyLocations,
+                LocationCodeCount = agencyLocations?.Length ?? 0
             })).ToList();
 
         var result2 = (await connection.QueryAsync<ExistingTaxAgentProjection>(
@@ -564,14 +578,16 @@ public partial class MetricService : IMetricService
                     JOIN [dbo].[TaxpayerPayerRegTaxAgentArchives] as tprp WITH (NOLOCK) ON tprp.TaxpayerPayerRegTaxAgentId = tpr.Id 
                     JOIN [dbo].[PayerRegistrationTaxAgents] as pr WITH (NOLOCK) ON pr.RefId = tprp.Id
                     WHERE YEAR(pr.CreatedAt) <= year(@EndDate)
-                        AND (@MDA IS NULL OR Mda IN @MDA) 
-                        AND (@LocationCode IS NULL OR LocationCode IN @LocationCode)",
+                        AND (@MDACount = 0 OR Mda IN @MDA) 
+                        AND (@LocationCodeCount = 0 OR LocationCode IN @LocationCode)",
                 new
                 {
                     StartDate = startDate,
                     EndDate = endDate,
                     MDA = agencyCodes,
-                    LocationCode = agencyLocations
+                    MDACount = agencyCodes?.Length ?? 0,
+                    LocationCode = agencyLocations,
+                    LocationCodeCount = agencyLocations?.Length ?? 0
                 }
             )).ToList();
 
@@ -725,8 +741,8 @@ public partial class MetricService : IMetricService
             WHERE 
                 r.AmountPaid IS NOT NULL
                 AND r.CreatedAt BETWEEN @StartDate AND @EndDate
-                AND (@AgencyCodes IS NULL OR r.AgencyCode IN @AgencyCodes)
-                AND (@AgencyLocations IS NULL OR r.LocationCode IN @AgencyLocations)
+                AND (@AgencyCodeCount = 0 OR r.AgencyCode IN @AgencyCodes)
+                AND (@AgencyLocationCount = 0 OR r.LocationCode IN @AgencyLocations)
             GROUP BY ROLLUP(l.Name, l.Code)
             ORDER BY AmountPaid DESC";
 
@@ -745,8 +761,8 @@ public partial class MetricService : IMetricService
             JOIN Station WITH (NOLOCK) ON Station.Code = p.StationCode
             WHERE p.AmountPaid is not null
             and p.CreatedAt BETWEEN @StartDate AND @EndDate
-            AND (@AgencyCodes IS NULL OR p.AgencyCode IN @AgencyCodes)
-            AND (@AgencyLocations IS NULL OR p.LocationCode IN @AgencyLocations)
+            AND (@AgencyCodeCount = 0 OR p.AgencyCode IN @AgencyCodes)
+            AND (@AgencyLocationCount = 0 OR p.LocationCode IN @AgencyLocations)
             group by 
                 p.LgaCode,
                 Lga.Name,
@@ -761,7 +777,9 @@ public partial class MetricService : IMetricService
                 StartDate = startDate,
                 EndDate = endDate,
                 AgencyCodes = agencyCodes,
-                AgencyLocations = agencyLocations
+                AgencyCodeCount = agencyCodes?.Length ?? 0,
+                AgencyLocations = agencyLocations,
+                AgencyLocationCount = agencyLocations?.Length ?? 0
             })).ToList();
 
         var resultRemittances = (await connection.QueryAsync<RemittanceRegionStation>(query2,
@@ -770,7 +788,9 @@ public partial class MetricService : IMetricService
                     StartDate = startDate,
                     EndDate = endDate,
                     AgencyCodes = agencyCodes,
-                    AgencyLocations = agencyLocations
+                    AgencyCodeCount = agencyCodes?.Length ?? 0,
+                    AgencyLocations = agencyLocations,
+                    AgencyLocationCount = agencyLocations?.Length ?? 0
                 }))
             .GroupBy(x => x.LgaName)
             .Select(g => new
@@ -800,8 +820,9 @@ public partial class MetricService : IMetricService
                 })
             });
 
-        // Drops rows without a code before the codes are collected for the lookups below.
-        result.RemoveAll(x => x.Code is null);
+        // Drops rows without a code, and the ROLLUP subtotal and grand-total rows, before the codes
+        // are collected for the lookups below.
+        result.RemoveAll(x => x.Code is null || x.Code == "Top Values");
         var codes = result.Select(x => x.Code).Distinct().ToArray();
 
         const string query3 = @"SELECT lga.Code LgaCode,r.Code RegionCode,r.Name RegionName,lga.Name LgaName
@@ -1146,10 +1167,10 @@ public partial class MetricService : IMetricService
             SUM(r.AmountPaid) AS TotalAmountPaid
         FROM Remittances r
         WHERE r.TaxYear = Year(CURRENT_TIMESTAMP)
-            AND (@AgencyCodes IS NULL OR r.AgencyCode IN @AgencyCodes)
+            AND (@AgencyCodeCount = 0 OR r.AgencyCode IN @AgencyCodes)
             AND r.DeleteStatus = 0
         GROUP BY r.AgencyCode, r.AgencyName, r.TaxMonth",
-        new { AgencyCodes = agencyCodes })).ToList();
+        new { AgencyCodes = agencyCodes, AgencyCodeCount = agencyCodes?.Length ?? 0 })).ToList();
 
         var paymentsGroupedByYear = (await connection.QueryAsync<RevenueTrendDto>(@"
         SELECT
@@ -1158,12 +1179,13 @@ public partial class MetricService : IMetricService
             p.TaxYear,
             SUM(p.AmountPaid) AS RevenueCollected
         FROM Remittances p
-        WHERE (@AgencyCodes IS NULL OR p.AgencyCode IN @AgencyCodes)
+        WHERE (@AgencyCodeCount = 0 OR p.AgencyCode IN @AgencyCodes)
             AND p.DeleteStatus = 0
         GROUP BY p.AgencyCode, p.AgencyName, p.TaxYear",
         new
         {
             AgencyCodes = agencyCodes,
+            AgencyCodeCount = agencyCodes?.Length ?? 0,
         })).ToList();
 
 
@@ -1181,10 +1203,10 @@ public partial class MetricService : IMetricService
                         AND TaxMonth >= Month(CURRENT_TIMESTAMP))
                     OR (r.TaxYear = Year(CURRENT_TIMESTAMP) - 1
                         AND TaxMonth <= Month(CURRENT_TIMESTAMP)))
-                AND (@AgencyCodes IS NULL OR r.AgencyCode IN @AgencyCodes)
+                AND (@AgencyCodeCount = 0 OR r.AgencyCode IN @AgencyCodes)
                 AND r.DeleteStatus = 0
             GROUP BY r.AgencyCode, r.AgencyName, r.TaxMonth",
-                new { AgencyCodes = agencyCodes })).ToList();
+                new { AgencyCodes = agencyCodes, AgencyCodeCount = agencyCodes?.Length ?? 0 })).ToList();
 
         // Trailing twelve months. In month 5 it keeps this year's months 1–5 and last year's
         // months 6–12, one row per year and month.
@@ -1197,23 +1219,24 @@ public partial class MetricService : IMetricService
         WHERE (r.TaxYear = Year(CURRENT_TIMESTAMP) OR r.TaxYear = Year(CURRENT_TIMESTAMP) - 1) 
             AND ((r.TaxYear = Year(CURRENT_TIMESTAMP) AND r.TaxMonth <= Month(CURRENT_TIMESTAMP)) 
             OR (r.TaxYear = Year(CURRENT_TIMESTAMP) - 1 AND r.TaxMonth > Month(CURRENT_TIMESTAMP)))
-            AND (@AgencyCodes IS NULL OR r.AgencyCode IN @AgencyCodes)
+            AND (@AgencyCodeCount = 0 OR r.AgencyCode IN @AgencyCodes)
             AND r.DeleteStatus = 0
         GROUP BY r.TaxYear, r.TaxMonth",
-        new { AgencyCodes = agencyCodes })).ToList();
+        new { AgencyCodes = agencyCodes, AgencyCodeCount = agencyCodes?.Length ?? 0 })).ToList();
 
         var result3 = (await connection.QueryAsync<RevenueTrendDto>(@"
             SELECT
                 p.AgencyCode,
                 p.AgencyName,
                 p.TaxYear,
+                p.TaxMonth,
             SUM(p.AmountPaid) as RevenueCollected,
             COUNT(p.Id) as NumberOfTransactions
             FROM Remittances as p
             WHERE p.DeleteStatus = 0
-            and (@AgencyCodes IS NULL OR p.AgencyCode IN @AgencyCodes)
-            GROUP BY p.TaxYear, p.AgencyCode, p.AgencyName",
-        new { AgencyCodes = agencyCodes })).GroupBy(x => x.AgencyCode).ToList();
+            and (@AgencyCodeCount = 0 OR p.AgencyCode IN @AgencyCodes)
+            GROUP BY p.TaxYear, p.TaxMonth, p.AgencyCode, p.AgencyName",
+        new { AgencyCodes = agencyCodes, AgencyCodeCount = agencyCodes?.Length ?? 0 })).GroupBy(x => x.AgencyCode).ToList();
 
         // ROLLUP adds subtotal rows and a grand total row. The grand total has a null code and is
         // named 'All Agencies'.
@@ -1225,7 +1248,7 @@ public partial class MetricService : IMetricService
         FROM Remittances p
         WHERE p.AmountPaid is not null
         And ( p.CreatedAt Between @StartDate and @EndDate ) 
-        AND (@AgencyCodes IS NULL OR p.AgencyCode IN @AgencyCodes)
+        AND (@AgencyCodeCount = 0 OR p.AgencyCode IN @AgencyCodes)
         AND p.DeleteStatus = 0
         GROUP BY ROLLUP(p.AgencyCode, p.AgencyName)
         ORDER BY AmountPaid Desc",
@@ -1233,7 +1256,8 @@ public partial class MetricService : IMetricService
                 {
                     StartDate = startDate,
                     EndDate = endDate,
-                    AgencyCodes = agencyCodes
+                    AgencyCodes = agencyCodes,
+                    AgencyCodeCount = agencyCodes?.Length ?? 0
                 })).ToList();
 
         // Same ROLLUP shape for projected revenue, and only positive projections are counted.
@@ -1247,22 +1271,23 @@ public partial class MetricService : IMetricService
                 WHERE p.DeleteStatus = 0
                 AND CreatedAt BETWEEN @StartDate AND @EndDate
                 AND ProjectedRevenue > 0
-                AND (@AgencyCodes IS NULL OR p.AgencyCode IN @AgencyCodes)
+                AND (@AgencyCodeCount = 0 OR p.AgencyCode IN @AgencyCodes)
                 GROUP BY ROLLUP(t.Code, t.Name)
                 ORDER BY AmountPaid DESC",
                             new
                             {
                                 StartDate = startDate,
                                 EndDate = endDate,
-                                AgencyCodes = agencyCodes
+                                AgencyCodes = agencyCodes,
+                                AgencyCodeCount = agencyCodes?.Length ?? 0
                             })).ToList();
 
         var list = new List<decimal>();
 
         result3.ForEach(x =>
         {
-            // Flattens the per-agency groups into one list of yearly amounts for the growth
-            // figure.
+            // Flattens the per-agency groups into one list of amounts; growth is computed only when
+            // it is not empty.
             foreach (var v in x)
             {
                 list.Add(v.RevenueCollected);
@@ -1276,14 +1301,12 @@ public partial class MetricService : IMetricService
         var revenueLength = list.Count;
         if (revenueLength > 0)
         {
-            // The value is average ÷ sum × 100, which is 100 ÷ n for n yearly rows: 4 rows give 25
-            // and 1 row gives 100. The modulo branch applies only above 100, and a sum of zero
-            // with rows present throws DivideByZeroException.
-            revenueGrowth = ((list.Average() / list.Sum()) * 100) switch
-            {
-                var growth when growth > 100 => (growth % 100),
-                var growth when growth <= 100 => growth,
-            };
+            // Growth of the latest tax year's total over the year before, or 0 with a single year.
+            var yearlyTotals = result3.SelectMany(x => x).GroupBy(x => x.TaxYear).OrderBy(g => g.Key)
+                .Select(g => g.Sum(v => v.RevenueCollected)).ToList();
+            revenueGrowth = yearlyTotals.Count > 1
+                ? CalculateGrowth(yearlyTotals[^2], yearlyTotals[^1])
+                : decimal.Zero;
         }
 
 
@@ -1301,9 +1324,9 @@ public partial class MetricService : IMetricService
             WHERE AgencyRevenue.DeleteStatus = 0
             And ProjectedRevenue > 0
             And AgencyRevenue.DeleteStatus = 0
-            AND (@AgencyCodes IS NULL OR AgencyRevenue.AgencyCode IN @AgencyCodes)
+            AND (@AgencyCodeCount = 0 OR AgencyRevenue.AgencyCode IN @AgencyCodes)
             GROUP BY AgencyRevenue.AgencyCode, Agency.Name",
-            new { AgencyCodes = agencyCodes })).Select(x => new TaxTypeDistributed
+            new { AgencyCodes = agencyCodes, AgencyCodeCount = agencyCodes?.Length ?? 0 })).Select(x => new TaxTypeDistributed
         {
             Name = x.Name,
             Code = x.Code,
@@ -1340,7 +1363,7 @@ public partial class MetricService : IMetricService
                 {
                     Name = ef.TaxYear.ToString(),
                     ActualRevenue = ef.RevenueCollected,
-                    ExpectedRevenue = actualRevenuePerMda
+                    ExpectedRevenue = expectedRevenuePerMda
                         .Where(t => t.Code == ef.AgencyCode)
                         .Select(t => t.AmountPaid)
                         .FirstOrDefault()
@@ -1357,7 +1380,7 @@ public partial class MetricService : IMetricService
 
         var agenciesTotalRevenueHistoricalPerformance = (from t in result___
                                                          from x in t.RevenueCollectedPerYear
-                                                         where x.Name is null
+                                                         where x.Name is not null
                                                          select new AgenciesTotalRevenueHistoricalPerformance
                                                          {
                                                              Name = t.Agency,
@@ -1441,13 +1464,12 @@ public partial class MetricService : IMetricService
 
         var mergedMonths = new List<RevenueByYearDto>();
 
-        // For every row in result2, each month 1–12 absent from result5 adds a zero row. With 12
-        // rows in result2 and month 7 absent, July gets twelve zero rows.
+        // When result2 has rows, each month 1–12 absent from result5 adds one zero row.
         foreach (var x in result2)
         {
             foreach (var q in quarters)
             {
-                if (!result5.Any(xx => xx.Month == q))
+                if (!result5.Any(xx => xx.Month == q) && !mergedMonths.Any(m => m.Month == q))
                 {
                     mergedMonths.Add(new RevenueByYearDto
                     {
@@ -1492,7 +1514,7 @@ public partial class MetricService : IMetricService
                     {
                         Name = y.TaxYear.ToString(),
                         ActualRevenue = y.RevenueCollected,
-                        ExpectedRevenue = actualRevenuePerMda
+                        ExpectedRevenue = expectedRevenuePerMda
                             .Where(t => t.Code == y.AgencyCode)
                             .Select(t => t.AmountPaid)
                             .FirstOrDefault()
@@ -1512,7 +1534,7 @@ public partial class MetricService : IMetricService
             AverageComparisonChartData = AverageComparisonChartDataCalculation(paymentsGroupedByMonth),
             RevenueVsBudgetLQSummary = new RevenueVsBudgetLQSummary
             {
-                AverageAmountRaisedThisQuarter = revenueByYear.Count,
+                AverageAmountRaisedThisQuarter = revenueByYear.Count == 0 ? 0 : revenueByYear.Average(x => x.Amount),
                 ChartData = chartData2
             },
             AgenciesTotalRevenueHistoricalPerformance = agenciesTotalRevenueHistoricalPerformance,
