@@ -172,22 +172,30 @@ public partial class PayerService : IPayerService
 
     private List<RevenueLGADto> ComputeRevenueLGA(IEnumerable<CollectionReportDto> collectionReports)
     {
-        return ComputeTaxData(collectionReports, g => new RevenueLGADto
-        {
-            LGA = g.First().LgaName ?? "Unknown",
-            Amount = g.Sum(x => x.Amount),
-            PercentageContribution = CalculatePercentageContribution(g.Sum(x => x.Amount), collectionReports.Sum(r => r.Amount))
-        });
+        return collectionReports
+            .GroupBy(x => x.LgaId)
+            .Select(g => new RevenueLGADto
+            {
+                LGA = g.First().LgaName ?? "Unknown",
+                Amount = g.Sum(x => x.Amount),
+                PercentageContribution = CalculatePercentageContribution(g.Sum(x => x.Amount), collectionReports.Sum(r => r.Amount))
+            })
+            .OrderByDescending(x => x.Amount)
+            .ToList();
     }
 
     private List<TaxOfficesRevenueDto> ComputeTaxOfficesRevenue(IEnumerable<CollectionReportDto> collectionReports)
     {
-        return ComputeTaxData(collectionReports, g => new TaxOfficesRevenueDto
-        {
-            TaxOffice = g.First().RevenueOfficeName ?? "Unknown",
-            RevenueGenerated = g.Sum(x => x.Amount),
-            PercentageContribution = CalculatePercentageContribution(g.Sum(x => x.Amount), collectionReports.Sum(r => r.Amount))
-        });
+        return collectionReports
+            .GroupBy(x => x.RevenueOfficeName)
+            .Select(g => new TaxOfficesRevenueDto
+            {
+                TaxOffice = g.First().RevenueOfficeName ?? "Unknown",
+                RevenueGenerated = g.Sum(x => x.Amount),
+                PercentageContribution = CalculatePercentageContribution(g.Sum(x => x.Amount), collectionReports.Sum(r => r.Amount))
+            })
+            .OrderByDescending(x => x.RevenueGenerated)
+            .ToList();
     }
 
     private int GetEnforcementCases(string[] agencyCodes, string[] agencyLocations, DateTime startDate, DateTime endDate)
