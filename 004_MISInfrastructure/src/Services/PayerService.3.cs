@@ -138,6 +138,7 @@ namespace MIS.Infrastructure.Services
 
                 int totalProcessed = 0;
                 int pageSize2 = 100;
+                var nonPersonalSet = new HashSet<string>(nonPersonalTins);
 
                 var newData = new List<TaxPayerArchivePrf>();
                 var counter = 0;
@@ -159,13 +160,14 @@ namespace MIS.Infrastructure.Services
                     totalProcessed += batch.Count;
 
 
-                    // With counter below 5000, every batch of 100 goes to the personal lookup;
-                    // non-personal is used only after 5000 batches, which is 500,000 TINs within
-                    // one page.
-                    if (counter < 5000)
-                        await FetchPersonalTinAsync(batch, newData);
-                    else
-                        await FetchNonPersonalTinAsync(batch, newData);
+                    // Each batch is split by payer type: TINs from the non-personal list go to the
+                    // non-personal lookup and the rest to the personal one.
+                    var personalBatch = batch.Where(t => !nonPersonalSet.Contains(t)).ToList();
+                    var nonPersonalBatch = batch.Where(t => nonPersonalSet.Contains(t)).ToList();
+                    if (personalBatch.Count > 0)
+                        await FetchPersonalTinAsync(personalBatch, newData);
+                    if (nonPersonalBatch.Count > 0)
+                        await FetchNonPersonalTinAsync(nonPersonalBatch, newData);
                     counter++;
                 }
                 // Each page is saved before the next one is fetched, so earlier pages stay stored
@@ -235,9 +237,10 @@ namespace MIS.Infrastructure.Services
 
             int totalProcessed = 0;
             // Except also removes duplicates within each list. pageSize is half the new TINs, at
-            // least 1; the first two batches use the personal lookup and any further batch the
-            // non-personal one.
+            // least 1; each batch is split by payer type between the personal and non-personal
+            // lookups.
             int pageSize = Math.Max(1, newTins.Count / 2);
+            var nonPersonalSet = new HashSet<string>(missingNonPersonalTins);
 
             var newData = new List<TaxPayerArchivePrf>();
             var counter = 0;
@@ -250,10 +253,12 @@ namespace MIS.Infrastructure.Services
 
 
                 totalProcessed += batch.Count;
-                if (counter < 2)
-                    await FetchPersonalTinAsync(batch, newData);
-                else
-                    await FetchNonPersonalTinAsync(batch, newData);
+                var personalBatch = batch.Where(t => !nonPersonalSet.Contains(t)).ToList();
+                var nonPersonalBatch = batch.Where(t => nonPersonalSet.Contains(t)).ToList();
+                if (personalBatch.Count > 0)
+                    await FetchPersonalTinAsync(personalBatch, newData);
+                if (nonPersonalBatch.Count > 0)
+                    await FetchNonPersonalTinAsync(nonPersonalBatch, newData);
                 counter++;
             }
             await SyncArchivedDataAsync(newData);
@@ -520,7 +525,7 @@ namespace MIS.Infrastructure.Services
                             // only way permits come back, so without these calls the loop would
                             // never get past the first 100 items. Resetting counter to 0 here lets
                             // the next 90 items replenish eagerly again.
-                            while (!(await _limiter.AcquireAsync(1).AsTask().ConfigureAwait(false) is { IsAcquired: true }))
+                            while (!(_limiter.AttemptAcquire(1) is { IsAcquired: true }))
                                 {
                                 _limiter.TryReplenish();
                                 counter = 0;
@@ -587,7 +592,7 @@ namespace MIS.Infrastructure.Services
                             // only way permits come back, so without these calls the loop would
                             // never get past the first 100 items. Resetting counter to 0 here lets
                             // the next 90 items replenish eagerly again.
-                            while (!(await _limiter.AcquireAsync(1).AsTask().ConfigureAwait(false) is { IsAcquired: true }))
+                            while (!(_limiter.AttemptAcquire(1) is { IsAcquired: true }))
                             {
                                 _limiter.TryReplenish();
                                 counter = 0;
@@ -646,7 +651,7 @@ namespace MIS.Infrastructure.Services
                   IsAudited = (TaxRecordKeys?.TaxRecordAudited ?? '0') == '1' ? true : false,
                   Comment = "Active taxpayer in 2025",
                   TaxRecordId = TaxRecordKeys?.TaxRecordId ?? 0,
-                  OutboundTinId = OutboundTins.JTBUtinOutboundId,
+                  OutboundTinId = OutboundTins?.JTBUtinOutboundId ?? default,
                   ActiveTaxPayerPeriod = "2022",
                   ReceiptPeriod = "2025"
               };
