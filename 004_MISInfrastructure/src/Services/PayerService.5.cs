@@ -94,7 +94,7 @@ namespace MIS.Infrastructure.Services
                              CACNumber = null,//NA for Individual
                              RegTypeCode = x.taxpayer.RegTypeCode.Value,
                              RevenueOfficeId = x.addr.RevenueOfficeId.Value,
-                             RevenueOfficeName = x.revOffice.RevenueOfficeName ?? "",
+                             RevenueOfficeName = revOffice.RevenueOfficeName ?? "",
                              DateCreated = x.taxpayer.DateCreated,
                              TaxAgentReferenceNumber = x.taxpayer.TaxAgentReferenceNumber.Value,
                              JTBTin = x.taxpayer.JTBTin.Value,
