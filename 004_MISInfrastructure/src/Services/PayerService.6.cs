@@ -81,11 +81,11 @@ public partial class PayerService : IPayerService
         var query = await _taxpayerPayerRegArchiveRepository.GetFilteredTaxPayerArchivesFullAsync(filter);
 
 
-        // Each distinct Address value becomes one dictionary key. ToDictionary throws on a null
-        // key, so a group of rows with no address would fail here.
+        // Each distinct Address value becomes one dictionary key. Rows with no address are
+        // reported under "No Address", since ToDictionary cannot take a null key.
         var result = query
             .GroupBy(t => t.Address)
-            .Select(g => new { Location = g.Key, Count = g.Count() })
+            .Select(g => new { Location = g.Key ?? "No Address", Count = g.Count() })
             .ToList();
 
         var dto = new PayerLocationDistributionDTO()
@@ -111,7 +111,7 @@ public partial class PayerService : IPayerService
 
         var result = query
             .GroupBy(t => t.PayerType)
-            .Select(g => new { PayerType = g.Key == "Ind" ? "Individual Payers Registered" : g.Key == "org" ? "Agent Payers Registered" : g.Key, Count = g.Count() })
+            .Select(g => new { PayerType = g.Key == "Ind" ? "Individual Payers Registered" : g.Key == "org" ? "Agent Payers Registered" : g.Key ?? "No Payer Type", Count = g.Count() })
             .ToList();
 
         var dto = new PayerTypeDistributionDTO()
