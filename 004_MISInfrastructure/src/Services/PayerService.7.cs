@@ -48,7 +48,7 @@ public partial class PayerService : IPayerService
                 var completeMonths = monthRange
                     .Select(month => new PayerRegistrationTrendData
                     {
-                        RegistrationMonth = new DateTime(year, month, 1).ToString("MMM yyyy"),
+                        RegistrationMonth = new DateTime(year, month, 1).ToString("MMM yyyy", System.Globalization.CultureInfo.InvariantCulture),
                         Count = taxpayerData
                             .FirstOrDefault(t => t.Key.Month == month)
                             ?.Count() ?? 0
@@ -126,7 +126,7 @@ public partial class PayerService : IPayerService
                 .Select(monthInfo => new PayerRegistrationTrendData
                 {
                     RegistrationMonth = new DateTime(monthInfo.Year, monthInfo.Month, 1)
-                        .ToString("MMM yyyy"),
+                        .ToString("MMM yyyy", System.Globalization.CultureInfo.InvariantCulture),
                     Count = taxpayerData
                         .FirstOrDefault(t =>
                             t.Year == monthInfo.Year &&
@@ -214,7 +214,7 @@ public partial class PayerService : IPayerService
         var combinedData = monthRange
             .Select(month => new PayerRegistrationTrendData
             {
-                RegistrationMonth = new DateTime(2020, month, 1).ToString("MMM"),
+                RegistrationMonth = new DateTime(2020, month, 1).ToString("MMM", System.Globalization.CultureInfo.InvariantCulture),
                 Count = taxpayerData
                     .FirstOrDefault(t => t.Key.Month == month)
                     ?.Count() ?? 0,
