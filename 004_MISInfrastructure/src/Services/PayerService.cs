@@ -416,6 +416,7 @@ END
         try
         {
             await AddRangeAsync(taxAgents);
+            await _unitOfWork.SaveChangesAsync();
         }
         catch (Exception ex)
         {
@@ -501,14 +502,15 @@ END
 
     public async Task<PayerRegistrationTrendDTO> PayerRegistrationTrend(DateTime dateFrom, DateTime dateTo, string[] agencyLocations)
     {
-        // The repository filter is widened to the first of each boundary month. The exact
+        // The repository filter is widened to the first of dateFrom's month and the first of the
+        // month after dateTo. The exact
         // dateFrom/dateTo bounds are then applied in memory below, so the day-level cut is done
         // here rather than by the repository.
         var filter = new TaxPayerArchiveFilter()
         {
             AgencyLocations = agencyLocations,
             StartDate = new DateTime(dateFrom.Year, dateFrom.Month, 1),
-            EndDate = new DateTime(dateTo.Year, dateTo.Month, 1)
+            EndDate = new DateTime(dateTo.Year, dateTo.Month, 1).AddMonths(1)
         };
         var taxPayerArchives = await _taxpayerPayerRegArchiveRepository.GetFilteredTaxPayerArchivesFullAsync(filter);
         // A null DateCreated fails both comparisons, so grouping on DateCreated.Value below only
@@ -549,16 +551,15 @@ END
     }
 
     /// <summary>
-    /// Steps one calendar month at a time from dateFrom, keeping its day of month, and emits a
+    /// Steps one calendar month at a time from the first day of dateFrom's month and emits a
     /// (year, month) pair for every step that is still on or before dateTo. For example, 2024-01-15
-    /// to 2024-03-20 yields (2024,1), (2024,2), (2024,3). AddMonths clamps the day to the month's
-    /// length, so a start on the 31st moves to the 29th in a leap-year February and stays on that
-    /// day afterwards. If dateFrom is after dateTo, the list is empty.
+    /// to 2024-03-10 yields (2024,1), (2024,2), (2024,3). If dateTo falls in an earlier month than
+    /// dateFrom, the list is empty.
     /// </summary>
     private List<(int, int)> GetMonthsInRange(DateTime dateFrom, DateTime dateTo)
     {
         var months = new List<(int, int)>();
-        for (var date = dateFrom; date <= dateTo; date = date.AddMonths(1))
+        for (var date = new DateTime(dateFrom.Year, dateFrom.Month, 1); date <= dateTo; date = date.AddMonths(1))
         {
             months.Add((date.Year, date.Month));
         }
