@@ -284,10 +284,9 @@ namespace MIS.Infrastructure.Services
             var collectionsWithOffices = new List<CollectionReportDto>();
             foreach (var collection in paymentRefs)
             {
-                // A null payment reference is looked up as "NA", so it matches the entry for a
-                // taxpayer whose Id was null. Collections with no matching taxpayer are dropped
-                // and count towards no office's actual revenue.
-                if (taxpayerDict.TryGetValue(collection.PaymentRefNumber ?? "NA", out var taxpayer))
+                // A null payment reference matches no taxpayer. Collections with no matching
+                // taxpayer are dropped and count towards no office's actual revenue.
+                if (collection.PaymentRefNumber != null && taxpayerDict.TryGetValue(collection.PaymentRefNumber, out var taxpayer))
                 {
                     collectionsWithOffices.Add(new CollectionReportDto
                     {
