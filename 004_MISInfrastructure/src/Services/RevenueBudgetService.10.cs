@@ -67,6 +67,7 @@ public partial class RevenueBudgetService : IRevenueBudgetService
             RevenueCode = a.RevenueCode,
             Revenue = a.Revenue,
             ActualRevenue = a.ActualRevenue,
+            BudgetedAmount = a.RevenueCode is null ? 0 : budgets.GetValueOrDefault(a.RevenueCode),
         })
         .ToList();
         return result;
