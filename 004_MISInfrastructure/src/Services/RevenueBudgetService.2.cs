@@ -66,13 +66,20 @@ public partial class RevenueBudgetService : IRevenueBudgetService
     {
         var agencyCodes = await _revenueBudgetRepo.GetTaxOfficeAgencies(agencyCode);
 
-        // Collections are filtered by dateFrom's year only, so when the range spans two years the
-        // later months find no rows and come out as zero.
-        var agenciesQuery = await _collectionReportRepo.GetCollectionReportsIQueriableAsync(new CollectionFilter
+        // Collections are fetched for each calendar year the range touches.
+        var agenciesQuery = (await _collectionReportRepo.GetCollectionReportsIQueriableAsync(new CollectionFilter
         {
             AgencyCodes = agencyCodes?.ToArray(),
             Year = dateFrom.Year
-        });
+        })).AsEnumerable();
+        for (var y = dateFrom.Year + 1; y <= dateTo.Year; y++)
+        {
+            agenciesQuery = agenciesQuery.Concat(await _collectionReportRepo.GetCollectionReportsIQueriableAsync(new CollectionFilter
+            {
+                AgencyCodes = agencyCodes?.ToArray(),
+                Year = y
+            }));
+        }
 
         // Define all months for the given date range
         var months = Enumerable.Range(0, ((dateTo.Year - dateFrom.Year) * 12 + dateTo.Month - dateFrom.Month) + 1)
@@ -326,7 +333,7 @@ public partial class RevenueBudgetService : IRevenueBudgetService
             .ToList();
 
         // One row is built per known agency, for dateFrom's year only. The budget and collection
-        // matches are looked up, but the output Amount is always 0.
+        // matches are looked up, and the output Amount is the collected total.
         return agenciesInYear.Select(a => new { agencyCode = a, year })
             .Select(a => new
             {
@@ -348,7 +355,7 @@ public partial class RevenueBudgetService : IRevenueBudgetService
                 AgencyCode = data.a.a.a.agencyCode,
                 AgencyName = data.a.agencyName,
                 Year = data.a.a.a.year,
-                Amount = 0
+                Amount = data.reed?.TotalAmount ?? 0
             })
             .ToList();
     }
