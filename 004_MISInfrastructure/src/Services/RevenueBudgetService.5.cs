@@ -68,7 +68,7 @@ namespace MIS.Infrastructure.Services
 
             // Group collections by agency and fiscal year (July-June)
             var collectionsByFiscalYear = collectionResults
-                .GroupBy(c => new { c.AgencyCode, Year = c.RemitDate.Year })
+                .GroupBy(c => new { c.AgencyCode, Year = c.RemitDate.Month >= 7 ? c.RemitDate.Year : c.RemitDate.Year - 1 })
                 .Select(g => new
                 {
                     g.Key.AgencyCode,
