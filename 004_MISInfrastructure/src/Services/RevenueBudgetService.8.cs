@@ -110,8 +110,8 @@ public class RevenueBudgetService(
 
         // Only the first budget row is read. With no rows, the name is null (shown as "") and the
         // projected amount is 0.
-        string? revenueName = await revenueBudgets.Select(x => x.RevenueName).FirstOrDefaultAsync();
-        decimal projectedRevenue = await revenueBudgets.Select(x => x.ProjectedRevenue).FirstOrDefaultAsync();
+        string? revenueName = await revenueBudgets.Where(x => x.RevenueCode == revenueCode).Select(x => x.RevenueName).FirstOrDefaultAsync();
+        decimal projectedRevenue = await revenueBudgets.Where(x => x.RevenueCode == revenueCode).Select(x => x.ProjectedRevenue).FirstOrDefaultAsync();
 
 
         var collectionsSums = await collectionReports
