@@ -1172,11 +1172,10 @@ IsDeleted = 0
             })
             .ToList();
         // Every month in range gets an entry, and months with no data are 0. The sort parses the
-        // label with the invariant culture, so it only succeeds when the current culture's
-        // abbreviated month names are the English ones, such as "Jan".
+        // label with the current culture, the one that built it.
         var assessmentTrends = allMonthsInRange
             .Select(month => new TrendData { Year = month.Year, Month = $"{DateTimeFormatInfo.CurrentInfo.GetAbbreviatedMonthName(month.Month)} {month.Year}", Amount = groupedData.FirstOrDefault(g => g.Year == month.Year && g.Month == month.Month)?.TotalAmount ?? decimal.Zero })
-            .OrderBy(x => DateTime.ParseExact(x.Month, "MMM yyyy", CultureInfo.InvariantCulture)).ToList();
+            .OrderBy(x => DateTime.ParseExact(x.Month, "MMM yyyy", CultureInfo.CurrentCulture)).ToList();
 
         // Only annual PAYE returns feed this trend, because the filter's tax type is fixed.
         var retRecord = await TaxReturnsAsync(filter, _regArgFilter);
@@ -1195,7 +1194,7 @@ IsDeleted = 0
         // Same month fill and label-parsing rule as the assessment trend.
         var PAYEReturnTrend = allMonthsInRange
             .Select(month => new TrendData { Year = month.Year, Month = $"{DateTimeFormatInfo.CurrentInfo.GetAbbreviatedMonthName(month.Month)} {month.Year}", Amount = query.FirstOrDefault(g => g.Year == month.Year && g.Month == month.Month)?.TotalAmount ?? decimal.Zero })
-            .OrderBy(x => DateTime.ParseExact(x.Month, "MMM yyyy", CultureInfo.InvariantCulture))
+            .OrderBy(x => DateTime.ParseExact(x.Month, "MMM yyyy", CultureInfo.CurrentCulture))
             .ToList();
 
         // Withholdings here take agency codes and locations, unlike the summary call.
@@ -1215,7 +1214,7 @@ IsDeleted = 0
         // Same month fill and label-parsing rule as the other trends.
         var withHoldingTrend = allMonthsInRange
             .Select(month => new TrendData { Year = month.Year, Month = $"{DateTimeFormatInfo.CurrentInfo.GetAbbreviatedMonthName(month.Month)} {month.Year}", Amount = queries.FirstOrDefault(g => g.Year == month.Year && g.Month == month.Month)?.TotalAmount ?? decimal.Zero })
-            .OrderBy(x => DateTime.ParseExact(x.Month, "MMM yyyy", CultureInfo.InvariantCulture))
+            .OrderBy(x => DateTime.ParseExact(x.Month, "MMM yyyy", CultureInfo.CurrentCulture))
             .ToList();
 
         return new MonthlyReturnTrendResponseCombined { DATrend = assessmentTrends, PAYETrend = PAYEReturnTrend, WithHoldingTrend = withHoldingTrend };
