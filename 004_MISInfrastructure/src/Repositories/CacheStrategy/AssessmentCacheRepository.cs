@@ -21,7 +21,7 @@ internal class AssessmentCacheRepository : Repository<AssessmentCache, MIS.Domai
         
     public new async Task<AssessmentCache?> GetByIdAsync(string id)
     {
-        return await _dbSet.FindAsync(id);
+        return await _dbSet.FindAsync(new MIS.Domain.Assessments.Assessment.AssessmentID(long.Parse(id)));
     }
 
     public new async Task<IEnumerable<AssessmentCache>> GetAllAsync()
@@ -51,7 +51,7 @@ internal class AssessmentCacheRepository : Repository<AssessmentCache, MIS.Domai
     /// </summary>
     public new async Task DeleteAsync(string id)
     {
-        var assessment = await _dbSet.FindAsync(id);
+        var assessment = await _dbSet.FindAsync(new MIS.Domain.Assessments.Assessment.AssessmentID(long.Parse(id)));
         if (assessment != null)
         {
             _dbSet.Remove(assessment);
