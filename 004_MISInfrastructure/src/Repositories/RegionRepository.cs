@@ -22,7 +22,7 @@ namespace MIS.Infrastructure.Repositories
         /// </summary>
         public async Task<Region> GetByIdAsync(string id)
         {
-            return await _dbSet.FindAsync(id);
+            return await _dbSet.FindAsync(new RegionId(int.Parse(id)));
         }
 
         public async Task<IEnumerable<Region>> GetAllAsync()
@@ -47,7 +47,7 @@ namespace MIS.Infrastructure.Repositories
         /// </summary>
         public async Task DeleteAsync(string id)
         {
-            var entity = await _dbSet.FindAsync(id);
+            var entity = await _dbSet.FindAsync(new RegionId(int.Parse(id)));
             if (entity != null)
             {
                 _dbSet.Remove(entity);
