@@ -984,7 +984,7 @@ IsDeleted = 0
                     PAYETaxReturnCount = g.Count(),
                     FilingComplianceRate = g.Average(r =>
                         (r.TotalTaxPayable ?? 0) > 0
-                            ? (((r.TotalTax ?? 0) * 100) / (r.TotalTaxPayable ?? 1)) == 0 ? (r.TotalTax ?? 0) : 0
+                            ? ((r.TotalTax ?? 0) * 100) / (r.TotalTaxPayable ?? 1)
                             : 0),
                     WHTReturnAmount = wthRecords.TotalWithholdingAmount,
                     WHTReturnCount = wthRecords.TotalWithholdingCount,
