@@ -3,6 +3,8 @@ using System.Text.Json;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using MIS.Domain.CacheDBStrategy.TaxCertificate;
+using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive;
+using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive.DTOs;
 using MIS.Domain.TaxCertificates.TaxCertificate;
 using MIS.Infrastructure.Contexts;
 using MIS.Tests.Support;
@@ -94,7 +96,11 @@ public sealed class TaxCertificatesControllerTests(ApiFactory api)
     [Fact]
     public async Task Details_by_revenue_office_name_the_offices_certificates_to_the_users_of_their_agency()
     {
-        // The office filter applies to the copy that the cache step keeps (the live rows carry every office).
+        // The live rows (empty cache) keep to the office as well.
+        var live = (await GetAsync("details-by-revenue-office?id=2&" + BothYears)).GetProperty("data");
+        Assert.Equal(["TCC/2025/0002", "TCC/2026/0002", "TCC/2026/0003"], Strings(live, "tccNo").Order());
+
+        // The office filter applies to the copy that the cache step keeps.
         using var scope = api.Services.CreateScope();
         await scope.ServiceProvider.GetRequiredService<ITaxCertificateRepository>().SaveCertificatesAsync(CancellationToken.None);
         try
@@ -112,6 +118,23 @@ public sealed class TaxCertificatesControllerTests(ApiFactory api)
         {
             await scope.ServiceProvider.GetRequiredService<ApplicationDbContext>().Set<TaxCertificateCache>().ExecuteDeleteAsync();
         }
+    }
+
+    [Fact]
+    public async Task Payer_archive_keeps_the_years_from_FromYear_on()
+    {
+        using var scope = api.Services.CreateScope();
+        var archives = await scope.ServiceProvider.GetRequiredService<ITaxpayerPayerRegArchiveRepository>().GetAll(new TaxPayerArchiveFilter { FromYear = 2025 });
+        Assert.Equal(["C-2000002", "N-1000003", "N-1000004"], archives.Select(a => a.PayerTIN).Order());
+    }
+
+    [Fact]
+    public async Task Payer_archive_answers_each_set_of_offices_with_its_own_payers()
+    {
+        using var scope = api.Services.CreateScope();
+        var archives = scope.ServiceProvider.GetRequiredService<ITaxpayerPayerRegArchiveRepository>();
+        Assert.Equal(["C-2000002", "N-1000002"], (await archives.GetAll(new TaxPayerArchiveFilter { AgencyLocations = ["2"] })).Select(a => a.PayerTIN).Order());
+        Assert.Equal(["C-2000001", "N-1000004"], (await archives.GetAll(new TaxPayerArchiveFilter { AgencyLocations = ["3"] })).Select(a => a.PayerTIN).Order());
     }
 
     [Fact]
