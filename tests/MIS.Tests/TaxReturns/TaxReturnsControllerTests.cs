@@ -1,5 +1,7 @@
 using System.Net;
 using System.Text.Json;
+using Microsoft.Extensions.DependencyInjection;
+using MIS.Domain.WithholdingReturn;
 using MIS.Tests.Support;
 
 namespace MIS.Tests.TaxReturns;
@@ -167,6 +169,16 @@ public class TaxReturnsControllerTests(ApiFactory factory)
         Assert.Equal((0, 0m), (P(value, "payeTaxReturnCount").GetInt32(), P(value, "payeTaxReturnAmount").GetDecimal()));
         Assert.Equal((2, 150_000m), (P(value, "whtReturnCount").GetInt32(), P(value, "whtReturnAmount").GetDecimal()));
         Assert.Equal((2, 430_000m), (P(value, "daReturnCount").GetInt32(), P(value, "daReturnAmount").GetDecimal()));
+    }
+
+    [Fact]
+    public async Task WithholdingSummary_rates_compliance_as_the_average_share_withheld()
+    {
+        // Both 2024 returns withheld all that was expected.
+        using var scope = factory.Services.CreateScope();
+        var summary = await scope.ServiceProvider.GetRequiredService<IWithholdingReturnRepository>()
+            .GetWhtSummaryAsync(new DateTime(2024, 1, 1), new DateTime(2024, 12, 31), [], []);
+        Assert.Equal(100m, summary.ComplianceRate);
     }
 
     [Fact]
