@@ -403,14 +403,13 @@ namespace MIS.Infrastructure.Repositories
             {
                 statistics.TotalBudgetAmount = revenueBudgetSum;
             }
-            // With no matching collections the budget total is reported as 0 here, even when
-            // revenueBudgetSum is non-zero.
+            // With no matching collections the budget total still reports revenueBudgetSum.
             statistics ??= new CollectionsSummaryDto()
             {
                 TotalCollections = 0,
                 TotalCollectionCount = 0,
                 PaymentTypeCount = 0,
-                TotalBudgetAmount = default(decimal)
+                TotalBudgetAmount = revenueBudgetSum
             };
             return statistics;
         }
