@@ -204,14 +204,15 @@ namespace MIS.Infrastructure.Repositories
                 var existingEntity = await _taxCertificatesCache.AsNoTracking().AnyAsync(t => t.Id == entity.Id);
                 if (existingEntity)
                 {
-                    // When the context is already tracking an instance with the same key, that
-                    // tracked instance is marked for update and the incoming values are not
-                    // applied to it. Calling Update on the second instance instead would throw a
+                    // When the context is already tracking an instance with the same key, the
+                    // incoming values are copied onto that tracked instance, which is marked for
+                    // update. Calling Update on the second instance instead would throw a
                     // duplicate-tracking error.
                     var trackedEntity = _taxCertificatesCache.Local.FirstOrDefault(e => e.Id == entity.Id);
 
                     if (trackedEntity is not null)
                     {
+                        _taxCertificatesCache.Entry(trackedEntity).CurrentValues.SetValues(entity);
                         _taxCertificatesCache.Update(trackedEntity);
                     }
                     else
