@@ -1,4 +1,4 @@
-// Namespaces that TaxCertificateRepository, PayerService, MetricsRepository and WithholdingReturnRepository.7
+// Namespaces that TaxCertificateRepository, PayerService, MetricsRepository and WithholdingReturnRepository.RowMapping
 // import but hold no type they use: declared here so that the imports resolve.
 namespace MIS.Domain.Modules.Identity.Entities { }
 namespace MIS.Application.Performance { }

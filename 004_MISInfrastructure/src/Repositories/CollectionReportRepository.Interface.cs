@@ -8,7 +8,7 @@ using MIS.Domain.Collections.CollectionsReportArchive;
 namespace MIS.Infrastructure.Repositories;
 
 /// <summary>
-/// The interface members whose bodies stand in the pieces under older names (.7, .9).
+/// The interface members whose bodies stand in the pieces under older names (.TrendsAndAgencies, .Contributions).
 /// </summary>
 internal partial class CollectionReportRepository : Repository<CollectionsReportArchive, PaymentId>, ICollectionReportRepository
 {
