@@ -1265,9 +1265,9 @@ IsDeleted = 0
                 // archives for these agents.
                 var _regArchive = _taxpayerPayerRegArchives.GetFilteredTaxPayerArchivesAsync(taxPayerArchiveFilter, false).Result.ToList();
 
-                var arxz = _regArchive.Where(archive1 => _regArchive2.Any(archive2 => archive2.Id == archive1.Id)).ToList();
+                var intersectResults = _regArchive.Where(archive1 => _regArchive2.Any(archive2 => archive2.Id == archive1.Id)).ToList();
 
-                var revenueOffices = arxz.Where(x => !String.IsNullOrEmpty(x.RevenueOfficeName))
+                var revenueOffices = intersectResults.Where(x => !String.IsNullOrEmpty(x.RevenueOfficeName))
                     .ToDictionary(k => k.Id.Value, v => new MyOffice()
                     {
                         Id = v.RevenueOfficeId,
