@@ -343,19 +343,19 @@ public partial class RevenueBudgetService : IRevenueBudgetService
             .Select(a => new
             {
                 a,
-                collection = budgetResults.FirstOrDefault(b => b.AgencyCode == a.a.agencyCode && b.FiscalYear == a.a.year)
+                budget = budgetResults.FirstOrDefault(b => b.AgencyCode == a.a.agencyCode && b.FiscalYear == a.a.year)
             })
             .Select(a => new
             {
                 a,
-                reed = collectionResults.FirstOrDefault(c => c.AgencyCode == a.a.a.agencyCode && c.Year == a.a.a.year)
+                collection = collectionResults.FirstOrDefault(c => c.AgencyCode == a.a.a.agencyCode && c.Year == a.a.a.year)
             })
             .Select(data => new MonthlyAgencyRevenue
             {
                 AgencyCode = data.a.a.a.agencyCode,
                 AgencyName = data.a.agencyName,
                 Year = data.a.a.a.year,
-                Amount = data.reed?.TotalAmount ?? 0
+                Amount = data.collection?.TotalAmount ?? 0
             })
             .ToList();
     }
