@@ -28,10 +28,10 @@ namespace MIS.Application.Menu
             try
             {
                 // Check if the menu exists
-                var sector = await _menuRepository.GetByIdAsync(new MenuId(command.MenuId));
+                var menu = await _menuRepository.GetByIdAsync(new MenuId(command.MenuId));
                 // Unlike the merchant delete, a missing menu returns a failure flag of false, with
                 // the message changed to "not found".
-                if (sector is null)
+                if (menu is null)
                 {
                     resultEmpty.SetMessage("Menu could not be found");
                     return resultEmpty;
