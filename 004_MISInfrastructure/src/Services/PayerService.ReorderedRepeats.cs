@@ -53,7 +53,7 @@ public partial class PayerService : IPayerService
         // reported as LgaId 0, and its name falls back to "No Lga" when the first row has no
         // LgaName. Ordering by the first row's LgaName happens before materialization, so the sort
         // order depends on that row.
-        var medicals = query
+        var lgaSummaries = query
             .GroupBy(t => new { t.LgaId })
             .OrderBy(x => x.FirstOrDefault().LgaName)
             .ToList()
@@ -65,7 +65,7 @@ public partial class PayerService : IPayerService
             })
             .ToList();
 
-        return medicals;
+        return lgaSummaries;
     }
 
     public async Task<PayerLocationDistributionDTO> GetPayerLocationDistributionAsync(string[] agencyLocations, DateTime? startDate, DateTime? endDate)
