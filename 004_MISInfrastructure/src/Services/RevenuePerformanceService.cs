@@ -268,14 +268,14 @@ public class RevenuePerformanceService : IRevenuePerformanceService
 
         var queryGrouped = queryableCollection.GroupBy(a => a.AgencyCode);
 
-        var gravGroup = from g  in queryGrouped
+        var agencyBalances = from g  in queryGrouped
                         select new
                         {
                             AgencyName = g.FirstOrDefault()!.AgencyName,
                             PaymentBalance = g.Sum(a=>a.PaymentBalance)
                         };
 
-        var query = gravGroup.ToList();
+        var query = agencyBalances.ToList();
 
         var result = new ChartDataDto
         {
