@@ -21,7 +21,7 @@ internal class TaxCertificateCacheRepository : Repository<TaxCertificateCache, M
     {
         // The string is wrapped in a TaxCertificateId so FindAsync receives the key type the
         // entity uses.
-        return await _dbSet.FindAsync(new MIS.Domain.CacheDBStrategy.TaxCertificate.TaxCertificateId(id));
+        return await _dbSet.FindAsync(new TaxCertificateId(id));
     }
 
     public new async Task<IEnumerable<TaxCertificateCache>> GetAllAsync()
@@ -46,7 +46,7 @@ internal class TaxCertificateCacheRepository : Repository<TaxCertificateCache, M
     public new async Task DeleteAsync(long id)
     {
         // When no record matches, nothing is removed and no error is raised.
-        var certificate = await _dbSet.FindAsync(new MIS.Domain.CacheDBStrategy.TaxCertificate.TaxCertificateId(id.ToString()));
+        var certificate = await _dbSet.FindAsync(new TaxCertificateId(id.ToString()));
         if (certificate != null)
         {
             _dbSet.Remove(certificate);

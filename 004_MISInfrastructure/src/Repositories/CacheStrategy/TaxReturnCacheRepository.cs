@@ -20,7 +20,7 @@ internal class TaxReturnCacheRepository : Repository<TaxReturnCache, MIS.Domain.
         
     public new async Task<TaxReturnCache?> GetByIdAsync(long id)
     {
-        return await _dbSet.FindAsync(new MIS.Domain.CacheDBStrategy.TaxReturns.TaxReturnId(id));
+        return await _dbSet.FindAsync(new TaxReturnId(id));
     }
 
     public new async Task<IEnumerable<TaxReturnCache>> GetAllAsync()
@@ -46,7 +46,7 @@ internal class TaxReturnCacheRepository : Repository<TaxReturnCache, MIS.Domain.
     /// </summary>
     public new async Task DeleteAsync(long id)
     {
-        var taxReturn = await _dbSet.FindAsync(new MIS.Domain.CacheDBStrategy.TaxReturns.TaxReturnId(id));
+        var taxReturn = await _dbSet.FindAsync(new TaxReturnId(id));
         if (taxReturn != null)
         {
             _dbSet.Remove(taxReturn);

@@ -19,7 +19,7 @@ internal class WithholdingReturnCacheRepository : Repository<WithholdingReturnCa
         
     public new async Task<WithholdingReturnCache?> GetByIdAsync(string id)
     {
-        return await _dbSet.FindAsync(new MIS.Domain.CacheDBStrategy.WithholdingReturn.WithholdingReturnId(long.Parse(id)));
+        return await _dbSet.FindAsync(new WithholdingReturnId(long.Parse(id)));
     }
 
     public new async Task<IEnumerable<WithholdingReturnCache>> GetAllAsync()
@@ -45,7 +45,7 @@ internal class WithholdingReturnCacheRepository : Repository<WithholdingReturnCa
     /// </summary>
     public new async Task DeleteAsync(string id)
     {
-        var withholdingReturn = await _dbSet.FindAsync(new MIS.Domain.CacheDBStrategy.WithholdingReturn.WithholdingReturnId(long.Parse(id)));
+        var withholdingReturn = await _dbSet.FindAsync(new WithholdingReturnId(long.Parse(id)));
         if (withholdingReturn != null)
         {
             _dbSet.Remove(withholdingReturn);
