@@ -55,5 +55,11 @@ namespace MIS.Domain.Menu
             // is never null after this call.
             UserID = userId ?? new UserId(Guid.Empty);
         }
+
+        public void UpdateAccess(RoleId roleId, bool allowAccess)
+        {
+            RoleID = roleId;
+            AllowAccess = allowAccess;
+        }
     }
 }

@@ -27,6 +27,7 @@ internal sealed class UpdateMenuPermissionCommandHandler(IMenuPermissionReposito
                 return Result.Failure<MenuPermissionResponse>(new Error("MenuPermission.Update"
                     ,"MenuPermission not found."));
             }
+            menuPermission.UpdateAccess(new RoleId(command.RoleID), command.AllowAccess);
             // A UserID that is null, empty or not a GUID is skipped silently: the permission is
             // still updated and saved with its existing user.
             if (Guid.TryParse(command.UserID, out var userID))
