@@ -121,7 +121,7 @@ internal partial class CollectionReportRepository : Repository<CollectionsReport
                 else
                 {
                     cache.Amount = e.Amount ?? 0;
-                    cache.PaymentStatus = e.ValueStatus!;
+                    cache.PaymentStatus = e.ValueStatus ?? "";
                     cache.IsReversed = e.IsReversed == true;
                 }
             }
