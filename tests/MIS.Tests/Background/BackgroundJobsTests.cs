@@ -5,6 +5,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using MIS.Domain.Budgets.TaxOffice;
 using MIS.Domain.CacheDBStrategy.Assessments;
+using MIS.Domain.CacheDBStrategy.Collections;
 using MIS.Domain.CacheDBStrategy.TaxCertificate;
 using MIS.Infrastructure.Contexts;
 using MIS.Tests.Support;
@@ -86,8 +87,19 @@ public sealed class BackgroundJobsTests(ApiFactory api)
             // Assessments 5 and 6 (after the seeded AssessmentCache 1-4) each reach the cache once, in the run after
             // they are added, with the office and LGA of the payer's archived registration.
             await AddAssessmentAsync(5, "N-1000002");
+            // A payment balance in the millions keeps its kobo on the way into the collection cache.
+            using (var scope = api.Services.CreateScope())
+            {
+                await scope.ServiceProvider.GetRequiredService<ApplicationDbContext>().Database.ExecuteSqlAsync(
+                    $"INSERT INTO CollectionReport (PaymentId, MerchantCode, PaymentDate, Amount, PaymentRefNumber, RevenueCode, AgencyCode, PaymentBalance, IsReversed, IsPushedToPayersLedger, IsReconciliationDownloadable, IsDownloadedToPDMS, SentToRoadTaxesTbl) VALUES ({9001}, {"MIS"}, {new DateTime(2023, 1, 15)}, {20_000_000m}, {"PAY-9001"}, {"REV-PAYE"}, {"BIR"}, {12_345_678.91m}, {false}, {false}, {false}, {false}, {false})");
+            }
             Assert.Null(await RunAsync("CacheAllDataJob"));
             Assert.Equal(["5:Yaba:Lagos Mainland"], await NewAssessmentCacheAsync());
+            using (var scope = api.Services.CreateScope())
+            {
+                Assert.Equal(12_345_678.91m, await scope.ServiceProvider.GetRequiredService<ApplicationDbContext>().Set<CollectionReportCache>()
+                    .Where(x => x.PaymentRefNumber == "PAY-9001").Select(x => x.PaymentBalance).SingleAsync());
+            }
             await AddAssessmentAsync(6, "N-1000004");
             Assert.Null(await RunAsync("CacheAllDataJob"));
             Assert.Equal(["5:Yaba:Lagos Mainland", "6:Surulere:Surulere"], await NewAssessmentCacheAsync());
@@ -107,6 +119,8 @@ public sealed class BackgroundJobsTests(ApiFactory api)
             await application.Set<TaxCertificateCache>().ExecuteDeleteAsync();
             await application.Database.ExecuteSqlAsync($"DELETE FROM AssessmentCache WHERE AssessmentID > {4}");
             await application.Database.ExecuteSqlAsync($"DELETE FROM Assessment WHERE AssessmentID > {4}");
+            await application.Database.ExecuteSqlAsync($"DELETE FROM CollectionReportCache WHERE PaymentRefNumber = {"PAY-9001"}");
+            await application.Database.ExecuteSqlAsync($"DELETE FROM CollectionReport WHERE PaymentId = {9001}");
         }
     }
 

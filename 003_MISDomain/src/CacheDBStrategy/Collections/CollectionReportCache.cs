@@ -13,7 +13,7 @@ namespace MIS.Domain.CacheDBStrategy.Collections
         /// Every value is copied as passed, with no checks. PayerType has no parameter here and
         /// stays null until it is set through its property.
         /// </summary>
-        public CollectionReportCache(PaymentId paymentID, string paymentRefNumber, DateTime paymentDate, string paymentDateFormatted, string payerID, string payerName, string telephoneNumber, decimal amount, string amountFormatted, long revenueListID, string revenueCode, string revenueName, string agencyCode, string agencyName, int branchListID, string branchCode, string branchName, string bankCode, string bankName, string bankNameBranchName, string paymentMethod, string chequeStatus, string paymentStatus, DateTime? dateChequeReturned, int month, string monthName, int year, string monthYear, string channelName, DateTime? chequeValueDate, string reversalId, string receiptNo, string controlNumber, string provider, string payerAddress, string agencyShortName, bool isReversed, string merchantCode, string channel, string providerCode, string channelCode, string payerUtin, string dratetraReceipt, string revenueOfficeId, string revenueOfficeName, float? paymentBalance, string lgaId, string lgaName) : base(paymentID)
+        public CollectionReportCache(PaymentId paymentID, string paymentRefNumber, DateTime paymentDate, string paymentDateFormatted, string payerID, string payerName, string telephoneNumber, decimal amount, string amountFormatted, long revenueListID, string revenueCode, string revenueName, string agencyCode, string agencyName, int branchListID, string branchCode, string branchName, string bankCode, string bankName, string bankNameBranchName, string paymentMethod, string chequeStatus, string paymentStatus, DateTime? dateChequeReturned, int month, string monthName, int year, string monthYear, string channelName, DateTime? chequeValueDate, string reversalId, string receiptNo, string controlNumber, string provider, string payerAddress, string agencyShortName, bool isReversed, string merchantCode, string channel, string providerCode, string channelCode, string payerUtin, string dratetraReceipt, string revenueOfficeId, string revenueOfficeName, decimal? paymentBalance, string lgaId, string lgaName) : base(paymentID)
         {
             PaymentRefNumber = paymentRefNumber;
             PaymentDate = paymentDate;
@@ -126,11 +126,7 @@ namespace MIS.Domain.CacheDBStrategy.Collections
         public string DratetraReceipt { get; set; }
         public string RevenueOfficeId { get; set; }
         public string RevenueOfficeName { get; set; }
-        /// <summary>
-        /// A float keeps about seven significant digits, so a balance of 12345678.91 reads back as
-        /// 12345679. The decimal Amount keeps the exact value.
-        /// </summary>
-        public float? PaymentBalance { get; set; }
+        public decimal? PaymentBalance { get; set; }
         public string PayerType { get; set; }
         /// <summary>
         /// Rows loaded with the entry; not stored.

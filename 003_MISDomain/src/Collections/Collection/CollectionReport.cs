@@ -93,10 +93,9 @@ public class CollectionReport : Entity<PaymentId>
     public int? LocationID { get; private set; }
     public int? AgencyBranchID { get; private set; }
     /// <summary>
-    /// PaymentBalance is a float, unlike the decimal money fields, and the constructor never sets
-    /// it, so it stays null unless the row is loaded.
+    /// The constructor never sets PaymentBalance, so it stays null unless the row is loaded.
     /// </summary>
-    public float? PaymentBalance { get; private set; }
+    public decimal? PaymentBalance { get; private set; }
 
     /// <summary>
     /// Every value is copied straight across with no checks, so empty or inconsistent input is

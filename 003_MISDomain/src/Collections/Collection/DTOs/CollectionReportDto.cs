@@ -63,9 +63,9 @@ namespace MIS.Domain.Collections.Collection.DTOs
         public string? RevenueOfficeId { get; set; }
         public string? RevenueOfficeName { get; set; }
         /// <summary>
-        /// Float, matching the entity's PaymentBalance.
+        /// Decimal, matching the entity's PaymentBalance.
         /// </summary>
-        public float? PaymentBalance { get; set; }
+        public decimal? PaymentBalance { get; set; }
         public string? LgaId { get; set; }
         public string? LgaName { get; set; }
         public string? PayerType { get; set; }
