@@ -78,7 +78,8 @@ namespace MIS.Infrastructure.Repositories
                         AssessmentRefNo = a.AssessmentRefNo,                  // Direct projection
                         DateCreated = a.DateCreated,                        // Direct projection
                         RevenueCode = a.RevenueCode,                   // Direct projection
-                        RevenueName = a.RevenueName                 // Direct projection
+                        RevenueName = a.RevenueName,                 // Direct projection
+                        AssessmentID = a.Id.Value
                     }).ToList();
 
                     return assessments;

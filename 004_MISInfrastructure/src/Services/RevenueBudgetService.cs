@@ -279,32 +279,31 @@ public partial class RevenueBudgetService : IRevenueBudgetService
   private async Task<List<MonthlyAgencyRevenue>> GetFiltrableDateRangeAllQAsync(DateBasedBudgetFilter dateBasedBudgetFilter)
   {
     var budgetFilter = dateBasedBudgetFilter.BudgetFilter;
-    var budgetRevenueQ = await _revenueBudgetRepo.GetFiltrableAllQAsync(new BudgetFilter { AgencyCodes = budgetFilter.AgencyCodes, FiscalYear = budgetFilter.FiscalYear });
+    var budgetRevenueQ = await _revenueBudgetRepo.GetFiltrableAllQAsync(budgetFilter);
     var totalsPerAgency = await budgetRevenueQ
-      .GroupBy(b => b.AgencyCode)
-      .Select(g => new { AgencyCode = g.Key, Total = g.Sum(b => b.ProjectedRevenue) })
+      .GroupBy(b => new { b.AgencyCode, b.FiscalYear })
+      .Select(g => new { g.Key.AgencyCode, g.Key.FiscalYear, Total = g.Sum(b => b.ProjectedRevenue) })
       .ToListAsync();
-    // Only Year and AgencyCodes reach the budget query, and each agency's total is split evenly over
-    // the 12 months. Labels take the form "Mon yyyy" to match the date-range actual-revenue labels.
-    return totalsPerAgency.SelectMany(a => months.Select(m => new MonthlyAgencyRevenue { AgencyCode = a.AgencyCode, Year = budgetFilter.FiscalYear, Month = $"{m.Value} {budgetFilter.FiscalYear}", Amount = a.Total / 12 })).ToList();
+    // Only the years and AgencyCodes reach the budget query, and each agency's yearly total is split
+    // evenly over the 12 months. Labels take the form "Mon yyyy" to match the date-range actual-revenue labels.
+    return totalsPerAgency.SelectMany(a => months.Select(m => new MonthlyAgencyRevenue { AgencyCode = a.AgencyCode, Year = a.FiscalYear, Month = $"{m.Value} {a.FiscalYear}", Amount = a.Total / 12 })).ToList();
   }
 
   private async Task<List<MonthlyAgencyRevenue>> GetAgencyBudgetedRevenue(DateTime dateFrom, DateTime dateTo, string[] agencyCodes)
   {
     var generateDateAgencyBudgets = await GetFiltrableDateRangeAllQAsync(new DateBasedBudgetFilter
     {
-      BudgetFilter = new BudgetFilter { AgencyCodes = agencyCodes },
+      BudgetFilter = new BudgetFilter { AgencyCodes = agencyCodes, FromYear = dateFrom.Year, ToYear = dateTo.Year },
       DateFrom = dateFrom,
       DateTo = dateTo
     });
-    // Every month row is assigned to the first agency code, so agencyCodes must hold at least one
-    // entry. An empty array throws IndexOutOfRangeException.
+    // Each month row keeps the agency whose budget it holds.
     return generateDateAgencyBudgets.Select(m =>
     {
       return new MonthlyAgencyRevenue
       {
         Amount = m.Amount,
-        AgencyCode = agencyCodes[0],
+        AgencyCode = m.AgencyCode,
         Month = m.Month,
         Year = m.Year
       };

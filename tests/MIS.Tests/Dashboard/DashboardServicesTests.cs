@@ -1,7 +1,13 @@
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
+using MIS.Application.Assessments;
 using MIS.Application.Collections;
 using MIS.Application.PayerRegistration;
+using MIS.Domain.Assessments.Assessment.DTOs;
 using MIS.Domain.Budgets.RevenueBudget;
+using MIS.Domain.CacheDBStrategy.Assessments;
+using MIS.Domain.PayerRegistration.TaxpayerPayerRegArchive.DTOs;
+using MIS.Infrastructure.Contexts;
 using MIS.Tests.Support;
 
 namespace MIS.Tests.Dashboard;
@@ -49,5 +55,37 @@ public sealed class DashboardServicesTests(ApiFactory api)
         var paye = rows.Single(x => x.RevenueCode == "REV-PAYE");
         Assert.Equal(2_710_000m, paye.ActualRevenue);
         Assert.Equal(14_400_000m, paye.BudgetedAmount);
+    }
+
+    [Fact]
+    public async Task Budget_details_by_agency_give_each_agency_its_own_budget()
+    {
+        using var scope = api.Services.CreateScope();
+
+        var rows = await Get<IRevenueBudgetService>(scope).GetBudgetDetailsByAgencyAsync(new DateTime(2025, 1, 1), new DateTime(2025, 12, 31), ["BIR", "MOH"]);
+        Assert.Equal(["BIR 2025: 14400000 / 2970000", "MOH 2025: 3000000 / 325000"],
+            rows.AsEnumerable().Select(x => $"{x.AgencyCode} {x.FiscalYear}: {x.ProjectedRevenue:0} / {x.ActualRevenue:0}").Order());
+    }
+
+    [Fact]
+    public async Task Assessments_read_live_carry_their_ids()
+    {
+        using var scope = api.Services.CreateScope();
+        var application = Get<ApplicationDbContext>(scope);
+        var cached = await application.Set<AssessmentCache>().AsNoTracking().ToListAsync();
+        // With Cache.AssessmentCache empty the assessments come from the live table.
+        await application.Set<AssessmentCache>().ExecuteDeleteAsync();
+        await application.Database.ExecuteSqlAsync($"INSERT INTO Assessment (AssessmentID, AssessmentRefNo, MerchantCode, AgentUtin, RevenueCode, AgencyCode, TotalAmount, AmountPaid) VALUES ({9}, {"DA-2025-009"}, {"MIS"}, {"N-1000002"}, {"401-1"}, {"BIR"}, {90000m}, {0m})");
+        try
+        {
+            var rows = await Get<IAssessmentService>(scope).AssessmentsAsync(new TaxPayerArchiveFilter(), new AssessmentFilter());
+            Assert.Equal(9, Assert.Single(rows).AssessmentID);
+        }
+        finally
+        {
+            await application.Database.ExecuteSqlAsync($"DELETE FROM Assessment WHERE AssessmentID = {9}");
+            application.Set<AssessmentCache>().AddRange(cached);
+            await application.SaveChangesAsync();
+        }
     }
 }
