@@ -66,14 +66,14 @@ public class TaxReturnRepository(IOptions<MIS.Infrastructure.Helpers.AppSettings
     private async Task SaveAnnualTaxReturnsAsync(CancellationToken cancellationToken)
     {
         // The resume point is the highest annual return id already cached. When the table has no
-        // annual rows, the id is null and the filter starts from the first return.
+        // annual rows, the id is 0 and the filter starts from the first annual return.
         var lastAnnualCacheRecord = _taxReturnCaches
             .Where(ac => ac.EmployeeAnnualReturnsId != null)
             .OrderByDescending(ac => ac.EmployeeAnnualReturnsId)
             .FirstOrDefault();
         // The filter matches ids >= the last id, so the last cached return is read again on every
         // run. AddRangeAsync treats it as existing instead of adding a copy.
-        var taxReturns = AllTaxReturnFilterRecords(new TaxReturnFilter { LastAnnualId = lastAnnualCacheRecord?.EmployeeAnnualReturnsId });
+        var taxReturns = AllTaxReturnFilterRecords(new TaxReturnFilter { LastAnnualId = lastAnnualCacheRecord?.EmployeeAnnualReturnsId ?? 0 });
         // At most 2000 returns are copied per run, lowest ids first, because of the ordering set
         // by LastAnnualId. A backlog of 5000 needs three runs.
         var records = await taxReturns.Result.Take(2000).ToListAsync();
@@ -184,7 +184,7 @@ public class TaxReturnRepository(IOptions<MIS.Infrastructure.Helpers.AppSettings
            .Where(ac => ac.EmployerMonthlyReturnsId != null)
            .OrderByDescending(ac => ac.EmployerMonthlyReturnsId)
            .FirstOrDefault();
-        var taxReturns = AllTaxReturnFilterRecords(new TaxReturnFilter { LastMonthlyId = lastAnnualCacheRecord?.EmployerMonthlyReturnsId });
+        var taxReturns = AllTaxReturnFilterRecords(new TaxReturnFilter { LastMonthlyId = lastAnnualCacheRecord?.EmployerMonthlyReturnsId ?? 0 });
         // Capped at 2000 monthly returns per run, ordered by monthly id.
         var records = await taxReturns.Result.Take(2000).ToListAsync();
         var usernames = records.Select(x => x.TaxAgentUtin).ToList().ToHashSet();
