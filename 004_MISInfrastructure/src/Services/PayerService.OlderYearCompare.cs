@@ -86,11 +86,11 @@ namespace MIS.Infrastructure.Services
                 var totalCumlativeCount = activePayerData.Count();
 
                 var activePayerTrendData = years
-                    .Select(s => new YearlyTrendData { YearName = s.ToString(), Year = s })
+                    .Select(s => new YearlyTrendData { YearName = s.ToString(), Year = s, Count = activePayerDataByYear.FirstOrDefault(a => a.Year == s)?.Count ?? 0 })
                     .ToList();
                 // The reversal here is undone when the list is sorted before being assigned below.
                 var payerYearlyTrendDatas = years.OrderByDescending(x => x)
-                    .Select(s => new YearlyTrendData { YearName = s.ToString(), Year = s })
+                    .Select(s => new YearlyTrendData { YearName = s.ToString(), Year = s, Count = totalCumlativeCount - activePayerDataByYear.Where(a => a.Year > s).Sum(a => a.Count) })
                     .ToList();
                 // Sorting by YearName is a string sort. It matches numeric order only while every
                 // year has the same number of digits.
