@@ -110,9 +110,7 @@ internal partial class CollectionReportRepository : Repository<CollectionsReport
             int? financialYear = filter.Year ?? yearFilter;
             var collectionsList = FetchCollectionsFromArchives().Where(x => x.MerchantCode == merchantCode);
 
-            // The year condition is applied only when a derived year exists; a Year set on the
-            // filter alone does not restrict this merchant's results.
-            if (yearFilter.HasValue)
+            if (financialYear.HasValue)
                 collectionsList = collectionsList.Where(x => x.Year == financialYear);
 
             return collectionsList;
