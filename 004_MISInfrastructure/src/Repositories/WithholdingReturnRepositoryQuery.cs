@@ -15,8 +15,8 @@ namespace MIS.Infrastructure.Repositories
     {
         /// <summary>
         /// Returns the list held under the "WithholdingReturnAll" cache key when it exists; a cache
-        /// error is swallowed and loading falls through to the database. The database is read only
-        /// when refreshDB is true. Otherwise an empty list is retagged and stored under the key.
+        /// error is swallowed and loading falls through to the database, which is read on every miss
+        /// whatever refreshDB says.
         /// </summary>
         public async Task<List<WithholdingReturnDto>> GetWithholdingsFromadatabase(bool refreshDB)
         {
@@ -43,8 +43,7 @@ namespace MIS.Infrastructure.Repositories
             #endregion
 
 
-            if (refreshDB)
-                withHolding = (await GetWithholdingReturnsFromDatabase(null)).ToList();
+            withHolding = (await GetWithholdingReturnsFromDatabase(null)).ToList();
 
 
 
@@ -70,8 +69,7 @@ namespace MIS.Infrastructure.Repositories
 
 
 
-            // Stores whatever was built, including an empty list, so later calls return it from
-            // the cache.
+            // Stores whatever was built, so later calls return it from the cache.
             await _cache.CacheTryGetValueSetAsync(key,withHolding).ConfigureAwait(false);
 
             return withHolding;
