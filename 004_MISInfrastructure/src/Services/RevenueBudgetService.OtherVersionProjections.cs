@@ -256,11 +256,13 @@ public partial class RevenueBudgetService : IRevenueBudgetService
     }
 
     /// <summary>
-    /// Each row maps one budget result. ProjectedRevenue and ActualRevenue both take b.Amount.
+    /// Each row maps one budget result: ProjectedRevenue takes b.Amount and ActualRevenue the
+    /// collections of its revenue code.
     /// </summary>
     public async Task<IEnumerable<RevenueBudgetsDto>> ViewAsync(int fiscalYear, string agencyCode) // per agency
     {
         var budgetResults = await _revenueBudgetRepo.ViewAsync(agencyCode, fiscalYear);
+        var collectionResults = await _collectionReportRepo.GetCollectionSumsPerRevenue(new MonthGroupCollection { Year = fiscalYear, AgencyCode = agencyCode });
 
         var revenueReport = budgetResults
             .Select(b => new RevenueBudgetsDto
@@ -269,7 +271,7 @@ public partial class RevenueBudgetService : IRevenueBudgetService
                 RevenueCode = b.Id,  // Id is actually RevenueCode from Budget
                 RevenueName = b.Name,
                 ProjectedRevenue = b.Amount,
-                ActualRevenue = b.Amount
+                ActualRevenue = collectionResults.Where(cs => cs.RevenueCode == b.Id).Sum(cs => cs.TotalAmount)
             });
 
         return revenueReport;
