@@ -165,7 +165,9 @@ namespace MIS.Infrastructure.Repositories
             var revenueOffices = !taxOffice.Items.Any() ? new Dictionary<string, MyOffice>() : taxOffice.Items.Where(x => !string.IsNullOrEmpty(x.RevenueOfficeName)).ToDictionary(k => k.Id.Value, v => new MyOffice()
             {
                 Id = v.RevenueOfficeId,
-                Name = v.RevenueOfficeName?.Trim()
+                Name = v.RevenueOfficeName?.Trim(),
+                LgaID = v.LgaId,
+                LgaName = v.LgaName
             });
 
             // The "~" entry is the fallback that every lookup below resolves to. Its Id "0" and
