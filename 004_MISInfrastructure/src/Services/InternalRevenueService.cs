@@ -166,7 +166,7 @@ namespace MIS.Infrastructure.Services
                     Date = month.ToString("MMM yyyy", CultureInfo.InvariantCulture),
                     Amount = assessments
                         .Where(a => (a.DateCreated.HasValue? a.DateCreated.Value.Year == month.Year && a.DateCreated.Value.Month == month.Month : false))
-                        .Sum(a => a.AmountPaid ?? 0),
+                        .Sum(a => a.Amount ?? 0),
                     TotalCount = assessments.Count(a => (a.DateCreated.HasValue ? a.DateCreated.Value.Year == month.Year && a.DateCreated.Value.Month == month.Month : false))
                 })
                 .ToList();
@@ -226,7 +226,7 @@ namespace MIS.Infrastructure.Services
                     Date = month.ToString("MMM yyyy", CultureInfo.InvariantCulture),
                     Amount = assessments
                         .Where(a => a.DateCreated.HasValue && a.DateCreated.Value.Year == month.Year && a.DateCreated.Value.Month == month.Month)
-                        .Sum(a => a.AmountPaid ?? 0),
+                        .Sum(a => a.Amount ?? 0),
                     TotalCount = assessments
                         .Count(a => a.DateCreated.HasValue && a.DateCreated.Value.Year == month.Year && a.DateCreated.Value.Month == month.Month)
                 })
