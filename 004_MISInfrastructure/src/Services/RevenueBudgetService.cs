@@ -91,7 +91,7 @@ public partial class RevenueBudgetService : IRevenueBudgetService
       g.Key.Year,
       g.Key.AgencyCode,
       ActualTotal = g.Sum(b => b.Amount),
-      AgencyName = keyVal[g.Key.AgencyCode]
+      AgencyName = keyVal.GetValueOrDefault(g.Key.AgencyCode ?? "")
     }).AsQueryable();
 
     var budgetsReports = await GetFiltrableDateRangeAllQAsync(new DateBasedBudgetFilter { BudgetFilter = new BudgetFilter { FiscalYear = fiscalYear, AgencyCodes = agencyCodes } });
@@ -156,7 +156,7 @@ public partial class RevenueBudgetService : IRevenueBudgetService
     g.Key.AgencyCode,
     g.Key.Year,
     ActualTotal = g.Sum(b => b.Amount),
-    AgencyName = keyVal[g.Key.AgencyCode],
+    AgencyName = keyVal.GetValueOrDefault(g.Key.AgencyCode),
   })
   .AsQueryable();
 
