@@ -531,9 +531,9 @@ IsDeleted = 0
 
         var query = await AllTaxReturnFilterRecords(filter);
 
-        // SingleOrDefault throws InvalidOperationException when a taxpayer has more than one
-        // return. It returns an empty DTO, not null, when there are none.
-        return query.SingleOrDefault() ?? new TaxReturnDto();
+        // A taxpayer with several returns gets the first of them. It returns an empty DTO, not
+        // null, when there are none.
+        return query.FirstOrDefault() ?? new TaxReturnDto();
 
     }
 
@@ -579,7 +579,7 @@ IsDeleted = 0
         }
 
         if (taxPayerArchiveFilter.AgencyLocations != null && taxPayerArchiveFilter.AgencyLocations.Length > 0)
-            query = query.Where(t => taxPayerArchiveFilter.AgencyLocations.Contains(t.RevenueOfficeId.Value.ToString()));
+            query = query.Where(t => taxPayerArchiveFilter.AgencyLocations.Contains(t.RevenueOfficeId.ToString()));
 
         if (taxPayerArchiveFilter.AgentUtins != null && taxPayerArchiveFilter.AgentUtins.Count > 0)
             query = query.Where(t => taxPayerArchiveFilter.AgentUtins.Contains(t.TaxAgentUtin));
