@@ -43,13 +43,13 @@ namespace MIS.Infrastructure.Repositories
                     var ct = cancellationTokenSource.Token;
                     try
                     {
-                        // This opens the repository's shared connection, not conn.
-                        // BeginTransaction on the next line is called on conn, which is opened
-                        // just before it.
+                        // This opens the repository's shared connection, not conn. The
+                        // transaction is the target context's own, so the bulk inserts below run
+                        // in it and a failed attempt rolls back the inserts before it.
                         OpenConnection();
                         conn.Open();
 
-                        using var trans = conn.BeginTransaction(IsolationLevel.ReadCommitted);
+                        using var trans = await (isFromCacheDB ? (DbContext)_graphQLDbContextCache : _graphQLDbContext).Database.BeginTransactionAsync(IsolationLevel.ReadCommitted);
                         // Passing false lets each loader fill in revenue offices when any cached
                         // row lacks a RevenueOfficeName.
                         withholdingReturns = isFromCacheDB ?
