@@ -64,6 +64,7 @@ namespace MIS.Infrastructure.Services
             // pageSize 3 and four batches of 3, 3, 3, 1. The Math.Max keeps pageSize at least 1 so
             // the loop advances when there are fewer than 3 TINs.
             int pageSize = Math.Max(1, tins.Count / 3);
+            var nonPersonalSet = new HashSet<string>(await _externalApi.GetNonTaxAgentTinsAsync("NonPersonal"));
 
             var newData = new List<TaxPayerArchivePrf>();
             var counter = 0;
@@ -85,13 +86,13 @@ namespace MIS.Infrastructure.Services
 
 
                 totalProcessed += batch.Count;
-                // The first two batches go through the personal lookup and every later batch
-                // through the non-personal one, so the split depends on batch position after
-                // sorting, not on payer type.
-                if(counter < 2)
-                    await FetchPersonalTinAsync(batch, newData, false);
-                else
-                    await FetchNonPersonalTinAsync(batch, newData, false);
+                // Each batch is split by payer type, as in FetchPendingArchiveDataAsync.
+                var personalBatch = batch.Where(t => !nonPersonalSet.Contains(t)).ToList();
+                var nonPersonalBatch = batch.Where(t => nonPersonalSet.Contains(t)).ToList();
+                if (personalBatch.Count > 0)
+                    await FetchPersonalTinAsync(personalBatch, newData, false);
+                if (nonPersonalBatch.Count > 0)
+                    await FetchNonPersonalTinAsync(nonPersonalBatch, newData, false);
                 counter++;
             }
             await SyncArchivedDataAsync(newData);
