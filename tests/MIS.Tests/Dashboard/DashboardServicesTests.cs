@@ -1,7 +1,9 @@
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using MIS.Application.Assessments;
+using MIS.Application.Abstractions.Caching;
 using MIS.Application.Collections;
+using MIS.Application.InternalRevenue;
 using MIS.Application.PayerRegistration;
 using MIS.Domain.Assessments.Assessment.DTOs;
 using MIS.Domain.Budgets.RevenueBudget;
@@ -65,6 +67,40 @@ public sealed class DashboardServicesTests(ApiFactory api)
         var rows = await Get<IRevenueBudgetService>(scope).GetBudgetDetailsByAgencyAsync(new DateTime(2025, 1, 1), new DateTime(2025, 12, 31), ["BIR", "MOH"]);
         Assert.Equal(["BIR 2025: 14400000 / 2970000", "MOH 2025: 3000000 / 325000"],
             rows.AsEnumerable().Select(x => $"{x.AgencyCode} {x.FiscalYear}: {x.ProjectedRevenue:0} / {x.ActualRevenue:0}").Order());
+    }
+
+    [Fact]
+    public async Task Budget_details_of_a_fiscal_year_take_a_collection_of_an_agency_not_on_record()
+    {
+        using var scope = api.Services.CreateScope();
+        var application = Get<ApplicationDbContext>(scope);
+        var cache = Get<ICacheService>(scope);
+        // PAY-5016 (MOE, 2025) under a code that Collection.CollectionAgency lacks.
+        await application.Database.ExecuteSqlAsync($"UPDATE CollectionReportCache SET AgencyCode = {"MOW"} WHERE PaymentId = {5016}");
+        await cache.RemoveAsync("_Collections_");
+        try
+        {
+            var rows = await Get<IRevenueBudgetService>(scope).GetBudgetDetailsByAgencyAsync(2025, []);
+            var bir = rows.AsEnumerable().Single(x => x.AgencyCode == "BIR");
+            Assert.Equal(("BOARD OF INTERNAL REVENUE", 2_970_000m), (bir.AgencyName, bir.ActualRevenue));
+        }
+        finally
+        {
+            await application.Database.ExecuteSqlAsync($"UPDATE CollectionReportCache SET AgencyCode = {"MOE"} WHERE PaymentId = {5016}");
+            await cache.RemoveAsync("_Collections_");
+        }
+    }
+
+    [Fact]
+    public async Task Internal_revenue_assessment_trends_sum_the_amounts_raised()
+    {
+        using var scope = api.Services.CreateScope();
+        var service = Get<IInternalRevenueService>(scope);
+        DateTime from = new(2024, 7, 1), to = new(2024, 7, 31);
+
+        // DA-2024-002: 180,000 raised in July 2024, 100,000 of it paid.
+        Assert.Equal(180_000m, Assert.Single(await service.GetAssessmentTrendsAsync(from, to, ["BIR"], [])).Amount);
+        Assert.Equal(180_000m, Assert.Single((await service.GetAssessmentCollectionTrendsAsync(from, to, ["BIR"], [])).Assessments).Amount);
     }
 
     [Fact]

@@ -1,7 +1,12 @@
 using System.Net;
 using System.Text.Json;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
+using MIS.Application.Abstractions.Caching;
+using MIS.Domain.CacheDBStrategy.TaxReturns;
+using MIS.Domain.TaxReturns;
 using MIS.Domain.WithholdingReturn;
+using MIS.Infrastructure.Contexts;
 using MIS.Tests.Support;
 
 namespace MIS.Tests.TaxReturns;
@@ -77,6 +82,34 @@ public class TaxReturnsControllerTests(ApiFactory factory)
         var byType = rows.ToDictionary(r => P(r, "taxType").GetString()!, r => (P(r, "count").GetInt32(), P(r, "totalTax").GetDecimal()));
         Assert.Equal((4, 330_000m), byType["MonthlyPAYE"]);
         Assert.Equal((2, 2_300_000m), byType["AnnualPAYE"]);
+    }
+
+    [Fact]
+    public async Task Categories_of_returns_held_in_memory_keep_to_the_user_offices()
+    {
+        // With Cache.TaxReturnCache empty the returns come from the in-memory list, whose rows carry no office.
+        using var scope = factory.Services.CreateScope();
+        var application = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
+        var cache = scope.ServiceProvider.GetRequiredService<ICacheService>();
+        var cached = await application.Set<TaxReturnCache>().AsNoTracking().ToListAsync();
+        await application.Set<TaxReturnCache>().ExecuteDeleteAsync();
+        await cache.SetAsync<IEnumerable<TaxReturnDto>>("_TaxReturns_Cache",
+            [new TaxReturnDto { AgencyCode = "BIR", TaxType = "AnnualPAYE", CreatedOn = new DateTime(2023, 3, 10), TotalTax = 5_000m, IsDeleted = false }]);
+        try
+        {
+            // user@mis.local sees offices 2 and 3 only.
+            using var client = await factory.CreateClientAsync(ApiFactory.UserEmail, ApiFactory.UserPassword);
+            var response = await client.GetAsync("api/v1/tax-returns/categories?startDate=2023-03-01&endDate=2023-03-31");
+            var body = await response.Content.ReadAsStringAsync();
+            Assert.True(response.IsSuccessStatusCode, body);
+            Assert.Empty(Rows(JsonDocument.Parse(body).RootElement));
+        }
+        finally
+        {
+            await cache.RemoveAsync("_TaxReturns_Cache");
+            application.Set<TaxReturnCache>().AddRange(cached);
+            await application.SaveChangesAsync();
+        }
     }
 
     [Fact]
